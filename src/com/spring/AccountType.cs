@@ -1,0 +1,23 @@
+using com.spring;
+using com.spring.jsgs.domain;
+using com.spring.jsgs.loginScene;
+using com.spring.jsgs.refactor.task;
+using com.spring.jsgs.socket;
+using com.spring.jsgs.unit;
+using com.spring.jsgs.unit.chatmodule;
+using com.spring.jsgs.unit.friend;
+
+namespace com.spring
+{
+    /// <summary>
+    /// Values are implicit from 0, so inserting a member renumbers later ones.
+    /// </summary>
+    public enum AccountType
+    {
+        Spring,
+        QQ,
+        Sina,
+        Qihoo,
+        UC
+    }
+}

@@ -1,0 +1,95 @@
+using UnityEngine;
+using garnotix.units;
+using com.spring.jsgs.domain;
+using com.spring.jsgs.loginScene;
+
+namespace com.spring.jsgs.loginScene
+{
+		/// <summary>
+		/// Static wrapper over the UC SDK. Every call runs only on Android and does nothing
+		/// elsewhere, so the editor and other platforms never touch the SDK.
+		/// </summary>
+		public class UCSdkManager : MonoBehaviour
+		{
+				private const string keyStore = "<KEYSTORE_PASSWORD>";
+
+				public static string versionUrl = "http://updates.example/d/version.ini";
+
+				public static string channelStr = "channel_2";
+				public enum Channel
+				{
+						uc,
+						spring,
+						pp,
+						hnspring
+				}
+
+				public static bool logOpen = false;
+
+
+				public static bool dev = false;
+
+				public static float localVersionCode = 6;
+
+				private static Channel channel = Channel.uc;
+
+				/// <summary>
+				/// Defaults to Channel.uc until a caller sets another value.
+				/// </summary>
+				public static Channel currentChannel {
+						get {
+								return channel;
+						}
+						set {
+								channel = value;
+						}
+				}
+
+				/// <summary>
+				/// UC 初始
+				/// </summary>
+				public static void init ()
+				{
+						if (Application.platform == RuntimePlatform.Android) {
+								// All init settings come from UCConfig, so changing the SDK
+								// settings means editing UCConfig, not this call.
+								UCGameSdk.initSDK (UCConfig.debugMode, UCConfig.logLevel, UCConfig.cpid, UCConfig.gameid, UCConfig.serverid, UCConfig.servername, UCConfig.enablePayHistory, UCConfig.enableLogout);
+						}
+				}
+
+
+				/// <summary>
+				/// UC 登陆
+				/// </summary>
+				public static void login ()
+				{
+						if (Application.platform == RuntimePlatform.Android) {
+								UCGameSdk.login (false, string.Empty);
+					
+						}
+						
+				}
+
+				//UC 用户中心
+				public static void enterUserEnter ()
+				{
+						if (Application.platform == RuntimePlatform.Android) {
+								// The user center opens only after UCConfig.logined is set;
+								// otherwise it is only logged.
+								if (UCConfig.logined) {
+										UCGameSdk.enterUI ("user_center");
+								} else {
+										LogManager.debug ("UC IS NOT LOGIN");
+								}
+						}
+				}
+
+
+				public static void exit ()
+				{
+						if (Application.platform == RuntimePlatform.Android) {
+								UCGameSdk.exitSDK ();
+						}
+				}
+		}
+}
