@@ -1,11 +1,7 @@
 using com.spring;
 using com.spring.jsgs.domain;
 using com.spring.jsgs.loginScene;
-using com.spring.jsgs.refactor.task;
 using com.spring.jsgs.socket;
-using com.spring.jsgs.unit;
-using com.spring.jsgs.unit.chatmodule;
-using com.spring.jsgs.unit.friend;
 
 namespace com.spring
 {

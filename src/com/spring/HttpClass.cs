@@ -4,7 +4,6 @@ using UnityEngine;
 using garnotix.units;
 using com.spring.jsgs.socket;
 using SimpleJson;
-using com.spring.jsgs.config;
 using com.spring.jsgs.loginScene;
 using com.spring.jsgs.domain;
 

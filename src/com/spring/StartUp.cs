@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.spring.jsgs;
 using com.spring.jsgs.loginScene;
-using LanbeNex.sdk;
 using garnotix.units;
 using com.spring.jsgs.units;
 using com.spring.jsgs.socket;

@@ -1,7 +1,6 @@
 using System;
 using SimpleJson;
 using garnotix.units;
-using com.spring.proto;
 
 namespace com.spring.jsgs.domain
 {

@@ -1,14 +1,8 @@
 using SimpleJson;
-using com.spring.config;
-using com.spring.actor;
-using com.spring.servers;
-using com.spring.proto;
 using com.spring;
 using garnotix.units;
-using com.spring.jsgs.utility;
 using com.spring.mainScene.Popups.Shop;
 using com.spring.mainScene.Fight;
-using com.spring.mainScene.Popups.Chat;
 
 namespace com.spring.jsgs.domain
 {

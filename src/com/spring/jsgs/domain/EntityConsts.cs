@@ -1,5 +1,3 @@
-using com.spring.jsgs.unit.battlemodule;
-using com.spring.jsgs.unit;
 
 namespace com.spring.jsgs.domain
 {

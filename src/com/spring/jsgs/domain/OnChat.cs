@@ -5,7 +5,6 @@ using garnotix.units;
 using com.spring.jsgs.units;
 using com.spring.mainScene;
 using com.spring.mainScene.Fight;
-using com.spring.mainScene.Scenes.SceneItems;
 namespace com.spring.jsgs.domain
 {
 	public class OnChat

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using highService.Domain;
 using SimpleJson;
 
 namespace com.spring.jsgs.domain

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.spring.jsgs.system.command;
 using garnotix.units;
 using ProtoBuf;
 using SimpleJson;

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using garnotix.units;
-using com.spring.jsgs.utils;
 using com.spring.jsgs.units;
-using com.spring.jsgs.command;
 using com.spring.jsgs.socket;
 using SimpleJson;
-using com.spring.xmlGame.manager;
 using UnityEngine;
 namespace com.spring.jsgs.domain
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.spring.jsgs.system.command;
 using SimpleJson;
 
 namespace com.spring.jsgs.domain

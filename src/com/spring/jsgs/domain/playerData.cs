@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using SimpleJson;
 using System;
 using garnotix.units;
-using com.spring.jsgs.controller;
 //玩家数据
 
 namespace com.spring.jsgs.domain

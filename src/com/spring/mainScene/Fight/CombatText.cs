@@ -85,14 +85,14 @@ namespace com.spring.mainScene.Fight
 				resultContent="[ffd700]"+resultContent+"[-]";
 			}
 
-			if(attackResult==AttackResults.Error)
+			if(attackResult==AttackResults.Null)
 			{
 				combatResultString="[ff0000]"+attackData.attackMsgStr+"[-]";
 			}
 			else
 			{
 				// The site, names and weapons are filled in only after the move line and the
-				// result line are joined, so placeholders in both parts are replaced. The Error
+				// result line are joined, so placeholders in both parts are replaced. The Null
 				// branch has no move text, and resultContent stays empty for any other unlisted
 				// result.
 				combatResultString="[308014]"+action.aStr+"[-]\n"+resultContent;

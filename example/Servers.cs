@@ -1,0 +1,32 @@
+using System;
+using Stubs.Servers;
+
+namespace Host
+{
+	/// <summary>
+	/// The server stand-ins on this machine, and the GAME_HOSTS setting that points the game's
+	/// server names at them.
+	/// </summary>
+	public static class Servers
+	{
+		public const int gamePort = 13012;
+		public static GameServer game;
+
+		public static void start()
+		{
+			if (game != null)
+				return;
+			if (Environment.GetEnvironmentVariable("GAME_HOSTS") == null)
+				Environment.SetEnvironmentVariable("GAME_HOSTS", "gateway.example=127.0.0.1");
+			game = new GameServer("本地一服");
+			game.start(gamePort);
+		}
+
+		public static void stop()
+		{
+			if (game != null)
+				game.stop();
+			game = null;
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using garnotix.units;
+
+namespace com.spring.jsgs.units
+{
+	/// <summary>
+	/// The game's sounds by name: init registers them with SoundManager (clips under Sounds/),
+	/// playMusic and playSound play one by its id.
+	/// </summary>
+	public class SoundCall
+	{
+		private static readonly string[] musics = { "login" };
+		private static readonly string[] sounds = {
+			"PushButton", "Healing", "Dose", "SuccessfulEscape", "FailureToEscape", "Failure", "Victory",
+			"Weapon", "Fist", "Merchandise", "Whisper", "UniqueSkill"
+		};
+
+		public static void init()
+		{
+			foreach (string id in musics)
+			{
+				if (!SoundManager.hasType(id))
+					SoundManager.addSound(id, "Sounds/" + id, false);
+			}
+			foreach (string id in sounds)
+			{
+				if (!SoundManager.hasType(id))
+					SoundManager.addSound(id, "Sounds/" + id, false);
+			}
+		}
+
+		public static void playMusic(string id)
+		{
+			SoundManager.playMusic(id);
+		}
+
+		public static void playSound(string id)
+		{
+			SoundManager.playSound(id);
+		}
+	}
+}

@@ -1,0 +1,293 @@
+// Plain stand-in for the Unity engine's assets and media (not to be had here): Resources.Load
+// gives what the host registered, else a blank placeholder; audio keeps its values and plays
+// nothing; WWW does a real request (HttpClient, file:// reads the file) with the GAME_HOSTS
+// setting pointing the game's server names at this machine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length = 60f;
+	}
+
+	public class Texture : Object
+	{
+		public int width;
+		public int height;
+	}
+
+	public class Texture2D : Texture
+	{
+	}
+
+	public class Material : Object
+	{
+		public int renderQueue = 3000;
+		public Texture mainTexture;
+	}
+
+	public class Renderer : Component
+	{
+		public Material material = new Material();
+		public Material sharedMaterial = new Material();
+		public bool enabled = true;
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 size;
+		public Vector3 center;
+	}
+
+	public class AudioListener : Behaviour
+	{
+	}
+
+	/// <summary>
+	/// Plays nothing: it keeps its clip, volume and position; it is playing from Play until
+	/// Pause or Stop or the clip's length has passed.
+	/// </summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop;
+		private bool playing;
+		private float startedAt;
+		private float startTime;
+
+		public float time
+		{
+			get { return playing ? startTime + Time.time - startedAt : startTime; }
+			set { startTime = value; startedAt = Time.time; }
+		}
+
+		public bool isPlaying
+		{
+			get { return playing && clip != null && (loop || time < clip.length); }
+		}
+
+		public void Play()
+		{
+			startedAt = Time.time;
+			playing = true;
+		}
+
+		public void Pause()
+		{
+			startTime = time;
+			playing = false;
+		}
+
+		public void Stop()
+		{
+			startTime = 0;
+			playing = false;
+		}
+	}
+
+	public class Animator : Behaviour
+	{
+		private Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
+		public void SetTrigger(string name) { parameters[name] = true; }
+	}
+
+	public static class Resources
+	{
+		private static Dictionary<string, Func<Object>> registered = new Dictionary<string, Func<Object>>();
+
+		/// <summary>
+		/// The host says what a path holds (a prefab with its scripts, for instance).
+		/// </summary>
+		public static void register(string path, Func<Object> make)
+		{
+			registered[path] = make;
+		}
+
+		/// <summary>
+		/// What the host registered, else a blank placeholder: a clip under a Sound folder, a
+		/// texture under a Texture or Image folder, else a blank prefab.
+		/// </summary>
+		public static Object Load(string path)
+		{
+			Func<Object> make;
+			if (registered.TryGetValue(path, out make))
+				return make();
+			string folder = path.Contains("/") ? path.Substring(0, path.IndexOf('/')).ToLowerInvariant() : string.Empty;
+			Object o;
+			if (folder.StartsWith("sound") || folder.StartsWith("music"))
+				o = new AudioClip();
+			else if (folder.StartsWith("texture") || folder.StartsWith("image"))
+				o = new Texture2D();
+			else
+			{
+				GameObject go = new GameObject(path);
+				go.SetActive(false);
+				Object.DontDestroyOnLoad(go);
+				o = go;
+			}
+			o.name = path;
+			return o;
+		}
+
+		public static Object Load(string path, Type type)
+		{
+			Object o = Load(path);
+			return type.IsInstanceOfType(o) ? o : null;
+		}
+
+		public static void UnloadAsset(Object asset)
+		{
+		}
+
+		public static void UnloadUnusedAssets()
+		{
+		}
+	}
+
+	public class AssetBundle : Object
+	{
+		public Object mainAsset;
+
+		public bool Contains(string name) { return false; }
+		public Object Load(string name) { return null; }
+		public Object[] LoadAll() { return new Object[0]; }
+		public void Unload(bool unloadAllLoadedObjects) { }
+	}
+
+	public class WWWForm
+	{
+		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+		public void AddField(string name, string value)
+		{
+			fields.Add(new KeyValuePair<string, string>(name, value));
+		}
+
+		public void AddField(string name, int value)
+		{
+			AddField(name, value.ToString());
+		}
+	}
+
+	/// <summary>
+	/// A real request; a coroutine that yields it waits until it is done.
+	/// </summary>
+	public class WWW : IDisposable
+	{
+		private static readonly HttpClient http = new HttpClient();
+		private volatile bool done;
+		private string _text = string.Empty;
+		private string _error;
+		private byte[] _bytes = new byte[0];
+		public readonly string url;
+
+		public WWW(string url) : this(url, (WWWForm)null)
+		{
+		}
+
+		public WWW(string url, WWWForm form)
+		{
+			this.url = url;
+			Task.Run(() => fetch(form));
+		}
+
+		public bool isDone { get { return done; } }
+		public string text { get { return _text; } }
+		public string error { get { return _error; } }
+		public byte[] bytes { get { return _bytes; } }
+		public AssetBundle assetBundle { get { return null; } }
+		public float progress { get { return done ? 1f : 0f; } }
+
+		/// <summary>
+		/// GAME_HOSTS ("name=127.0.0.1:8090;…") points a server name at this machine, which is
+		/// then asked over plain http.
+		/// </summary>
+		internal static string local(string url)
+		{
+			string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS") ?? string.Empty;
+			Uri u;
+			if (!Uri.TryCreate(url, UriKind.Absolute, out u) || u.IsFile)
+				return url;
+			foreach (string entry in hosts.Split(';'))
+			{
+				string[] kv = entry.Split('=');
+				if (kv.Length == 2 && kv[0].Trim() == u.Host)
+					return "http://" + kv[1].Trim() + u.PathAndQuery;
+			}
+			return url;
+		}
+
+		private async Task fetch(WWWForm form)
+		{
+			try
+			{
+				string target = local(url);
+				if (target.StartsWith("file://"))
+					_bytes = File.ReadAllBytes(new Uri(target).LocalPath);
+				else
+				{
+					HttpResponseMessage r = form == null ? await http.GetAsync(target) : await http.PostAsync(target, new FormUrlEncodedContent(form.fields));
+					_bytes = await r.Content.ReadAsByteArrayAsync();
+					if (!r.IsSuccessStatusCode)
+						_error = (int)r.StatusCode + " " + r.ReasonPhrase;
+				}
+				_text = System.Text.Encoding.UTF8.GetString(_bytes);
+			}
+			catch (Exception e)
+			{
+				_error = e.Message;
+			}
+			done = true;
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	public enum TouchScreenKeyboardType
+	{
+		Default = 0,
+		ASCIICapable = 1,
+		NumbersAndPunctuation = 2,
+		URL = 3,
+		NumberPad = 4,
+		PhonePad = 5,
+		NamePhonePad = 6,
+		EmailAddress = 7
+	}
+
+	/// <summary>
+	/// The phone keyboard: the host types into text and sets done.
+	/// </summary>
+	public class TouchScreenKeyboard
+	{
+		public string text;
+		public bool active;
+		public bool done;
+		public static TouchScreenKeyboard current { get; private set; }
+
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true)
+		{
+			TouchScreenKeyboard k = new TouchScreenKeyboard();
+			k.text = text;
+			k.active = true;
+			current = k;
+			return k;
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using com.spring;
+using garnotix.units;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class StartTests : GameTest
+	{
+		[Fact]
+		public void startUpReadsTheSoundSettingsAndAsksForTheLoginMusic()
+		{
+			PlayerPrefs.SetString("soundSwitch", "False");
+			PlayerPrefs.SetString("musicSwitch", "True");
+			PlayerPrefs.SetFloat("soundVolume", 0.25f);
+			PlayerPrefs.SetFloat("musicVolume", 1.5f);
+			Host.Scenes.register();
+			Application.LoadLevel("loginScenes");
+			until(() => GlobalManager.globalObject.GetComponent<AccountHttp>() != null);
+			Assert.False(SoundManager.openSound);
+			Assert.True(SoundManager.openMusic);
+			Assert.Equal(0.25f, SoundManager.soundVolume);
+			Assert.Equal(1f, SoundManager.musicVolume);
+			AudioSource music = GlobalManager.globalObject.transform.FindChild("Music").GetComponent<AudioSource>();
+			Assert.Equal("Sounds/login", music.clip.name);
+			Assert.True(music.isPlaying);
+			Assert.Single(GlobalManager.globalObject.GetComponents<AccountHttp>());
+			Assert.NotEqual(string.Empty, com.spring.jsgs.domain.ErrorData.getErrorString(3));
+		}
+	}
+}
