@@ -16,6 +16,9 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
+			int channel = Array.IndexOf(args, "--channel");
+			if (channel >= 0 && channel + 1 < args.Length)
+				com.spring.jsgs.loginScene.UCSdkManager.currentChannel = (com.spring.jsgs.loginScene.UCSdkManager.Channel)Enum.Parse(typeof(com.spring.jsgs.loginScene.UCSdkManager.Channel), args[channel + 1]);
 			Servers.start();
 			Scenes.register();
 			Application.LoadLevel("loginScenes");

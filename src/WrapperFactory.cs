@@ -1,3 +1,4 @@
+using LitJson;
 /// <summary>
 /// Takes no arguments, so each factory decides which IJsonWrapper it returns.
 /// </summary>

@@ -18,7 +18,8 @@ namespace Tests
 			Host.Scenes.register();
 			Application.LoadLevel("loginScenes");
 			until(() => GlobalManager.globalObject.GetComponent<AccountHttp>() != null);
-			Assert.False(SoundManager.openSound);
+			// The login scene's one switch (musicSwitch) then turns sound and music on.
+			Assert.True(SoundManager.openSound);
 			Assert.True(SoundManager.openMusic);
 			Assert.Equal(0.25f, SoundManager.soundVolume);
 			Assert.Equal(1f, SoundManager.musicVolume);

@@ -1,6 +1,9 @@
 // Plain stand-ins for the phone SDKs (UC, PP): their settings and calls, as the game's SDK
-// wrappers (UCSdkManager, UCLogin, RechargePanel) call them. Payment answers unpaid.
+// wrappers (UCSdkManager, UCLogin, RechargePanel) call them. Like the SDK's plugin, the UC
+// stand-in answers on a later frame with a message to the game's object "UCSdkManager"
+// (OnUCGameSdkCallback, a JSON text: callbackType, code, data). Payment answers unpaid.
 using System;
+using UnityEngine;
 
 public static class UCConfig
 {
@@ -25,12 +28,27 @@ public static class PPConfig
 
 public static class UCGameSdk
 {
-	public static void initSDK(bool debugMode, int logLevel, int cpid, int gameid, int serverid, string servername, bool enablePayHistory, bool enableLogout)
+	private static void answer(string type, int code, string data)
 	{
+		string json = "{\"callbackType\":\"" + type + "\",\"code\":" + code + ",\"data\":\"" + data + "\"}";
+		Engine.post(() => {
+			GameObject receiver = GameObject.Find("UCSdkManager");
+			if (receiver != null)
+				receiver.SendMessage("OnUCGameSdkCallback", json);
+		});
 	}
 
+	public static void initSDK(bool debugMode, int logLevel, int cpid, int gameid, int serverid, string servername, bool enablePayHistory, bool enableLogout)
+	{
+		answer("init", 0, string.Empty);
+	}
+
+	/// <summary>
+	/// The player signs in at once: the answer carries this device's session id.
+	/// </summary>
 	public static void login(bool enableGameAccount, string gameAccountTitle)
 	{
+		answer("login", 0, "uc" + SystemInfo.deviceUniqueIdentifier.Substring(0, 16));
 	}
 
 	public static void enterUI(string name)
@@ -39,6 +57,7 @@ public static class UCGameSdk
 
 	public static void exitSDK()
 	{
+		answer("exit", 0, string.Empty);
 	}
 
 	/// <summary>

@@ -111,7 +111,17 @@ namespace SimpleJson
 			else if (v is IConvertible)
 				sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture));
 			else
-				sb.Append(JsonSerializer.Serialize(v, v.GetType()));
+			{
+				// Any other object: its public fields and properties, as SimpleJson does.
+				JsonObject o = new JsonObject();
+				foreach (System.Reflection.FieldInfo f in v.GetType().GetFields())
+					if (!f.IsStatic)
+						o[f.Name] = f.GetValue(v);
+				foreach (System.Reflection.PropertyInfo p in v.GetType().GetProperties())
+					if (p.CanRead && p.GetIndexParameters().Length == 0)
+						o[p.Name] = p.GetValue(v);
+				write(sb, o);
+			}
 		}
 	}
 }

@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 
@@ -20,6 +21,7 @@ namespace UnityEngine
 		}
 
 		private static List<GameObject> objects = new List<GameObject>();
+		private static List<Action> posted = new List<Action>();
 		private static List<Object> toDestroy = new List<Object>();
 		private static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		private static List<string> sceneOrder = new List<string>();
@@ -59,6 +61,31 @@ namespace UnityEngine
 		internal static void register(GameObject go)
 		{
 			objects.Add(go);
+		}
+
+		/// <summary>
+		/// Makes an object a prefab: an asset outside the scene, which Instantiate copies.
+		/// </summary>
+		public static GameObject makePrefab(GameObject go)
+		{
+			go.transform.SetParent(null);
+			if (go.activeInHierarchy)
+				activeChanged(go, false);
+			foreach (GameObject o in go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))
+			{
+				o.asset = true;
+				objects.Remove(o);
+			}
+			return go;
+		}
+
+		/// <summary>
+		/// What an outside part (a device, an SDK) answers: run at the start of the next frame.
+		/// </summary>
+		public static void post(Action a)
+		{
+			lock (posted)
+				posted.Add(a);
 		}
 
 		internal static List<GameObject> allObjects()
@@ -192,7 +219,15 @@ namespace UnityEngine
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
 				Type t = f.FieldType;
-				if (!typeof(Object).IsAssignableFrom(t) || f.GetValue(c) != null)
+				if (f.GetValue(c) != null)
+					continue;
+				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(t.GetGenericArguments()[0]))
+				{
+					// A list of scene objects comes as the scene holds it: empty here.
+					f.SetValue(c, Activator.CreateInstance(t));
+					continue;
+				}
+				if (!typeof(Object).IsAssignableFrom(t))
 					continue;
 				object value = null;
 				if (t == typeof(GameObject))
@@ -402,6 +437,14 @@ namespace UnityEngine
 			if (pendingScene != null)
 				doLoad();
 			Time.advance(deltaTime);
+			Action[] answers;
+			lock (posted)
+			{
+				answers = posted.ToArray();
+				posted.Clear();
+			}
+			foreach (Action a in answers)
+				a();
 			List<MonoBehaviour> live = new List<MonoBehaviour>();
 			foreach (GameObject go in allObjects())
 				if (go.activeInHierarchy)

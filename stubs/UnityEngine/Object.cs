@@ -12,6 +12,7 @@ namespace UnityEngine
 		private string _name = string.Empty;
 		internal bool destroyed;
 		internal bool keepOnLoad;
+		internal bool asset;
 
 		public virtual string name
 		{
@@ -156,7 +157,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (destroyed || !_activeSelf)
+				if (destroyed || asset || !_activeSelf)
 					return false;
 				Transform p = _transform.parent;
 				return p == null || p.gameObject.activeInHierarchy;

@@ -257,7 +257,14 @@ namespace UnityEngine
 	{
 		public static string deviceUniqueIdentifier
 		{
-			get { return Environment.GetEnvironmentVariable("GAME_DEVICE_ID") ?? Environment.MachineName.ToLowerInvariant(); }
+			get
+			{
+				// A phone's id is 40 hex digits; this one is made from GAME_DEVICE_ID, else the
+				// machine's name.
+				string seed = Environment.GetEnvironmentVariable("GAME_DEVICE_ID") ?? Environment.MachineName;
+				byte[] hash = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(seed));
+				return Convert.ToHexString(hash).ToLowerInvariant();
+			}
 		}
 	}
 

@@ -5,7 +5,6 @@ using SimpleJson;
 using com.spring.jsgs.domain;
 using com.spring.jsgs.socket;
 using garnotix.units;
-using com.spring.jsgs.databill;
 
 namespace com.spring.mainScene
 {

@@ -55,7 +55,7 @@ namespace com.spring.mainScene
 				if (hpSlider.value <= 0) {
 					hpSlider.gameObject.SetActive (false);
 				}
-				if (fightEntityData.entityStatus == EntityStatus.Normal) {
+				if (fightEntityData.entityStatus == EntityStatus.Alive) {
 					DzObj.SetActive (false);
 				} else if (fightEntityData.entityStatus == EntityStatus.Faint) {
 					DzObj.SetActive (true);

@@ -1,7 +1,5 @@
 using UnityEngine;
-using com.spring.jsgs.geom;
 using com.spring.jsgs.domain;
-using com.spring.jsgs.manager;
 using com.spring.jsgs.socket;
 using SimpleJson;
 using System;

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Text.RegularExpressions;
-using com.spring.jsgs.constants;
 using com.spring.jsgs.domain;
-using com.spring.jsgs.http;
 using com.spring.jsgs.socket;
 using garnotix.units;
 using SimpleJson;

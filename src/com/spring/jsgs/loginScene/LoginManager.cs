@@ -10,7 +10,6 @@ using Holoville.HOTween;
 using com.spring.jsgs.domain;
 using com.spring.jsgs.socket;
 using com.spring.jsgs;
-using com.spring.jsgs.Public;
 using SimpleJson;
 namespace com.spring.jsgs.loginScene
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using com.spring.jsgs.socket;
 using com.spring.jsgs.domain;
 using com.spring.jsgs;
-using com.spring.jsgs.Public;
 using garnotix.units;
 using SimpleJson;
 using com.spring.mainScene.Popups;

@@ -4,7 +4,6 @@ using com.spring.jsgs.socket;
 using System;
 using SimpleJson;
 using garnotix.units;
-using UISample;
 
 namespace com.spring.jsgs.loginScene
 {

@@ -91,5 +91,30 @@ namespace com.spring.jsgs.loginScene
 								UCGameSdk.exitSDK ();
 						}
 				}
+
+				/// <summary>
+				/// The SDK's answers (callbackType, code, data), sent to this object; code 0 is
+				/// success. They reach the game as its own messages.
+				/// </summary>
+				void OnUCGameSdkCallback (string json)
+				{
+						SimpleJson.JsonObject answer = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject (json);
+						LogManager.debug ("UC callback", json);
+						if (System.Convert.ToInt32 (answer ["code"]) != 0)
+								return;
+						switch (System.Convert.ToString (answer ["callbackType"])) {
+						case "init":
+								UCConfig.inited = true;
+								MessageManager.dispatch ("jsgs.uc.init");
+								break;
+						case "login":
+								UCConfig.logined = true;
+								MessageManager.dispatch ("jsgs.uc.login", answer ["data"]);
+								break;
+						case "exit":
+								Application.Quit ();
+								break;
+						}
+				}
 		}
 }

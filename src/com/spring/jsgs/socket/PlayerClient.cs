@@ -64,7 +64,7 @@ namespace com.spring.jsgs.socket
 			// overwrites them all with the given values, nulls included.
 			MessageManager.dispatch("jsgs.regist", name, psw);
 			if (registFail != null)
-				onLoginFail = registFail;
+				onRegistFail = registFail;
 			if (startGame != null)
 				onStartGameSuccess = startGame;
 			if (startGameFail != null)

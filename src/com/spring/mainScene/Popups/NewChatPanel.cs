@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using garnotix.units;
-using com.spring.util;
 using com.spring.jsgs.domain;
 using com.spring.jsgs.socket;
 using SimpleJson;

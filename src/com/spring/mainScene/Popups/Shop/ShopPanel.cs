@@ -5,7 +5,6 @@ using SimpleJson;
 using garnotix.units;
 using com.spring.jsgs.domain;
 using com.spring.jsgs.socket;
-using com.spring.jsgs.utils;
 
 namespace com.spring.mainScene.Popups.Shop
 {

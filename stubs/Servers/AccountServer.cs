@@ -1,0 +1,726 @@
+// Plain stand-in for the game's account web service (the .aspx forms AccountHttp and the login
+// panels post to login.example-game.example) and for the version file on updates.example: a small
+// HTTP/1.1 server on 127.0.0.1 that keeps accounts in memory and answers from them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using SimpleJson;
+
+namespace Stubs.Servers
+{
+	/// <summary>
+	/// The tokens the account service issued, so that the game server can find whose a token is.
+	/// </summary>
+	public static class Tokens
+	{
+		private static readonly Dictionary<string, string> uids = new Dictionary<string, string>();
+
+		public static string issue(string uid)
+		{
+			string token = Guid.NewGuid().ToString("N");
+			lock (uids)
+				uids[token] = uid;
+			return token;
+		}
+
+		/// <summary>The user id the token was issued for; null for a token never issued.</summary>
+		public static string uidOf(string token)
+		{
+			if (token == null)
+				return null;
+			string uid;
+			lock (uids)
+				return uids.TryGetValue(token, out uid) ? uid : null;
+		}
+	}
+
+	/// <summary>
+	/// The account web service on 127.0.0.1. Forms are url-encoded POST bodies (a GET's query is
+	/// read the same way); every form answers a JSON object with ReturnCode (0 = ok). SignIn reads
+	/// its codes from the client's ErrorData table (3 wrong password, 5 no such account); the other
+	/// forms from SpringCode, and AddPhone from the codes BindPanel shows.
+	/// </summary>
+	public class AccountServer
+	{
+		/// <summary>One account as the service keeps it.</summary>
+		public class Account
+		{
+			public string name;
+			public string password;
+			public string uid;
+			public string email = string.Empty;
+			public bool emailConfirmed;
+			public string phone = string.Empty;
+			public bool phoneBound;
+			/// <summary>Codes sent and not yet used, by "mail:address" or "phone:number".</summary>
+			internal readonly Dictionary<string, string> codes = new Dictionary<string, string>();
+			internal int failedCodes;
+			internal DateTime failedDay;
+		}
+
+		// SpringCode values the forms answer.
+		const int OK = 0;
+		const int DUPLICATE_USER_NAME = 1;
+		const int DUPLICATE_EMAIL = 2;
+		const int INVALID_PASSWORD = 3;
+		const int INVALID_EMAIL = 4;
+		const int INVALID_USER_NAME = 7;
+		const int INVALID_CODE = 13;
+		const int INVALID_PHONE = 15;
+		const int UNBIND_PHONE = 19;
+		const int LIMIT_SECURITY = 23;
+		// SignIn's codes, as LoginPanel shows them through ErrorData.getErrorString.
+		const int LOGIN_WRONG_PASSWORD = 3;
+		const int LOGIN_NO_ACCOUNT = 5;
+		// AddPhone's codes, as BindPanel.bingPhoneBack shows them.
+		const int PHONE_ALREADY_BOUND = 2;
+		const int PHONE_OTHER_ACCOUNT = 4;
+		/// <summary>Wrong codes an account may send in a day ("每天只能验证3次").</summary>
+		const int CODE_TRIES = 3;
+
+		private static int lastUid = 10000;
+
+		public int port;
+		/// <summary>Held while a form reads or changes the accounts.</summary>
+		public readonly object sync = new object();
+
+		/// <summary>The entry version.ini serves under channel_2 (UCSdkManager.channelStr).</summary>
+		public string versionCode { get; set; } = "6";
+		public string forcedCode { get; set; } = "1";
+		public string url { get; set; } = "http://updates.example/d/game.apk";
+
+		private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>Accounts made by a partner sign-in (QQ, Sina, Qihoo, UC), by "appid:openid".</summary>
+		private readonly Dictionary<string, Account> partners = new Dictionary<string, Account>();
+		/// <summary>The last code sent to each mail address or phone number.</summary>
+		private readonly Dictionary<string, string> outbox = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		private TcpListener listener;
+		private readonly HashSet<Socket> clients = new HashSet<Socket>();
+
+		/// <summary>
+		/// Listens on 127.0.0.1:port (0 picks a free port; port then holds the one taken).
+		/// </summary>
+		public void start(int port)
+		{
+			listener = new TcpListener(IPAddress.Loopback, port);
+			listener.Start();
+			this.port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			TcpListener l = listener;
+			Thread accept = new Thread(() => acceptLoop(l));
+			accept.IsBackground = true;
+			accept.Name = "account-server-accept";
+			accept.Start();
+		}
+
+		public void stop()
+		{
+			if (listener != null)
+				listener.Stop();
+			listener = null;
+			Socket[] open;
+			lock (clients)
+			{
+				open = new Socket[clients.Count];
+				clients.CopyTo(open);
+				clients.Clear();
+			}
+			foreach (Socket s in open)
+				s.Close();
+		}
+
+		/// <summary>
+		/// Makes an account as SignUp would; null when the name is taken.
+		/// </summary>
+		public Account addAccount(string name, string password)
+		{
+			lock (sync)
+			{
+				if (accounts.ContainsKey(name))
+					return null;
+				return create(name, password, string.Empty);
+			}
+		}
+
+		/// <summary>The account with this name; null when there is none.</summary>
+		public Account find(string name)
+		{
+			Account a;
+			lock (sync)
+				return name != null && accounts.TryGetValue(name, out a) ? a : null;
+		}
+
+		/// <summary>
+		/// The last verification code the service "sent" to a mail address or phone number; null
+		/// when none was sent.
+		/// </summary>
+		public string codeSentTo(string address)
+		{
+			string code;
+			lock (sync)
+				return address != null && outbox.TryGetValue(address, out code) ? code : null;
+		}
+
+		/// <summary>
+		/// The answer to a request for path with these fields; null for a path it does not serve.
+		/// </summary>
+		internal string answer(string path, Dictionary<string, string> form)
+		{
+			string file = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
+			if (path.ToLowerInvariant().EndsWith("/d/version.ini"))
+				return versionFile();
+			JsonObject reply;
+			lock (sync)
+			{
+				switch (file)
+				{
+					case "signup.aspx":
+						reply = signUp(form);
+						break;
+					case "signin.aspx":
+						reply = signIn(form);
+						break;
+					case "checkusername.aspx":
+						reply = code(checkUserName(form));
+						break;
+					case "changepassword.aspx":
+						reply = code(changePassword(form));
+						break;
+					case "restemail.aspx":
+						reply = code(restEmail(form));
+						break;
+					case "restphone.aspx":
+						reply = code(restPhone(form));
+						break;
+					case "addphone.aspx":
+						reply = code(addPhone(form));
+						break;
+					default:
+						return null;
+				}
+			}
+			return reply.ToString();
+		}
+
+		string versionFile()
+		{
+			JsonObject entry = new JsonObject();
+			entry["versionCode"] = versionCode;
+			entry["forcedCode"] = forcedCode;
+			entry["url"] = url;
+			JsonObject file = new JsonObject();
+			file["channel_2"] = entry;
+			return file.ToString();
+		}
+
+		static JsonObject code(int returnCode)
+		{
+			JsonObject reply = new JsonObject();
+			reply["ReturnCode"] = returnCode;
+			return reply;
+		}
+
+		static string field(Dictionary<string, string> form, string name)
+		{
+			string value;
+			return form.TryGetValue(name, out value) && value != null ? value : string.Empty;
+		}
+
+		Account create(string name, string password, string email)
+		{
+			Account a = new Account();
+			a.name = name;
+			a.password = password;
+			a.email = email;
+			a.uid = Interlocked.Increment(ref lastUid).ToString(CultureInfo.InvariantCulture);
+			accounts[name] = a;
+			return a;
+		}
+
+		/// <summary>ReturnCode 0 and a new token for the account, as SignIn and SignUp answer.</summary>
+		static JsonObject tokenReply(Account a)
+		{
+			JsonObject token = new JsonObject();
+			token["Id"] = Tokens.issue(a.uid);
+			token["OpenId"] = a.uid;
+			token["UserName"] = a.name;
+			token["Email"] = a.email;
+			token["EmailConfirmed"] = a.emailConfirmed;
+			token["Phone"] = a.phone;
+			token["PhoneConfirmed"] = a.phoneBound;
+			JsonObject reply = code(OK);
+			reply["Token"] = token;
+			return reply;
+		}
+
+		/// <summary>The account whose confirmed mail this is, or null.</summary>
+		Account ownerOfMail(string mail)
+		{
+			foreach (Account a in accounts.Values)
+				if (a.emailConfirmed && string.Equals(a.email, mail, StringComparison.OrdinalIgnoreCase))
+					return a;
+			return null;
+		}
+
+		Account ownerOfPhone(string phone)
+		{
+			foreach (Account a in accounts.Values)
+				if (a.phoneBound && a.phone == phone)
+					return a;
+			return null;
+		}
+
+		static bool hasMail(Account a, string mail)
+		{
+			return a.emailConfirmed && mail.Length > 0 && string.Equals(a.email, mail, StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>Sends a new code to the address (into the outbox) for this account.</summary>
+		void sendCode(Account a, string key, string address)
+		{
+			string c = RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6", CultureInfo.InvariantCulture);
+			a.codes[key] = c;
+			outbox[address] = c;
+		}
+
+		/// <summary>
+		/// The code is right when it is the one sent to this address, or, when none was asked
+		/// for, any non-empty code. After CODE_TRIES wrong codes in a day every check answers 23.
+		/// </summary>
+		static int checkCode(Account a, string key, string c)
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			if (a.failedDay != today)
+			{
+				a.failedDay = today;
+				a.failedCodes = 0;
+			}
+			if (a.failedCodes >= CODE_TRIES)
+				return LIMIT_SECURITY;
+			string sent;
+			bool right = a.codes.TryGetValue(key, out sent) ? sent == c : c.Length > 0;
+			if (!right)
+			{
+				a.failedCodes++;
+				return INVALID_CODE;
+			}
+			a.codes.Remove(key);
+			return OK;
+		}
+
+		/// <summary>username, password, and email (optional): a new account and its token.</summary>
+		JsonObject signUp(Dictionary<string, string> form)
+		{
+			string name = field(form, "username");
+			string password = field(form, "password");
+			string email = field(form, "email");
+			if (name.Trim().Length == 0)
+				return code(INVALID_USER_NAME);
+			if (password.Length == 0)
+				return code(INVALID_PASSWORD);
+			if (accounts.ContainsKey(name))
+				return code(DUPLICATE_USER_NAME);
+			if (email.Length > 0)
+				foreach (Account other in accounts.Values)
+					if (string.Equals(other.email, email, StringComparison.OrdinalIgnoreCase))
+						return code(DUPLICATE_EMAIL);
+			return tokenReply(create(name, password, email));
+		}
+
+		/// <summary>
+		/// openid and openkey: for the spring account (no appid) the name, or a confirmed mail,
+		/// and the password. With an appid they are the partner's user id and key: the partner has
+		/// checked them, so a first sign-in makes the account.
+		/// </summary>
+		JsonObject signIn(Dictionary<string, string> form)
+		{
+			string openId = field(form, "openid");
+			string openKey = field(form, "openkey");
+			string appId = field(form, "appid");
+			Account a;
+			if (appId.Length > 0)
+			{
+				if (openId.Length == 0)
+					return code(LOGIN_NO_ACCOUNT);
+				if (openKey.Length == 0)
+					return code(LOGIN_WRONG_PASSWORD);
+				string key = appId + ":" + openId;
+				if (!partners.TryGetValue(key, out a))
+				{
+					a = new Account();
+					a.name = key;
+					a.password = string.Empty;
+					a.uid = Interlocked.Increment(ref lastUid).ToString(CultureInfo.InvariantCulture);
+					partners[key] = a;
+				}
+				return tokenReply(a);
+			}
+			if (!accounts.TryGetValue(openId, out a))
+				a = openId.Length > 0 ? ownerOfMail(openId) : null;
+			if (a == null)
+				return code(LOGIN_NO_ACCOUNT);
+			if (a.password != openKey)
+				return code(LOGIN_WRONG_PASSWORD);
+			return tokenReply(a);
+		}
+
+		/// <summary>username: 0 when the name is free, 1 when it is taken.</summary>
+		int checkUserName(Dictionary<string, string> form)
+		{
+			string name = field(form, "username");
+			if (name.Trim().Length == 0)
+				return INVALID_USER_NAME;
+			return accounts.ContainsKey(name) ? DUPLICATE_USER_NAME : OK;
+		}
+
+		/// <summary>Username, Password, NewPassword.</summary>
+		int changePassword(Dictionary<string, string> form)
+		{
+			Account a;
+			if (!accounts.TryGetValue(field(form, "Username"), out a))
+				return INVALID_USER_NAME;
+			if (a.password != field(form, "Password"))
+				return INVALID_PASSWORD;
+			string newPassword = field(form, "NewPassword");
+			if (newPassword.Length == 0)
+				return INVALID_PASSWORD;
+			a.password = newPassword;
+			return OK;
+		}
+
+		/// <summary>
+		/// Username, Password, Email, Code. The client posts it both to reset the password by mail
+		/// (RestPassword, ResetPanel: Password is the new one) and to bind a mail (BindPanel,
+		/// BindMail: Password is the account's). It is a reset when Email is the account's
+		/// confirmed mail, else a bind when Password is the account's. An empty Code asks for a
+		/// code to be sent to the mail; a code then changes the account.
+		/// </summary>
+		int restEmail(Dictionary<string, string> form)
+		{
+			Account a;
+			if (!accounts.TryGetValue(field(form, "Username"), out a))
+				return INVALID_USER_NAME;
+			string mail = field(form, "Email").Trim();
+			string password = field(form, "Password");
+			string c = field(form, "Code");
+			string key = "mail:" + mail.ToLowerInvariant();
+			if (hasMail(a, mail))
+			{
+				if (c.Length == 0)
+				{
+					sendCode(a, key, mail);
+					return OK;
+				}
+				if (password.Length == 0)
+					return INVALID_PASSWORD;
+				int checkedCode = checkCode(a, key, c);
+				if (checkedCode != OK)
+					return checkedCode;
+				a.password = password;
+				return OK;
+			}
+			if (password.Length == 0 || password != a.password)
+			{
+				// A wrong password on the second step of a bind; else a mail this account has not
+				// bound (RestPassword shows 4 as that).
+				return a.codes.ContainsKey(key) && password.Length > 0 ? INVALID_PASSWORD : INVALID_EMAIL;
+			}
+			if (mail.Length == 0)
+				return INVALID_EMAIL;
+			Account owner = ownerOfMail(mail);
+			if (owner != null && owner != a)
+				return INVALID_EMAIL;
+			if (c.Length == 0)
+			{
+				sendCode(a, key, mail);
+				return OK;
+			}
+			int bindCode = checkCode(a, key, c);
+			if (bindCode != OK)
+				return bindCode;
+			a.email = mail;
+			a.emailConfirmed = true;
+			return OK;
+		}
+
+		/// <summary>
+		/// Username, Password (the new one), Phone, Code: resets the password by the bound phone.
+		/// An empty Code asks for a code to be sent to the phone.
+		/// </summary>
+		int restPhone(Dictionary<string, string> form)
+		{
+			Account a;
+			if (!accounts.TryGetValue(field(form, "Username"), out a))
+				return INVALID_USER_NAME;
+			string phone = field(form, "Phone").Trim();
+			string password = field(form, "Password");
+			string c = field(form, "Code");
+			if (!a.phoneBound || phone.Length == 0 || a.phone != phone)
+				return UNBIND_PHONE;
+			string key = "phone:" + phone;
+			if (c.Length == 0)
+			{
+				sendCode(a, key, phone);
+				return OK;
+			}
+			if (password.Length == 0)
+				return INVALID_PASSWORD;
+			int checkedCode = checkCode(a, key, c);
+			if (checkedCode != OK)
+				return checkedCode;
+			a.password = password;
+			return OK;
+		}
+
+		/// <summary>
+		/// Username, Password (the account's), Phone, Code: binds the phone. An empty Code asks for
+		/// a code to be sent to the phone.
+		/// </summary>
+		int addPhone(Dictionary<string, string> form)
+		{
+			Account a;
+			if (!accounts.TryGetValue(field(form, "Username"), out a))
+				return INVALID_USER_NAME;
+			if (a.password != field(form, "Password"))
+				return INVALID_PASSWORD;
+			string phone = field(form, "Phone").Trim();
+			string c = field(form, "Code");
+			if (phone.Length == 0)
+				return INVALID_PHONE;
+			Account owner = ownerOfPhone(phone);
+			if (owner == a)
+				return PHONE_ALREADY_BOUND;
+			if (owner != null)
+				return PHONE_OTHER_ACCOUNT;
+			string key = "phone:" + phone;
+			if (c.Length == 0)
+			{
+				sendCode(a, key, phone);
+				return OK;
+			}
+			int checkedCode = checkCode(a, key, c);
+			if (checkedCode != OK)
+				return checkedCode;
+			a.phone = phone;
+			a.phoneBound = true;
+			return OK;
+		}
+
+		void acceptLoop(TcpListener l)
+		{
+			while (true)
+			{
+				Socket socket;
+				try
+				{
+					socket = l.AcceptSocket();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				socket.NoDelay = true;
+				lock (clients)
+					clients.Add(socket);
+				Thread t = new Thread(() => serve(socket));
+				t.IsBackground = true;
+				t.Name = "account-server-connection";
+				t.Start();
+			}
+		}
+
+		/// <summary>Answers the requests of one connection until either side closes it.</summary>
+		void serve(Socket socket)
+		{
+			try
+			{
+				using (NetworkStream stream = new NetworkStream(socket, true))
+				{
+					BufferedStream input = new BufferedStream(stream);
+					while (true)
+					{
+						string line = readLine(input);
+						if (line == null)
+							break;
+						if (line.Length == 0)
+							continue;
+						string[] parts = line.Split(' ');
+						if (parts.Length < 3)
+							break;
+						string method = parts[0].ToUpperInvariant();
+						string target = parts[1];
+						bool keepAlive = parts[2] != "HTTP/1.0";
+						Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+						while ((line = readLine(input)) != null && line.Length > 0)
+						{
+							int colon = line.IndexOf(':');
+							if (colon > 0)
+								headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+						}
+						if (line == null)
+							break;
+						string value;
+						if (headers.TryGetValue("Connection", out value))
+							keepAlive = value.ToLowerInvariant().Contains("keep-alive") || (keepAlive && !value.ToLowerInvariant().Contains("close"));
+						if (headers.TryGetValue("Expect", out value) && value.ToLowerInvariant() == "100-continue")
+							write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+						byte[] body = readBody(input, headers);
+						if (body == null)
+							break;
+						respond(stream, method, target, body, keepAlive);
+						if (!keepAlive)
+							break;
+					}
+				}
+			}
+			catch (Exception)
+			{
+			}
+			lock (clients)
+				clients.Remove(socket);
+			socket.Close();
+		}
+
+		void respond(Stream stream, string method, string target, byte[] body, bool keepAlive)
+		{
+			if (target.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || target.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+				target = new Uri(target).PathAndQuery;
+			string path = target;
+			string query = string.Empty;
+			int mark = target.IndexOf('?');
+			if (mark >= 0)
+			{
+				path = target.Substring(0, mark);
+				query = target.Substring(mark + 1);
+			}
+			Dictionary<string, string> form = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			parseForm(query, form);
+			parseForm(Encoding.UTF8.GetString(body), form);
+			int status = 200;
+			string reply;
+			try
+			{
+				reply = answer(WebUtility.UrlDecode(path), form);
+				if (reply == null)
+				{
+					status = 404;
+					reply = "{\"ReturnCode\":-1}";
+				}
+			}
+			catch (Exception e)
+			{
+				status = 500;
+				reply = e.Message;
+			}
+			string type = path.EndsWith(".ini", StringComparison.OrdinalIgnoreCase) ? "text/plain" : "application/json";
+			byte[] content = Encoding.UTF8.GetBytes(reply);
+			string reason = status == 200 ? "OK" : status == 404 ? "Not Found" : "Internal Server Error";
+			StringBuilder head = new StringBuilder();
+			head.Append("HTTP/1.1 ").Append(status).Append(' ').Append(reason).Append("\r\n");
+			head.Append("Content-Type: ").Append(type).Append("; charset=utf-8\r\n");
+			head.Append("Content-Length: ").Append(content.Length).Append("\r\n");
+			head.Append(keepAlive ? "Connection: keep-alive\r\n" : "Connection: close\r\n");
+			head.Append("\r\n");
+			MemoryStream m = new MemoryStream();
+			byte[] headBytes = Encoding.ASCII.GetBytes(head.ToString());
+			m.Write(headBytes, 0, headBytes.Length);
+			if (method != "HEAD")
+				m.Write(content, 0, content.Length);
+			write(stream, m.ToArray());
+		}
+
+		static void write(Stream stream, byte[] bytes)
+		{
+			stream.Write(bytes, 0, bytes.Length);
+			stream.Flush();
+		}
+
+		static void parseForm(string text, Dictionary<string, string> form)
+		{
+			if (string.IsNullOrEmpty(text))
+				return;
+			foreach (string pair in text.Split('&'))
+			{
+				if (pair.Length == 0)
+					continue;
+				int eq = pair.IndexOf('=');
+				string name = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
+				string value = eq < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(eq + 1));
+				form[name] = value;
+			}
+		}
+
+		/// <summary>A header line without its CRLF; null when the connection ends first.</summary>
+		static string readLine(Stream input)
+		{
+			MemoryStream line = new MemoryStream();
+			while (true)
+			{
+				int b = input.ReadByte();
+				if (b < 0)
+					return null;
+				if (b == '\n')
+					break;
+				if (line.Length > 65536)
+					return null;
+				line.WriteByte((byte)b);
+			}
+			byte[] bytes = line.ToArray();
+			int length = bytes.Length > 0 && bytes[bytes.Length - 1] == '\r' ? bytes.Length - 1 : bytes.Length;
+			return Encoding.UTF8.GetString(bytes, 0, length);
+		}
+
+		/// <summary>The body by Content-Length or chunked; null when the connection ends first.</summary>
+		static byte[] readBody(Stream input, Dictionary<string, string> headers)
+		{
+			string value;
+			if (headers.TryGetValue("Transfer-Encoding", out value) && value.ToLowerInvariant().Contains("chunked"))
+			{
+				MemoryStream body = new MemoryStream();
+				while (true)
+				{
+					string size = readLine(input);
+					if (size == null)
+						return null;
+					int semi = size.IndexOf(';');
+					int n = int.Parse(semi < 0 ? size.Trim() : size.Substring(0, semi).Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+					if (n == 0)
+					{
+						string trailer;
+						while ((trailer = readLine(input)) != null && trailer.Length > 0)
+						{
+						}
+						return body.ToArray();
+					}
+					byte[] chunk = readExactly(input, n);
+					if (chunk == null || readLine(input) == null)
+						return null;
+					body.Write(chunk, 0, chunk.Length);
+				}
+			}
+			int length = 0;
+			if (headers.TryGetValue("Content-Length", out value))
+				length = int.Parse(value, CultureInfo.InvariantCulture);
+			return readExactly(input, length);
+		}
+
+		static byte[] readExactly(Stream input, int length)
+		{
+			byte[] buffer = new byte[length];
+			int offset = 0;
+			while (offset < length)
+			{
+				int n = input.Read(buffer, offset, length - offset);
+				if (n <= 0)
+					return null;
+				offset += n;
+			}
+			return buffer;
+		}
+	}
+}
