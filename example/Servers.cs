@@ -10,23 +10,31 @@ namespace Host
 	public static class Servers
 	{
 		public const int gamePort = 13012;
+		public const int accountPort = 8090;
 		public static GameServer game;
+		public static AccountServer account;
 
 		public static void start()
 		{
 			if (game != null)
 				return;
 			if (Environment.GetEnvironmentVariable("GAME_HOSTS") == null)
-				Environment.SetEnvironmentVariable("GAME_HOSTS", "gateway.example=127.0.0.1");
+				Environment.SetEnvironmentVariable("GAME_HOSTS", "gateway.example=127.0.0.1;login.example-game.example=127.0.0.1:8090;updates.example=127.0.0.1:8090");
 			game = new GameServer("本地一服");
+			LoginRoutes.register(game);
 			game.start(gamePort);
+			account = new AccountServer();
+			account.start(accountPort);
 		}
 
 		public static void stop()
 		{
 			if (game != null)
 				game.stop();
+			if (account != null)
+				account.stop();
 			game = null;
+			account = null;
 		}
 	}
 }

@@ -36,3 +36,42 @@ namespace Tests
 		}
 	}
 }
+
+namespace Tests
+{
+	using com.spring.jsgs.loginScene;
+
+	/// <summary>
+	/// A start of the game as the host makes it, on the spring channel, up to the login panel.
+	/// </summary>
+	public abstract class LoginTest : GameTest
+	{
+		protected LoginTest()
+		{
+			UCSdkManager.currentChannel = UCSdkManager.Channel.spring;
+			Host.Scenes.register();
+			Application.LoadLevel("loginScenes");
+			until(() => GameObject.Find("loginPanel/loginBtn") != null);
+		}
+
+		protected static string text(string path)
+		{
+			return Host.Ui.find<UILabel>(path).text;
+		}
+
+		protected static void type(string path, string value)
+		{
+			Host.Ui.find<UIInput>(path).value = value;
+		}
+
+		protected static void click(string path)
+		{
+			Assert.True(Host.Ui.click(path), "cannot touch " + path);
+		}
+
+		protected static bool shown(string path)
+		{
+			return GameObject.Find(path) != null;
+		}
+	}
+}

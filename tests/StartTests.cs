@@ -15,9 +15,10 @@ namespace Tests
 			PlayerPrefs.SetString("musicSwitch", "True");
 			PlayerPrefs.SetFloat("soundVolume", 0.25f);
 			PlayerPrefs.SetFloat("musicVolume", 1.5f);
+			com.spring.jsgs.loginScene.UCSdkManager.currentChannel = com.spring.jsgs.loginScene.UCSdkManager.Channel.spring;
 			Host.Scenes.register();
 			Application.LoadLevel("loginScenes");
-			until(() => GlobalManager.globalObject.GetComponent<AccountHttp>() != null);
+			until(() => GameObject.Find("loginPanel/loginBtn") != null);
 			// The login scene's one switch (musicSwitch) then turns sound and music on.
 			Assert.True(SoundManager.openSound);
 			Assert.True(SoundManager.openMusic);

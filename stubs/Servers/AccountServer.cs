@@ -43,7 +43,7 @@ namespace Stubs.Servers
 	/// <summary>
 	/// The account web service on 127.0.0.1. Forms are url-encoded POST bodies (a GET's query is
 	/// read the same way); every form answers a JSON object with ReturnCode (0 = ok). SignIn reads
-	/// its codes from the client's ErrorData table (3 wrong password, 5 no such account); the other
+	/// its codes from the client's ErrorData table (3 wrong password, 7 account error); the other
 	/// forms from SpringCode, and AddPhone from the codes BindPanel shows.
 	/// </summary>
 	public class AccountServer
@@ -77,7 +77,7 @@ namespace Stubs.Servers
 		const int LIMIT_SECURITY = 23;
 		// SignIn's codes, as LoginPanel shows them through ErrorData.getErrorString.
 		const int LOGIN_WRONG_PASSWORD = 3;
-		const int LOGIN_NO_ACCOUNT = 5;
+		const int LOGIN_NO_ACCOUNT = 7;
 		// AddPhone's codes, as BindPanel.bingPhoneBack shows them.
 		const int PHONE_ALREADY_BOUND = 2;
 		const int PHONE_OTHER_ACCOUNT = 4;

@@ -202,7 +202,11 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
-			Task.Run(() => fetch(form));
+			// A file is read at once; a request is answered when the server answers.
+			if (url.StartsWith("file://"))
+				fetch(form).Wait();
+			else
+				Task.Run(() => fetch(form));
 		}
 
 		public bool isDone { get { return done; } }

@@ -14,11 +14,11 @@ namespace garnotix.units
 			private List<MessageListener> list = new List<MessageListener>();
 
 			/// <summary>
-			/// Drops listeners whose object has been destroyed.
+			/// Drops listeners whose object, or the script they belong to, has been destroyed.
 			/// </summary>
 			public void check()
 			{
-				list.RemoveAll(l => l.checkObject && l.obj == null);
+				list.RemoveAll(l => (l.checkObject && l.obj == null) || (l.listener.Target is UnityEngine.Object && (UnityEngine.Object)l.listener.Target == null));
 			}
 
 			public List<MessageListener> getList()

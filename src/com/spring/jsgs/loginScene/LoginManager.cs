@@ -447,7 +447,7 @@ namespace com.spring.jsgs.loginScene
                     DataCache.actionStringList.parse(data);
                     break;
                 case "product":
-                    DataCache.rechargeList.parseJson(data);
+                    DataCache.rechargeList.parse(data);
                     break;
                 case "version":
                     smtVersion(str);

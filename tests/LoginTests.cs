@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using com.spring.jsgs.domain;
+using com.spring.jsgs.loginScene;
+using com.spring.jsgs.socket;
+using garnotix.units;
+using SimpleJson;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class LoginTests : LoginTest
+	{
+		[Fact]
+		public void loginShowsTheServerListAndTheNameComesBackNextStart()
+		{
+			Host.Servers.account.addAccount("alice01", "secret1");
+			type("loginPanel/userName", "alice01");
+			type("loginPanel/password", "secret1");
+			click("loginPanel/loginBtn");
+			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
+			Assert.Equal("本地一服", text("serverPanel/currentServerLabel"));
+			Assert.False(shown("loginPanel/loginBtn"));
+
+			Engine.reset();
+			Application.LoadLevel("loginScenes");
+			until(() => shown("loginPanel/userName"));
+			Engine.frame(0.03f);
+			Assert.Equal("alice01", Host.Ui.find<UIInput>("loginPanel/userName").value);
+			Assert.Equal("secret1", Host.Ui.find<UIInput>("loginPanel/password").value);
+		}
+
+		[Fact]
+		public void wrongPasswordAndShortNameAreRefused()
+		{
+			Host.Servers.account.addAccount("bobby01", "secret1");
+			type("loginPanel/userName", "bobby01");
+			type("loginPanel/password", "wrong11");
+			click("loginPanel/loginBtn");
+			until(() => shown("PublicPopup/contentLabel"));
+			Assert.Equal(ErrorData.getErrorString(3), text("PublicPopup/contentLabel"));
+
+			type("loginPanel/userName", "bob");
+			click("loginPanel/loginBtn");
+			Assert.Equal("账号的长度要大于等于6", text("PanelMessage/label"));
+		}
+
+		[Fact]
+		public void disCommandDisconnects()
+		{
+			bool connected = false, closed = false;
+			Action onClose = () => closed = true;
+			MessageManager.addListener("disconnect", onClose);
+			SocketClient.connet("127.0.0.1", 13012, data => connected = true);
+			until(() => connected);
+			Assert.True(LogManager.runCmd("dis"));
+			until(() => closed);
+			MessageManager.removeListener("disconnect", onClose);
+		}
+
+		[Fact]
+		public void registerFailureReachesTheRegisterCallback()
+		{
+			Host.Servers.account.addAccount("taken01", "secret1");
+			int failCode = -1;
+			PlayerClient.regist("taken01", "secret1", null, (code, data) => failCode = code, null);
+			until(() => failCode >= 0);
+			Assert.NotEqual(0, failCode);
+		}
+
+		[Fact]
+		public void guestEntersAServerNamesARoleAndReachesTheMainScene()
+		{
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
+			click("loginPanel/loginBtn");
+			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
+			click("serverPanel/enterBtn");
+			until(() => shown("nicknamePanel/nicknameInput") && Host.Ui.find<UIInput>("nicknamePanel/nicknameInput").value != string.Empty);
+
+			JsonObject other = new JsonObject();
+			other["name"] = "老侠客";
+			lock (Host.Servers.game.sync)
+				Stubs.Servers.LoginRoutes.of(Host.Servers.game).players["other"] = other;
+			type("nicknamePanel/nicknameInput", "老侠客");
+			until(() => text("nicknamePanel/alterLabel") == "[ff0000]很遗憾该昵称不能使用。[-]");
+			type("nicknamePanel/nicknameInput", "新侠客");
+			until(() => text("nicknamePanel/alterLabel") == "恭喜您！该昵称可以使用。");
+			click("nicknamePanel/enterBtn");
+			until(() => Engine.loadedScene == "mainScene");
+			Assert.Equal("新侠客", DataCache.playerData.mySelfData.name);
+			Assert.True(DataCache.itemList.itemDataList.Count > 0);
+			string items = com.spring.jsgs.loginScene.Path.assetsPath + "item.json";
+			DateTime saved = File.GetLastWriteTimeUtc(items);
+
+			// The next start reads the tables from the files kept.
+			DataCache.itemList.itemDataList = null;
+			Engine.reset();
+			Application.LoadLevel("loginScenes");
+			until(() => shown("loginPanel/loginBtn"));
+			Engine.frame(0.03f);
+			click("loginPanel/loginBtn");
+			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
+			click("serverPanel/enterBtn");
+			until(() => Engine.loadedScene == "mainScene");
+			Assert.True(DataCache.itemList.itemDataList.Count > 0);
+			Assert.Equal(saved, File.GetLastWriteTimeUtc(items));
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+
+		[Fact]
+		public void aNewerServerVersionAsksToUpdate()
+		{
+			Host.Servers.account.versionCode = "7";
+			try
+			{
+				Engine.reset();
+				Application.LoadLevel("loginScenes");
+				until(() => shown("Popup/contentLabel"));
+				Assert.Equal("您的游戏当前版本有更新，是否更新到最新版本？", text("Popup/contentLabel"));
+			}
+			finally
+			{
+				Host.Servers.account.versionCode = "6";
+			}
+		}
+	}
+}
