@@ -24,6 +24,17 @@ namespace Host
 			return go.AddComponent<T>();
 		}
 
+		/// <summary>
+		/// A button whose click sends a message to a script (NGUI's UIButtonMessage).
+		/// </summary>
+		static void message(Transform button, GameObject target, string function)
+		{
+			button.gameObject.AddComponent<UIButton>();
+			UIButtonMessage m = button.gameObject.AddComponent<UIButtonMessage>();
+			m.target = target;
+			m.functionName = function;
+		}
+
 		static GameObject prefab(GameObject go, params Type[] scripts)
 		{
 			Engine.makePrefab(go);
@@ -50,10 +61,27 @@ namespace Host
 				panel.SetActive(false);
 			login.loginPanel.transform.parent = login.loginRegist.transform;
 			login.registPanel.transform.parent = login.loginRegist.transform;
-			hidden<LoginPanel>(login.loginPanel);
-			login.ucLoginPanel.transform.Find("status").gameObject.AddComponent<StatuShow>();
+			hidden<LoginPanel>(login.loginPanel).gameObject.AddComponent<UIPanel>();
+			login.registPanel.AddComponent<UIPanel>();
+			message(login.loginPanel.transform.Find("registBtn"), root, "registBtn");
+			message(login.loginPanel.transform.Find("forgetBtn"), root, "openRestPwd");
+			login.registPanel.AddComponent<RegistPanel>();
+			message(login.registPanel.transform.Find("backBtn"), root, "registBack");
+			login.resetObj.AddComponent<ResetPanel>();
+			RestPassword mailReset = hidden<RestPassword>(login.loginRegist.transform.Find("restPassword").gameObject);
+			message(login.loginPanel.transform.Find("mailResetBtn"), mailReset.gameObject, "open");
+
+			UCLogin uc = login.ucLoginPanel.AddComponent<UCLogin>();
+			uc.grid.transform.parent = uc.chooseObject.transform;
+			uc.statuObject.AddComponent<StatuShow>();
+			prefab(uc.labelItem, typeof(UILabel), typeof(UIButton));
+
+			AccountSafe safe = login.accountSafe.AddComponent<AccountSafe>();
+			safe.obj_mail.AddComponent<BindMail>();
+			safe.obj_create.AddComponent<CreateNew>();
 
 			ChooseServerPanel servers = login.serverPanel.AddComponent<ChooseServerPanel>();
+			servers.grid.transform.parent = servers.chooseObject.transform;
 			prefab(servers.labelItem, typeof(UILabel), typeof(UIButton));
 
 			MasterPanel sects = login.masterPanel.AddComponent<MasterPanel>();
@@ -63,7 +91,10 @@ namespace Host
 			sects.manTog.group = sects.womanTog.group = 1;
 
 			login.rolePanel.AddComponent<RolePanel>();
+			message(login.rolePanel.transform.Find("backBtn"), root, "backMasterPanel");
 			NicknamePanel nickname = login.nicknamePanel.AddComponent<NicknamePanel>();
+			foreach (Component c in new Component[] { nickname.activeInput, nickname.submitBtn, nickname.resultLabel, nickname.getBtn })
+				c.transform.parent = nickname.activeObj.transform;
 			nickname.activeObj.SetActive(false);
 		}
 

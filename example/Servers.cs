@@ -20,10 +20,10 @@ namespace Host
 				return;
 			if (Environment.GetEnvironmentVariable("GAME_HOSTS") == null)
 				Environment.SetEnvironmentVariable("GAME_HOSTS", "gateway.example=127.0.0.1;login.example-game.example=127.0.0.1:8090;updates.example=127.0.0.1:8090");
-			game = new GameServer("本地一服");
-			LoginRoutes.register(game);
-			game.start(gamePort);
 			account = new AccountServer();
+			game = new GameServer("本地一服");
+			LoginRoutes.register(game, account);
+			game.start(gamePort);
 			account.start(accountPort);
 		}
 

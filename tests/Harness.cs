@@ -73,5 +73,21 @@ namespace Tests
 		{
 			return GameObject.Find(path) != null;
 		}
+
+		/// <summary>
+		/// A new guest (a new device) enters the server, names a role and reaches the main scene.
+		/// </summary>
+		protected static void guestIntoGame(string name)
+		{
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
+			click("loginPanel/loginBtn");
+			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
+			click("serverPanel/enterBtn");
+			until(() => shown("nicknamePanel/nicknameInput") && Host.Ui.find<UIInput>("nicknamePanel/nicknameInput").value != string.Empty);
+			type("nicknamePanel/nicknameInput", name);
+			until(() => text("nicknamePanel/alterLabel") == "恭喜您！该昵称可以使用。");
+			click("nicknamePanel/enterBtn");
+			until(() => Engine.loadedScene == "mainScene");
+		}
 	}
 }

@@ -109,6 +109,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void aRoleBackFromTheNoviceVillagePicksASectAndAnAvatar()
+		{
+			guestIntoGame("选门派");
+			DataCache.repeatRegist = true;
+			Application.LoadLevel("loginScenes");
+			until(() => shown("masterParent/1300"));
+			Engine.frame(0.03f);
+			click("masterParent/1300");
+			Assert.Equal("门派二", text("masterPanel/masterLabel"));
+			click("masterPanel/ensureBtn");
+			until(() => shown("rolePanel/ensureBtn"));
+			Engine.frame(0.03f);
+			click("rolePanel/ensureBtn");
+			until(() => Engine.loadedScene == "mainScene");
+			Assert.Equal(1300, DataCache.playerData.mySelfData.menpaiId);
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+
+		[Fact]
 		public void aNewerServerVersionAsksToUpdate()
 		{
 			Host.Servers.account.versionCode = "7";

@@ -147,6 +147,22 @@ namespace Stubs.Servers
 			}
 		}
 
+		/// <summary>
+		/// Makes an account with this name and password that signs in to an existing user id (a
+		/// guest binding its player to a name); null when the name is taken.
+		/// </summary>
+		public Account addAccount(string name, string password, string uid)
+		{
+			lock (sync)
+			{
+				if (accounts.ContainsKey(name))
+					return null;
+				Account a = create(name, password, string.Empty);
+				a.uid = uid;
+				return a;
+			}
+		}
+
 		/// <summary>The account with this name; null when there is none.</summary>
 		public Account find(string name)
 		{

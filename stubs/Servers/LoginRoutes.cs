@@ -1,8 +1,9 @@
 // Plain stand-in for the game server's login path: the gateway's third-party token check, the
 // connector's entry and role routes, the time sync, and the area routes the login scene calls
-// (role update, scene entry, the game data tables). What the client sent (players, names,
-// activation codes, which session is whose) is kept per server in memory; the data tables, the
-// sect list, a new player and the world map come from data/tables.json beside the server.
+// (role update, scene entry, area change, the game data tables, binding a guest to an account
+// name, gift codes). What the client sent (players, names, activation and gift codes, which
+// session is whose) is kept per server in memory; the data tables, the sect list, a new player,
+// the world map and the codes come from data/tables.json beside the server.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,9 +14,10 @@ using SimpleJson;
 namespace Stubs.Servers
 {
 	/// <summary>
-	/// The login routes of one GameServer: <c>LoginRoutes.register(server)</c> adds them to its
-	/// handlers, and <c>LoginRoutes.of(server)</c> gives them back (other routes can read the players
-	/// from there). Handlers run under the server's sync, so the state here needs no locks.
+	/// The login routes of one GameServer: <c>LoginRoutes.register(server, account)</c> adds them to
+	/// its handlers, and <c>LoginRoutes.of(server)</c> gives them back (other routes can read the
+	/// players from there). The account server is the one whose tokens the client brings; without
+	/// one, bindUser refuses. Handlers run under the server's sync, so the state here needs no locks.
 	/// </summary>
 	public class LoginRoutes
 	{
@@ -25,6 +27,8 @@ namespace Stubs.Servers
 		private static readonly Dictionary<GameServer, LoginRoutes> registered = new Dictionary<GameServer, LoginRoutes>();
 
 		public readonly GameServer server;
+		/// <summary>The account service bindUser adds names to; null when none was given.</summary>
+		public readonly AccountServer account;
 		/// <summary>The contents of tables.json: versions, tables, menpai, player, world, activateCodes, names.</summary>
 		public readonly JsonObject data;
 		/// <summary>Each uid's player, shaped as the client reads "player".</summary>
@@ -35,6 +39,10 @@ namespace Stubs.Servers
 		public readonly HashSet<string> activateCodes = new HashSet<string>();
 		/// <summary>Used activation codes and the uid that used each.</summary>
 		public readonly Dictionary<string, string> usedCodes = new Dictionary<string, string>();
+		/// <summary>The gift codes of tables.json by code: what each gives (silver, gold).</summary>
+		public readonly Dictionary<string, JsonObject> giftCodes = new Dictionary<string, JsonObject>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>Each gift code taken and the ids of the players that took it.</summary>
+		public readonly Dictionary<string, HashSet<long>> usedGifts = new Dictionary<string, HashSet<long>>(StringComparer.OrdinalIgnoreCase);
 		/// <summary>When set, an account needs an activation code before it may create a player (entry answers 1004).</summary>
 		public bool requireActivation;
 
@@ -48,12 +56,26 @@ namespace Stubs.Servers
 		/// </summary>
 		public static LoginRoutes register(GameServer server)
 		{
-			return register(server, findTables());
+			return register(server, null, findTables());
 		}
 
 		public static LoginRoutes register(GameServer server, string tablesPath)
 		{
-			LoginRoutes routes = new LoginRoutes(server, load(tablesPath));
+			return register(server, null, tablesPath);
+		}
+
+		/// <summary>
+		/// Adds the login routes to server, with account as the account service whose tokens the
+		/// client brings (bindUser adds names there).
+		/// </summary>
+		public static LoginRoutes register(GameServer server, AccountServer account)
+		{
+			return register(server, account, findTables());
+		}
+
+		public static LoginRoutes register(GameServer server, AccountServer account, string tablesPath)
+		{
+			LoginRoutes routes = new LoginRoutes(server, account, load(tablesPath));
 			lock (registered)
 				registered[server] = routes;
 			return routes;
@@ -67,12 +89,19 @@ namespace Stubs.Servers
 				return registered.TryGetValue(server, out routes) ? routes : null;
 		}
 
-		private LoginRoutes(GameServer server, JsonObject data)
+		private LoginRoutes(GameServer server, AccountServer account, JsonObject data)
 		{
 			this.server = server;
+			this.account = account;
 			this.data = data;
 			foreach (object code in list(data, "activateCodes"))
 				activateCodes.Add(Convert.ToString(code));
+			foreach (object o in list(data, "giftCodes"))
+			{
+				JsonObject gift = o as JsonObject;
+				if (gift != null && text(gift, "code").Length > 0)
+					giftCodes[text(gift, "code")] = gift;
+			}
 			server.handlers["gateway.gatewayHandler.verifyThirdToken"] = verifyThirdToken;
 			server.handlers["connector.entryHandler.entry"] = entry;
 			server.handlers["connector.roleHandler.checkPlayerName"] = checkPlayerName;
@@ -82,6 +111,9 @@ namespace Stubs.Servers
 			server.handlers["connector.timeSyncHandler.timeSync"] = timeSync;
 			server.handlers["area.playerHandler.updateRole"] = updateRole;
 			server.handlers["area.playerHandler.enterScene"] = enterScene;
+			server.handlers["area.playerHandler.bindUser"] = bindUser;
+			server.handlers["area.playerHandler.getGiftBox"] = getGiftBox;
+			server.handlers["area.sceneHandler.changeArea"] = changeArea;
 			server.handlers["area.resourceHandler.loadResource"] = loadResource;
 		}
 
@@ -362,6 +394,140 @@ namespace Stubs.Servers
 			a["world"] = copy(data["world"]);
 			if (area != null)
 				a["map"] = copy(area);
+			return a;
+		}
+
+		/// <summary>
+		/// Binds the session's account (a guest's) to a name of the account service. btn "create":
+		/// userId and password become a new account that signs in to the session's uid, so the
+		/// next login with that name reaches the same player. btn "bind": userId and password are
+		/// an existing account with no player here; the session's player moves to that account's
+		/// uid, and the session goes on as that uid. Code 1, else 0 (500 before entry) and msg.
+		/// </summary>
+		JsonObject bindUser(Session session, JsonObject msg)
+		{
+			string uid = uidOf(session);
+			if (uid == null)
+			{
+				string token = text(msg, "token");
+				uid = Tokens.uidOf(token);
+				if (uid == null)
+					thirdTokens.TryGetValue(token, out uid);
+			}
+			if (uid == null)
+				return answer(500, "请先登录");
+			if (account == null)
+				return answer(0, "账号服务不可用");
+			string name = text(msg, "userId").Trim();
+			string password = text(msg, "password");
+			string btn = text(msg, "btn");
+			if (name.Length == 0)
+				return answer(0, "请输入账号");
+			if (password.Length == 0)
+				return answer(0, "请输入密码");
+			if (btn == "create")
+			{
+				if (account.addAccount(name, password, uid) == null)
+					return answer(0, "该账号已存在");
+				return answer(1, null);
+			}
+			if (btn != "bind")
+				return answer(0, "未知的绑定方式");
+			AccountServer.Account target = account.find(name);
+			if (target == null)
+				return answer(0, "您输入的账号不存在。");
+			if (target.password != password)
+				return answer(0, "密码错误");
+			JsonObject player;
+			if (!players.TryGetValue(uid, out player))
+				return answer(0, "没有可绑定的角色");
+			if (players.ContainsKey(target.uid))
+				return answer(0, "该账号已有角色，不能绑定");
+			players.Remove(uid);
+			players[target.uid] = player;
+			string playerName;
+			if (server.playerNames.TryGetValue(uid, out playerName))
+			{
+				server.playerNames.Remove(uid);
+				server.playerNames[target.uid] = playerName;
+			}
+			if (session != null)
+				bind(session, target.uid);
+			return answer(1, null);
+		}
+
+		/// <summary>
+		/// A gift code of tables.json the session's player has not taken yet adds its silver and
+		/// gold to the player (each change is pushed as onChange): code 1 and msg saying what was
+		/// given; a used or unknown code answers 0 and msg.
+		/// </summary>
+		JsonObject getGiftBox(Session session, JsonObject msg)
+		{
+			JsonObject player = playerOf(session);
+			if (player == null)
+				return answer(500, "角色不存在");
+			string code = text(msg, "code").Trim();
+			JsonObject gift;
+			if (!giftCodes.TryGetValue(code, out gift))
+				return answer(0, "礼包码无效");
+			long id = number(player, "id", 0);
+			HashSet<long> takers;
+			if (!usedGifts.TryGetValue(code, out takers))
+				usedGifts[code] = takers = new HashSet<long>();
+			if (takers.Contains(id))
+				return answer(0, "您已领取过该礼包");
+			takers.Add(id);
+			List<string> given = new List<string>();
+			string[] keys = { "silver", "gold" };
+			string[] names = { "银钱", "金块" };
+			for (int i = 0; i < keys.Length; i++)
+			{
+				long n = number(gift, keys[i], 0);
+				if (n == 0)
+					continue;
+				long value = number(player, keys[i], 0) + n;
+				player[keys[i]] = value;
+				given.Add(names[i] + "+" + n);
+				JsonObject change = new JsonObject();
+				change["entityId"] = number(player, "entityId", id);
+				change["key"] = keys[i];
+				change["value"] = value;
+				session.push("onChange", change);
+			}
+			JsonObject a = answer(1, given.Count > 0 ? "领取成功：" + string.Join("，", given) : "领取成功");
+			a["player"] = copy(player);
+			return a;
+		}
+
+		/// <summary>
+		/// Moves the session's player to the world map's area areaId (and into its first born
+		/// room): code 200, success 1, areaId and roomId. An area not in the world map answers
+		/// success 0 and msg.
+		/// </summary>
+		JsonObject changeArea(Session session, JsonObject msg)
+		{
+			JsonObject player = playerOf(session);
+			if (player == null)
+				return failedChange(500, "角色不存在");
+			long areaId = number(msg, "areaId", -1);
+			JsonObject area = areaOf(areaId);
+			if (area == null)
+				return failedChange(200, "该区域不存在");
+			player["areaId"] = areaId;
+			List<object> born = list(area, "bornRooms");
+			if (born.Count > 0)
+				player["roomId"] = Convert.ToInt64(born[0]);
+			JsonObject a = answer(200, null);
+			a["success"] = 1;
+			a["areaId"] = areaId;
+			a["roomId"] = number(player, "roomId", 0);
+			return a;
+		}
+
+		static JsonObject failedChange(int code, string msg)
+		{
+			JsonObject a = answer(code, msg);
+			a["success"] = 0;
 			return a;
 		}
 

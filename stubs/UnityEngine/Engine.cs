@@ -138,7 +138,8 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				// As Unity does: the script's exception is logged and the frame goes on.
+				Debug.LogError(e.InnerException);
 				return null;
 			}
 		}
@@ -527,7 +528,18 @@ namespace UnityEngine
 			while (co.stack.Count > 0)
 			{
 				IEnumerator top = co.stack.Peek();
-				if (!top.MoveNext())
+				bool more;
+				try
+				{
+					more = top.MoveNext();
+				}
+				catch (Exception e)
+				{
+					Debug.LogError(e);
+					co.stack.Clear();
+					break;
+				}
+				if (!more)
 				{
 					co.stack.Pop();
 					continue;

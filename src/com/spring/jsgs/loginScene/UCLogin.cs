@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using garnotix.units;
 
@@ -87,7 +88,7 @@ namespace com.spring.jsgs.loginScene
 
 			// These channels read the cached server list at once, without waiting for
 			// GetSeverList.
-			if (UCSdkManager.currentChannel == UCSdkManager.Channel.none || UCSdkManager.currentChannel == UCSdkManager.Channel.pp)
+			if (UCSdkManager.currentChannel == UCSdkManager.Channel.uc || UCSdkManager.currentChannel == UCSdkManager.Channel.pp)
 			{
 				init();
 			}
@@ -217,7 +218,7 @@ namespace com.spring.jsgs.loginScene
 			}
 			// These checks run on every tap, login or not. The first tap on an uninitialised SDK
 			// starts it, and a later tap logs in.
-			if (UCSdkManager.currentChannel == UCSdkManager.Channel.none)
+			if (UCSdkManager.currentChannel == UCSdkManager.Channel.uc)
 			{
 				if ( ! UCConfig.inited)
 				{

@@ -1,0 +1,98 @@
+using System;
+using com.spring;
+using com.spring.jsgs.domain;
+using com.spring.jsgs.loginScene;
+using garnotix.units;
+using Stubs.Servers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class AccountTests : LoginTest
+	{
+		static bool signsIn(string name, string password)
+		{
+			int result = 0;
+			GlobalManager.globalObject.GetComponent<AccountHttp>().loginSping(name, password, (uid, token) => result = 1, (code, data) => result = -1);
+			Assert.True(Engine.runUntil(() => result != 0), "no answer");
+			return result == 1;
+		}
+
+		[Fact]
+		public void registerChecksTheNameAndLogsTheNewAccountIn()
+		{
+			Host.Servers.account.addAccount("dave001", "secret1");
+			click("loginPanel/registBtn");
+			until(() => shown("registPanel/userName"));
+			Engine.frame(0.03f);
+			type("registPanel/userName", "dave");
+			until(() => text("registPanel/alterLabel") == "[ff0000]账号少于6个字符。[-]");
+			type("registPanel/userName", "dave001");
+			until(() => text("registPanel/alterLabel") == "[ff0000]账号已存在。[-]");
+			type("registPanel/userName", "dave002");
+			type("registPanel/password", "secret2");
+			until(() => text("registPanel/alterLabel") == "恭喜您，账号可用。");
+			click("registPanel/ensureBtn");
+			until(() => shown("serverPanel/currentServerLabel"));
+			Assert.NotNull(Host.Servers.account.find("dave002"));
+			Assert.Equal("dave002", PlayerPrefs.GetString("User Name"));
+		}
+
+		void resetWith(string name, string address)
+		{
+			click("loginPanel/forgetBtn");
+			until(() => shown("resetObj/usernameInput"));
+			Engine.frame(0.03f);
+			type("resetObj/usernameInput", name);
+			type("resetObj/mailInput", address);
+			click("resetObj/btn_send");
+			until(() => text("resetObj/label_warn").StartsWith("发送验证码成功"));
+			type("resetObj/codeInput", Host.Servers.account.codeSentTo(address));
+			type("resetObj/passwordInput", "newpass1");
+			click("resetObj/btn_ensure");
+			until(() => !shown("resetObj/usernameInput"));
+		}
+
+		[Fact]
+		public void passwordIsResetByMailAndByPhone()
+		{
+			AccountServer.Account a = Host.Servers.account.addAccount("erin001", "secret1");
+			a.email = "erin@example.com";
+			a.emailConfirmed = true;
+			resetWith("erin001", "erin@example.com");
+			Assert.True(signsIn("erin001", "newpass1"));
+			Assert.False(signsIn("erin001", "secret1"));
+
+			AccountServer.Account b = Host.Servers.account.addAccount("fred001", "secret1");
+			b.phone = "13800000001";
+			b.phoneBound = true;
+			resetWith("fred001", "13800000001");
+			Assert.True(signsIn("fred001", "newpass1"));
+
+			click("loginPanel/forgetBtn");
+			until(() => shown("resetObj/usernameInput"));
+			type("resetObj/usernameInput", "fred001");
+			type("resetObj/mailInput", "13800000009");
+			click("resetObj/btn_send");
+			until(() => text("resetObj/label_warn").StartsWith("[ff0000]"));
+			Assert.Equal("[ff0000]" + ErrorData.getSpringError(19) + "[-]", text("resetObj/label_warn"));
+		}
+
+		[Fact]
+		public void kickedOutShowsTheNoticeAndReloadsTheLoginScene()
+		{
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
+			click("loginPanel/loginBtn");
+			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
+			click("serverPanel/enterBtn");
+			until(() => shown("nicknamePanel/nicknameInput"));
+			LoginManager before = UnityEngine.Object.FindObjectOfType(typeof(LoginManager)) as LoginManager;
+			foreach (Session s in Host.Servers.game.sessions)
+				s.kick("another login");
+			until(() => text("PanelMessage/label") == "您的账号在另一地点登陆,即将退回登陆界面");
+			until(() => UnityEngine.Object.FindObjectOfType(typeof(LoginManager)) != before);
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+	}
+}

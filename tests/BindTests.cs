@@ -1,0 +1,53 @@
+using System;
+using com.spring;
+using com.spring.jsgs.domain;
+using com.spring.jsgs.loginScene;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class BindTests : LoginTest
+	{
+		[Fact]
+		public void aGuestBindsANewNameAndAMailAndTheNextLoginFollows()
+		{
+			guestIntoGame("绑定侠");
+			Application.LoadLevel("loginScenes");
+			until(() => shown("loginPanel/loginBtn"));
+			GameObject safe = ((LoginManager)UnityEngine.Object.FindObjectOfType(typeof(LoginManager))).accountSafe;
+			safe.SetActive(true);
+			Engine.frame(0.03f);
+			click("accountSafe/btn_create");
+			until(() => shown("obj_create/userName"));
+			Engine.frame(0.03f);
+			type("obj_create/userName", "bound001");
+			type("obj_create/password", "secret1");
+			until(() => text("obj_create/alterLabel") == "点击绑定按钮，绑定该新账号");
+			click("obj_create/ensureBtn");
+			until(() => PlayerPrefs.GetString("User Name") == "bound001");
+
+			safe.SetActive(true);
+			Engine.frame(0.03f);
+			click("accountSafe/btn_bind");
+			Engine.frame(0.03f);
+			type("obj_mail/input_mail", "bound@example.com");
+			click("obj_mail/btn_bing");
+			until(() => shown("masterPanel/ensureBtn"));
+
+			Engine.reset();
+			Application.LoadLevel("loginScenes");
+			until(() => shown("loginPanel/loginBtn"));
+			Engine.frame(0.03f);
+			click("loginPanel/loginBtn");
+			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
+			Assert.True(StartUp.isBindMail);
+			Assert.Equal("bound@example.com", StartUp.bindMail);
+			DataCache.playerData.mySelfData.name = null;
+			click("serverPanel/enterBtn");
+			until(() => Engine.loadedScene == "mainScene");
+			Assert.Equal("绑定侠", DataCache.playerData.mySelfData.name);
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+	}
+}

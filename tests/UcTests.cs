@@ -1,0 +1,48 @@
+using System;
+using com.spring.jsgs.loginScene;
+using Stubs.Servers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The build's own channel: the UC SDK stand-in signs the player in.
+	/// </summary>
+	public class UcTests : GameTest
+	{
+		[Fact]
+		public void ucLoginGoesThroughTheSdkTokenAndActivatesANewRole()
+		{
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
+			LoginRoutes routes = LoginRoutes.of(Host.Servers.game);
+			routes.requireActivation = true;
+			try
+			{
+				UCSdkManager.currentChannel = UCSdkManager.Channel.uc;
+				Host.Scenes.register();
+				Application.LoadLevel("loginScenes");
+				until(() => Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel") != null && Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel").text.Contains("本地一服"));
+				Assert.True(UCConfig.logined);
+				Assert.True(Host.Ui.click("ucLoginPanel/enterBtn"));
+				until(() => GameObject.Find("nicknamePanel/activeObj") != null);
+
+				Host.Ui.find<UIInput>("activeObj/activeInput").value = "NOSUCHCODE";
+				Assert.True(Host.Ui.click("activeObj/submitBtn"));
+				until(() => Host.Ui.find<UILabel>("activeObj/resultLabel").text != string.Empty);
+				Assert.True(GameObject.Find("nicknamePanel/activeObj") != null);
+
+				Host.Ui.find<UIInput>("activeObj/activeInput").value = "ACTIVE0002";
+				Assert.True(Host.Ui.click("activeObj/submitBtn"));
+				until(() => GameObject.Find("nicknamePanel/activeObj") == null);
+				Assert.Equal("恭喜您激活成功！", Host.Ui.find<UILabel>("PanelMessage/label").text);
+			}
+			finally
+			{
+				routes.requireActivation = false;
+				UCSdkManager.currentChannel = UCSdkManager.Channel.spring;
+				Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+			}
+		}
+	}
+}
