@@ -83,9 +83,7 @@ namespace Tests
 		public void kickedOutShowsTheNoticeAndReloadsTheLoginScene()
 		{
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
-			click("loginPanel/loginBtn");
-			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
-			click("serverPanel/enterBtn");
+			enterTheServer();
 			until(() => shown("nicknamePanel/nicknameInput"));
 			LoginManager before = UnityEngine.Object.FindObjectOfType(typeof(LoginManager)) as LoginManager;
 			foreach (Session s in Host.Servers.game.sessions)

@@ -35,10 +35,7 @@ namespace Tests
 			click("obj_mail/btn_bing");
 			until(() => shown("masterPanel/ensureBtn"));
 
-			Engine.reset();
-			Application.LoadLevel("loginScenes");
-			until(() => shown("loginPanel/loginBtn"));
-			Engine.frame(0.03f);
+			restart();
 			click("loginPanel/loginBtn");
 			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
 			Assert.True(StartUp.isBindMail);

@@ -50,8 +50,18 @@ namespace Tests
 		{
 			UCSdkManager.currentChannel = UCSdkManager.Channel.spring;
 			Host.Scenes.register();
+			restart();
+		}
+
+		/// <summary>
+		/// The login scene loaded anew, up to its login panel.
+		/// </summary>
+		protected static void restart()
+		{
+			Engine.reset();
 			Application.LoadLevel("loginScenes");
-			until(() => GameObject.Find("loginPanel/loginBtn") != null);
+			until(() => shown("loginPanel/loginBtn"));
+			Engine.frame(0.03f);
 		}
 
 		protected static string text(string path)
@@ -75,14 +85,23 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// Logs in with what the login panel holds (a guest when it is empty) and enters the
+		/// server the server panel offers.
+		/// </summary>
+		protected static void enterTheServer()
+		{
+			click("loginPanel/loginBtn");
+			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
+			click("serverPanel/enterBtn");
+		}
+
+		/// <summary>
 		/// A new guest (a new device) enters the server, names a role and reaches the main scene.
 		/// </summary>
 		protected static void guestIntoGame(string name)
 		{
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
-			click("loginPanel/loginBtn");
-			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
-			click("serverPanel/enterBtn");
+			enterTheServer();
 			until(() => shown("nicknamePanel/nicknameInput") && Host.Ui.find<UIInput>("nicknamePanel/nicknameInput").value != string.Empty);
 			type("nicknamePanel/nicknameInput", name);
 			until(() => text("nicknamePanel/alterLabel") == "恭喜您！该昵称可以使用。");

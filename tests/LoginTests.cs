@@ -23,10 +23,7 @@ namespace Tests
 			Assert.Equal("本地一服", text("serverPanel/currentServerLabel"));
 			Assert.False(shown("loginPanel/loginBtn"));
 
-			Engine.reset();
-			Application.LoadLevel("loginScenes");
-			until(() => shown("loginPanel/userName"));
-			Engine.frame(0.03f);
+			restart();
 			Assert.Equal("alice01", Host.Ui.find<UIInput>("loginPanel/userName").value);
 			Assert.Equal("secret1", Host.Ui.find<UIInput>("loginPanel/password").value);
 		}
@@ -73,9 +70,7 @@ namespace Tests
 		public void guestEntersAServerNamesARoleAndReachesTheMainScene()
 		{
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
-			click("loginPanel/loginBtn");
-			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
-			click("serverPanel/enterBtn");
+			enterTheServer();
 			until(() => shown("nicknamePanel/nicknameInput") && Host.Ui.find<UIInput>("nicknamePanel/nicknameInput").value != string.Empty);
 
 			JsonObject other = new JsonObject();
@@ -95,13 +90,8 @@ namespace Tests
 
 			// The next start reads the tables from the files kept.
 			DataCache.itemList.itemDataList = null;
-			Engine.reset();
-			Application.LoadLevel("loginScenes");
-			until(() => shown("loginPanel/loginBtn"));
-			Engine.frame(0.03f);
-			click("loginPanel/loginBtn");
-			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
-			click("serverPanel/enterBtn");
+			restart();
+			enterTheServer();
 			until(() => Engine.loadedScene == "mainScene");
 			Assert.True(DataCache.itemList.itemDataList.Count > 0);
 			Assert.Equal(saved, File.GetLastWriteTimeUtc(items));
