@@ -1,6 +1,8 @@
 using System;
 using com.spring;
 using com.spring.jsgs.loginScene;
+using com.spring.mainScene;
+using com.spring.mainScene.Popups.Property;
 using UnityEngine;
 
 namespace Host
@@ -99,10 +101,24 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The main scene's scripts come with the issues that bring its files in.
+		/// The main scene: its frame (MainSceneControl) and the popups brought in so far.
 		/// </summary>
 		static void mainScene()
 		{
+			new GameObject("PanelMessage").AddComponent<MessagePanel>();
+			GameObject root = new GameObject("myPanel");
+			MainSceneControl main = root.AddComponent<MainSceneControl>();
+			foreach (GameObject panel in new GameObject[] { main.packFm, main.propertyFm, main.taskFm, main.shopPanelFm, main.rechargePanel, main.socialFm, main.auctionPanel, main.randomEventsPanel, main.quitLogin, main.popupsBoxObj, main.fightingPanel, main.specialStatusPanel })
+				panel.SetActive(false);
+			for (int id = 1; id <= 6; id++)
+				message(main.bottomBtnsObj.transform.Find("Toggle" + id), root, "onMenuBtnClick");
+			message(main.popupsBoxObj.transform.Find("closeBtn"), root, "onCloseCurrentPanel");
+
+			PropertyPanel property = main.propertyFm.AddComponent<PropertyPanel>();
+			property.giftBtn.transform.Find("Label").gameObject.AddComponent<UILabel>();
+			hidden<BindPanel>(property.bindPanel);
+			hidden<com.spring.ActivePanel>(property.giftObj);
+			hidden<com.spring.jsgs.loginScene.ActivePanel>(main.roomEntityManager.activePanel);
 		}
 	}
 }

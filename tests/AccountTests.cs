@@ -80,16 +80,14 @@ namespace Tests
 		}
 
 		[Fact]
-		public void kickedOutShowsTheNoticeAndReloadsTheLoginScene()
+		public void kickedOutShowsTheNoticeAndGoesBackToTheLoginScene()
 		{
-			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
-			enterTheServer();
-			until(() => shown("nicknamePanel/nicknameInput"));
-			LoginManager before = UnityEngine.Object.FindObjectOfType(typeof(LoginManager)) as LoginManager;
+			guestIntoGame("被踢侠");
+			until(() => shown("PanelMessage/label"));
 			foreach (Session s in Host.Servers.game.sessions)
 				s.kick("another login");
-			until(() => text("PanelMessage/label") == "您的账号在另一地点登陆,即将退回登陆界面");
-			until(() => UnityEngine.Object.FindObjectOfType(typeof(LoginManager)) != before);
+			until(() => text("PanelMessage/label") == "您的账号在另一地点登陆，即将退回登陆界面");
+			until(() => Engine.loadedScene == "loginScenes" && shown("loginPanel/loginBtn"));
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 	}

@@ -101,6 +101,15 @@ namespace Tests
 		protected static void guestIntoGame(string name)
 		{
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
+			intoGame(name);
+		}
+
+		/// <summary>
+		/// Logs in with what the login panel holds, enters, names a new role and reaches the
+		/// main scene.
+		/// </summary>
+		protected static void intoGame(string name)
+		{
 			enterTheServer();
 			until(() => shown("nicknamePanel/nicknameInput") && Host.Ui.find<UIInput>("nicknamePanel/nicknameInput").value != string.Empty);
 			type("nicknamePanel/nicknameInput", name);

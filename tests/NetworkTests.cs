@@ -47,20 +47,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void kickPushMarksThePlayerKickedOut()
-		{
-			GameObject global = GlobalManager.globalObject;
-			bool connected = false;
-			DataCache.isKickOut = false;
-			SocketClient.connet("127.0.0.1", 13012, data => connected = true);
-			until(() => connected);
-			until(() => Host.Servers.game.sessions.Length > 0);
-			foreach (Stubs.Servers.Session s in Host.Servers.game.sessions)
-				s.kick("test");
-			until(() => DataCache.isKickOut);
-		}
-
-		[Fact]
 		public void protobufRoundTripsNestedAndRepeatedFields()
 		{
 			JsonObject protos = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(

@@ -202,8 +202,11 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
-			// A file is read at once; a request is answered when the server answers.
-			if (url.StartsWith("file://"))
+			// A file is read at once; a request is answered when the server answers. The app's
+			// own bundles are there at once.
+			if (url.EndsWith(".unity3d") && (url.StartsWith("jar:") || url.StartsWith("file://")))
+				done = true;
+			else if (url.StartsWith("file://"))
 				fetch(form).Wait();
 			else
 				Task.Run(() => fetch(form));
@@ -213,7 +216,21 @@ namespace UnityEngine
 		public string text { get { return _text; } }
 		public string error { get { return _error; } }
 		public byte[] bytes { get { return _bytes; } }
-		public AssetBundle assetBundle { get { return null; } }
+		/// <summary>
+		/// The game's own bundles (name.unity3d inside the app) hold what Resources holds under
+		/// their name: what the host registered, else a blank placeholder.
+		/// </summary>
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (!url.EndsWith(".unity3d"))
+					return null;
+				AssetBundle bundle = new AssetBundle();
+				bundle.mainAsset = Resources.Load(System.IO.Path.GetFileNameWithoutExtension(url));
+				return bundle;
+			}
+		}
 		public float progress { get { return done ? 1f : 0f; } }
 
 		/// <summary>
