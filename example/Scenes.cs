@@ -48,6 +48,9 @@ namespace Host
 		static void loginScenes()
 		{
 			new GameObject("Global").AddComponent<StartUp>();
+			GameObject umeng = new GameObject("Umeng");
+			umeng.AddComponent<UmengManager>();
+			umeng.AddComponent<Example>();
 			new GameObject("UCSdkManager").AddComponent<UCSdkManager>();
 			new GameObject("Sandglass").SetActive(false);
 			new GameObject("PanelMessage").AddComponent<MessagePanel>();

@@ -9,7 +9,7 @@ public class Example : MonoBehaviour
 {
 	private void Start()
 	{
-		if (UCSdkManager.currentChannel == UCSdkManager.Channel.UC)
+		if (UCSdkManager.currentChannel == UCSdkManager.Channel.uc)
 		{
 			Analytics.StartWithAppKeyAndChannelId("YOUR_UMENG_APP_KEY", "uc_android");
 		}

@@ -24,6 +24,7 @@ namespace Tests
 				Application.LoadLevel("loginScenes");
 				until(() => Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel") != null && Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel").text.Contains("本地一服"));
 				Assert.True(UCConfig.logined);
+				Assert.Equal("uc_android", Umeng.Analytics.ChannelId);
 				Assert.True(Host.Ui.click("ucLoginPanel/enterBtn"));
 				until(() => GameObject.Find("nicknamePanel/activeObj") != null);
 
