@@ -8,29 +8,8 @@ public class UIButton : MonoBehaviour
 	/// <summary>The button whose onClick is running, null otherwise.</summary>
 	public static UIButton current;
 
-	private List<EventDelegate> mOnClick = new List<EventDelegate>();
-	private OwnLists mOwn;
-
-	public UIButton()
-	{
-		mOwn = new OwnLists(this);
-	}
-
 	/// <summary>What a click runs.</summary>
-	public List<EventDelegate> onClick
-	{
-		get
-		{
-			if (OwnLists.isCopy(ref mOwn, this))
-				mOnClick = new List<EventDelegate>(mOnClick);
-			return mOnClick;
-		}
-		set
-		{
-			OwnLists.isCopy(ref mOwn, this);
-			mOnClick = value;
-		}
-	}
+	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	/// <summary>
 	/// As in NGUI: a button is enabled when the component is and its box collider (if any) is.

@@ -9,44 +9,11 @@ public class UIInput : MonoBehaviour
 	private string mValue = "";
 	private GameObject mSelectOnTab;
 
-	private List<EventDelegate> mOnChange = new List<EventDelegate>();
-	private List<EventDelegate> mOnSubmit = new List<EventDelegate>();
-	private OwnLists mOwn;
-
-	public UIInput()
-	{
-		mOwn = new OwnLists(this);
-	}
-
 	/// <summary>What a change of value runs.</summary>
-	public List<EventDelegate> onChange
-	{
-		get
-		{
-			ownLists();
-			return mOnChange;
-		}
-		set
-		{
-			ownLists();
-			mOnChange = value;
-		}
-	}
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	/// <summary>What submit() runs.</summary>
-	public List<EventDelegate> onSubmit
-	{
-		get
-		{
-			ownLists();
-			return mOnSubmit;
-		}
-		set
-		{
-			ownLists();
-			mOnSubmit = value;
-		}
-	}
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	/// <summary>
 	/// The text. Setting a different text (by the game or by the host typing) runs onChange.
@@ -74,15 +41,6 @@ public class UIInput : MonoBehaviour
 	{
 		get { return mSelectOnTab; }
 		set { mSelectOnTab = value; }
-	}
-
-	private void ownLists()
-	{
-		if (OwnLists.isCopy(ref mOwn, this))
-		{
-			mOnChange = new List<EventDelegate>(mOnChange);
-			mOnSubmit = new List<EventDelegate>(mOnSubmit);
-		}
 	}
 
 	/// <summary>Enter pressed in the input: runs onSubmit when the input is active.</summary>

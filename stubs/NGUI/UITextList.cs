@@ -6,12 +6,6 @@ public class UITextList : UnityEngine.MonoBehaviour
 {
 	private List<string> mLines = new List<string>();
 	private UILabel mLabel;
-	private OwnLists mOwn;
-
-	public UITextList()
-	{
-		mOwn = new OwnLists(this);
-	}
 
 	/// <summary>How many lines are kept.</summary>
 	public int paragraphHistory = 100;
@@ -31,12 +25,12 @@ public class UITextList : UnityEngine.MonoBehaviour
 	/// <summary>The lines kept, oldest first.</summary>
 	public IList<string> lines
 	{
-		get { return own().AsReadOnly(); }
+		get { return mLines.AsReadOnly(); }
 	}
 
 	public void Add(string text)
 	{
-		own().Add(text ?? "");
+		mLines.Add(text ?? "");
 		while (mLines.Count > paragraphHistory && mLines.Count > 0)
 			mLines.RemoveAt(0);
 		show();
@@ -44,15 +38,8 @@ public class UITextList : UnityEngine.MonoBehaviour
 
 	public void Clear()
 	{
-		own().Clear();
+		mLines.Clear();
 		show();
-	}
-
-	private List<string> own()
-	{
-		if (OwnLists.isCopy(ref mOwn, this))
-			mLines = new List<string>(mLines);
-		return mLines;
 	}
 
 	private void show()

@@ -22,31 +22,10 @@ public class UIToggle : MonoBehaviour
 	/// <summary>When false, a toggle of a group cannot be turned off by itself.</summary>
 	public bool optionCanBeNone;
 
-	private List<EventDelegate> mOnChange = new List<EventDelegate>();
-	private OwnLists mOwn;
+	/// <summary>What a change of value runs.</summary>
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 	private bool mIsActive = true;
 	private bool mStarted;
-
-	public UIToggle()
-	{
-		mOwn = new OwnLists(this);
-	}
-
-	/// <summary>What a change of value runs.</summary>
-	public List<EventDelegate> onChange
-	{
-		get
-		{
-			if (OwnLists.isCopy(ref mOwn, this))
-				mOnChange = new List<EventDelegate>(mOnChange);
-			return mOnChange;
-		}
-		set
-		{
-			OwnLists.isCopy(ref mOwn, this);
-			mOnChange = value;
-		}
-	}
 
 	public bool value
 	{

@@ -337,10 +337,17 @@ namespace UnityEngine
 				{
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						Object v = f.GetValue(kv.Value) as Object;
-						Object mapped;
-						if (!ReferenceEquals(v, null) && map.TryGetValue(v, out mapped))
-							f.SetValue(kv.Value, mapped);
+						object v = f.GetValue(kv.Value);
+						if (v is Object)
+							f.SetValue(kv.Value, mapped(map, (Object)v));
+						else if (v is IList && v.GetType().IsGenericType)
+						{
+							// A copy has lists of its own, holding the copies of what it holds.
+							IList list = (IList)Activator.CreateInstance(v.GetType());
+							foreach (object item in (IList)v)
+								list.Add(item is Object ? mapped(map, (Object)item) : item);
+							f.SetValue(kv.Value, list);
+						}
 					}
 				}
 			}
@@ -350,6 +357,12 @@ namespace UnityEngine
 			if (original is Component)
 				return map[original];
 			return copy;
+		}
+
+		private static Object mapped(Dictionary<Object, Object> map, Object o)
+		{
+			Object copy;
+			return !ReferenceEquals(o, null) && map.TryGetValue(o, out copy) ? copy : o;
 		}
 
 		private static GameObject copyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
