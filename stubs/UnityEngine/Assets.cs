@@ -1,6 +1,5 @@
 // Plain stand-in for the Unity engine's assets and media (not to be had here): Resources.Load
-// gives what the host registered, else a blank placeholder; audio keeps its values and plays
-// nothing; WWW does a real request (HttpClient, file:// reads the file) with the GAME_HOSTS
+// gives a blank placeholder; audio keeps its values and plays nothing; WWW does a real request (HttpClient, file:// reads the file) with the GAME_HOSTS
 // setting pointing the game's server names at this machine.
 using System;
 using System.Collections.Generic;
@@ -33,7 +32,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public Material material = new Material();
 		public Material sharedMaterial = new Material();
 		public bool enabled = true;
 	}
@@ -46,7 +44,6 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size;
-		public Vector3 center;
 	}
 
 	public class AudioListener : Behaviour
@@ -61,7 +58,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop;
 		private bool playing;
 		private float startedAt;
 		private float startTime;
@@ -74,7 +70,7 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return playing && clip != null && (loop || time < clip.length); }
+			get { return playing && clip != null && time < clip.length; }
 		}
 
 		public void Play()
@@ -88,12 +84,6 @@ namespace UnityEngine
 			startTime = time;
 			playing = false;
 		}
-
-		public void Stop()
-		{
-			startTime = 0;
-			playing = false;
-		}
 	}
 
 	public class Animator : Behaviour
@@ -101,52 +91,19 @@ namespace UnityEngine
 		private Dictionary<string, object> parameters = new Dictionary<string, object>();
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetTrigger(string name) { parameters[name] = true; }
 	}
 
 	public static class Resources
 	{
-		private static Dictionary<string, Func<Object>> registered = new Dictionary<string, Func<Object>>();
-
 		/// <summary>
-		/// The host says what a path holds (a prefab with its scripts, for instance).
-		/// </summary>
-		public static void register(string path, Func<Object> make)
-		{
-			registered[path] = make;
-		}
-
-		/// <summary>
-		/// What the host registered, else a blank placeholder: a clip under a Sound folder, a
-		/// texture under a Texture or Image folder, else a blank prefab.
+		/// A blank placeholder: a clip under the Sounds folder, else a blank prefab.
 		/// </summary>
 		public static Object Load(string path)
 		{
-			Func<Object> make;
-			if (registered.TryGetValue(path, out make))
-				return make();
-			string folder = path.Contains("/") ? path.Substring(0, path.IndexOf('/')).ToLowerInvariant() : string.Empty;
-			Object o;
-			if (folder.StartsWith("sound") || folder.StartsWith("music"))
-				o = new AudioClip();
-			else if (folder.StartsWith("texture") || folder.StartsWith("image"))
-				o = new Texture2D();
-			else
-			{
-				GameObject go = new GameObject(path);
-				go.SetActive(false);
-				Object.DontDestroyOnLoad(go);
-				o = go;
-			}
+			Object o = path.StartsWith("Sounds/") ? (Object)new AudioClip() : Engine.makePrefab(new GameObject());
 			o.name = path;
 			return o;
-		}
-
-		public static Object Load(string path, Type type)
-		{
-			Object o = Load(path);
-			return type.IsInstanceOfType(o) ? o : null;
 		}
 
 		public static void UnloadAsset(Object asset)
@@ -218,7 +175,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return _bytes; } }
 		/// <summary>
 		/// The game's own bundles (name.unity3d inside the app) hold what Resources holds under
-		/// their name: what the host registered, else a blank placeholder.
+		/// their name: a blank placeholder.
 		/// </summary>
 		public AssetBundle assetBundle
 		{
@@ -300,14 +257,11 @@ namespace UnityEngine
 		public string text;
 		public bool active;
 		public bool done;
-		public static TouchScreenKeyboard current { get; private set; }
-
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true)
 		{
 			TouchScreenKeyboard k = new TouchScreenKeyboard();
 			k.text = text;
 			k.active = true;
-			current = k;
 			return k;
 		}
 	}

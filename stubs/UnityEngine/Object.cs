@@ -51,11 +51,6 @@ namespace UnityEngine
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
-		public int GetInstanceID()
-		{
-			return GetHashCode();
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().Name + ")";
@@ -65,12 +60,6 @@ namespace UnityEngine
 		{
 			if (obj != null)
 				Engine.destroyLater(obj);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (obj != null)
-				Engine.destroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object obj)
@@ -105,15 +94,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			return Engine.clone(original);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Engine.clone(original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : ((Component)o).transform;
-			t.localPosition = position;
-			t.localRotation = rotation;
-			return o;
 		}
 	}
 
@@ -202,14 +182,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type)
-					return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
@@ -239,17 +211,6 @@ namespace UnityEngine
 			list.AddRange(go.GetComponents<T>());
 			foreach (Transform child in go.transform.children)
 				collect(child.gameObject, list, includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null)
-					return c;
-			}
-			return default(T);
 		}
 
 		/// <summary>
@@ -285,13 +246,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, options);
-			foreach (Transform child in transform.children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, options);
 		}
 	}
 
@@ -355,11 +309,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return _gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return _gameObject.GetComponentInParent<T>();
 		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -441,19 +390,6 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines)
-				if (co.stack.Count > 0 && co.stack.ToArray()[co.stack.Count - 1] == routine)
-					co.done = true;
-		}
-
-		public void StopCoroutine(Coroutine co)
-		{
-			if (co != null)
-				co.done = true;
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in coroutines)
@@ -463,15 +399,9 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			InvokeRepeating(methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
 			Engine.Invocation i = new Engine.Invocation();
 			i.method = methodName;
 			i.at = Time.time + time;
-			i.repeat = repeatRate;
 			invokes.Add(i);
 		}
 
@@ -493,11 +423,6 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName)
 		{
 			return invokes.Exists(i => i.method == methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 
@@ -563,12 +488,6 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		/// <summary>
 		/// A path of child names ("a/b"). A child that is not there is a blank child, as the
 		/// scene would have held it.
@@ -593,20 +512,6 @@ namespace UnityEngine
 		public Transform FindChild(string name)
 		{
 			return Find(name);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray())
-				c.SetParent(null);
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-				if (t == p)
-					return true;
-			return false;
 		}
 
 		public IEnumerator GetEnumerator()

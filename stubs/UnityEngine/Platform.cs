@@ -12,19 +12,10 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup
-		{
-			get { return (float)(DateTime.UtcNow - start).TotalSeconds; }
-		}
-
-		private static DateTime start = DateTime.UtcNow;
-
 		internal static void advance(float dt)
 		{
 			deltaTime = dt;
 			time += dt;
-			frameCount++;
 		}
 	}
 
@@ -66,7 +57,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
@@ -145,15 +135,6 @@ namespace UnityEngine
 			return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		public static void SetFloat(string key, float value) { set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			string v = get(key);
-			return v == null ? defaultValue : int.Parse(v);
-		}
-		public static void SetInt(string key, int value) { set(key, value.ToString()); }
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
-		public static void DeleteAll() { prefs.Clear(); Save(); }
 	}
 
 	public enum RuntimePlatform
@@ -189,8 +170,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool isPlaying { get { return true; } }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static string loadedLevelName { get { return Engine.loadedScene; } }
-
 		/// <summary>
 		/// GAME_DATA_DIR, else a gamedata folder beside the program.
 		/// </summary>
