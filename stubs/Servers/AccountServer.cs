@@ -1,12 +1,11 @@
 // Plain stand-in for the game's account web service (the .aspx forms AccountHttp and the login
 // panels post to login.example-game.example) and for the version file on updates.example: a small
-// HTTP/1.1 server on 127.0.0.1 that keeps accounts in memory and answers from them.
+// HTTP server on 127.0.0.1 that keeps accounts in memory and answers from them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -100,38 +99,28 @@ namespace Stubs.Servers
 		private readonly Dictionary<string, Account> partners = new Dictionary<string, Account>();
 		/// <summary>The last code sent to each mail address or phone number.</summary>
 		private readonly Dictionary<string, string> outbox = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		private TcpListener listener;
-		private readonly HashSet<Socket> clients = new HashSet<Socket>();
+		private HttpListener listener;
 
 		/// <summary>
-		/// Listens on 127.0.0.1:port (0 picks a free port; port then holds the one taken).
+		/// Listens on 127.0.0.1:port.
 		/// </summary>
 		public void start(int port)
 		{
-			listener = new TcpListener(IPAddress.Loopback, port);
+			this.port = port;
+			listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
-			this.port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			TcpListener l = listener;
-			Thread accept = new Thread(() => acceptLoop(l));
+			HttpListener l = listener;
+			Thread accept = new Thread(() => serve(l));
 			accept.IsBackground = true;
-			accept.Name = "account-server-accept";
 			accept.Start();
 		}
 
 		public void stop()
 		{
 			if (listener != null)
-				listener.Stop();
+				listener.Close();
 			listener = null;
-			Socket[] open;
-			lock (clients)
-			{
-				open = new Socket[clients.Count];
-				clients.CopyTo(open);
-				clients.Clear();
-			}
-			foreach (Socket s in open)
-				s.Close();
 		}
 
 		/// <summary>
@@ -527,133 +516,37 @@ namespace Stubs.Servers
 			return OK;
 		}
 
-		void acceptLoop(TcpListener l)
+		/// <summary>
+		/// Answers each request with the form's answer (its fields from the body or the query).
+		/// </summary>
+		void serve(HttpListener l)
 		{
 			while (true)
 			{
-				Socket socket;
+				HttpListenerContext c;
 				try
 				{
-					socket = l.AcceptSocket();
+					c = l.GetContext();
 				}
 				catch (Exception)
 				{
 					return;
 				}
-				socket.NoDelay = true;
-				lock (clients)
-					clients.Add(socket);
-				Thread t = new Thread(() => serve(socket));
-				t.IsBackground = true;
-				t.Name = "account-server-connection";
-				t.Start();
-			}
-		}
-
-		/// <summary>Answers the requests of one connection until either side closes it.</summary>
-		void serve(Socket socket)
-		{
-			try
-			{
-				using (NetworkStream stream = new NetworkStream(socket, true))
-				{
-					BufferedStream input = new BufferedStream(stream);
-					while (true)
-					{
-						string line = readLine(input);
-						if (line == null)
-							break;
-						if (line.Length == 0)
-							continue;
-						string[] parts = line.Split(' ');
-						if (parts.Length < 3)
-							break;
-						string method = parts[0].ToUpperInvariant();
-						string target = parts[1];
-						bool keepAlive = parts[2] != "HTTP/1.0";
-						Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-						while ((line = readLine(input)) != null && line.Length > 0)
-						{
-							int colon = line.IndexOf(':');
-							if (colon > 0)
-								headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
-						}
-						if (line == null)
-							break;
-						string value;
-						if (headers.TryGetValue("Connection", out value))
-							keepAlive = value.ToLowerInvariant().Contains("keep-alive") || (keepAlive && !value.ToLowerInvariant().Contains("close"));
-						if (headers.TryGetValue("Expect", out value) && value.ToLowerInvariant() == "100-continue")
-							write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-						byte[] body = readBody(input, headers);
-						if (body == null)
-							break;
-						respond(stream, method, target, body, keepAlive);
-						if (!keepAlive)
-							break;
-					}
-				}
-			}
-			catch (Exception)
-			{
-			}
-			lock (clients)
-				clients.Remove(socket);
-			socket.Close();
-		}
-
-		void respond(Stream stream, string method, string target, byte[] body, bool keepAlive)
-		{
-			if (target.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || target.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
-				target = new Uri(target).PathAndQuery;
-			string path = target;
-			string query = string.Empty;
-			int mark = target.IndexOf('?');
-			if (mark >= 0)
-			{
-				path = target.Substring(0, mark);
-				query = target.Substring(mark + 1);
-			}
-			Dictionary<string, string> form = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			parseForm(query, form);
-			parseForm(Encoding.UTF8.GetString(body), form);
-			int status = 200;
-			string reply;
-			try
-			{
-				reply = answer(WebUtility.UrlDecode(path), form);
+				Dictionary<string, string> form = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+				parseForm(c.Request.Url.Query.TrimStart('?'), form);
+				using (StreamReader body = new StreamReader(c.Request.InputStream, Encoding.UTF8))
+					parseForm(body.ReadToEnd(), form);
+				string reply = answer(c.Request.Url.AbsolutePath, form);
 				if (reply == null)
 				{
-					status = 404;
+					c.Response.StatusCode = 404;
 					reply = "{\"ReturnCode\":-1}";
 				}
+				byte[] content = Encoding.UTF8.GetBytes(reply);
+				c.Response.ContentType = "application/json; charset=utf-8";
+				c.Response.OutputStream.Write(content, 0, content.Length);
+				c.Response.Close();
 			}
-			catch (Exception e)
-			{
-				status = 500;
-				reply = e.Message;
-			}
-			string type = path.EndsWith(".ini", StringComparison.OrdinalIgnoreCase) ? "text/plain" : "application/json";
-			byte[] content = Encoding.UTF8.GetBytes(reply);
-			string reason = status == 200 ? "OK" : status == 404 ? "Not Found" : "Internal Server Error";
-			StringBuilder head = new StringBuilder();
-			head.Append("HTTP/1.1 ").Append(status).Append(' ').Append(reason).Append("\r\n");
-			head.Append("Content-Type: ").Append(type).Append("; charset=utf-8\r\n");
-			head.Append("Content-Length: ").Append(content.Length).Append("\r\n");
-			head.Append(keepAlive ? "Connection: keep-alive\r\n" : "Connection: close\r\n");
-			head.Append("\r\n");
-			MemoryStream m = new MemoryStream();
-			byte[] headBytes = Encoding.ASCII.GetBytes(head.ToString());
-			m.Write(headBytes, 0, headBytes.Length);
-			if (method != "HEAD")
-				m.Write(content, 0, content.Length);
-			write(stream, m.ToArray());
-		}
-
-		static void write(Stream stream, byte[] bytes)
-		{
-			stream.Write(bytes, 0, bytes.Length);
-			stream.Flush();
 		}
 
 		static void parseForm(string text, Dictionary<string, string> form)
@@ -669,74 +562,6 @@ namespace Stubs.Servers
 				string value = eq < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(eq + 1));
 				form[name] = value;
 			}
-		}
-
-		/// <summary>A header line without its CRLF; null when the connection ends first.</summary>
-		static string readLine(Stream input)
-		{
-			MemoryStream line = new MemoryStream();
-			while (true)
-			{
-				int b = input.ReadByte();
-				if (b < 0)
-					return null;
-				if (b == '\n')
-					break;
-				if (line.Length > 65536)
-					return null;
-				line.WriteByte((byte)b);
-			}
-			byte[] bytes = line.ToArray();
-			int length = bytes.Length > 0 && bytes[bytes.Length - 1] == '\r' ? bytes.Length - 1 : bytes.Length;
-			return Encoding.UTF8.GetString(bytes, 0, length);
-		}
-
-		/// <summary>The body by Content-Length or chunked; null when the connection ends first.</summary>
-		static byte[] readBody(Stream input, Dictionary<string, string> headers)
-		{
-			string value;
-			if (headers.TryGetValue("Transfer-Encoding", out value) && value.ToLowerInvariant().Contains("chunked"))
-			{
-				MemoryStream body = new MemoryStream();
-				while (true)
-				{
-					string size = readLine(input);
-					if (size == null)
-						return null;
-					int semi = size.IndexOf(';');
-					int n = int.Parse(semi < 0 ? size.Trim() : size.Substring(0, semi).Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-					if (n == 0)
-					{
-						string trailer;
-						while ((trailer = readLine(input)) != null && trailer.Length > 0)
-						{
-						}
-						return body.ToArray();
-					}
-					byte[] chunk = readExactly(input, n);
-					if (chunk == null || readLine(input) == null)
-						return null;
-					body.Write(chunk, 0, chunk.Length);
-				}
-			}
-			int length = 0;
-			if (headers.TryGetValue("Content-Length", out value))
-				length = int.Parse(value, CultureInfo.InvariantCulture);
-			return readExactly(input, length);
-		}
-
-		static byte[] readExactly(Stream input, int length)
-		{
-			byte[] buffer = new byte[length];
-			int offset = 0;
-			while (offset < length)
-			{
-				int n = input.Read(buffer, offset, length - offset);
-				if (n <= 0)
-					return null;
-				offset += n;
-			}
-			return buffer;
 		}
 	}
 }
