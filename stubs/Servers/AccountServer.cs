@@ -95,8 +95,6 @@ namespace Stubs.Servers
 		public string url { get; set; } = "http://updates.example/d/game.apk";
 
 		private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
-		/// <summary>Accounts made by a partner sign-in (QQ, Sina, Qihoo, UC), by "appid:openid".</summary>
-		private readonly Dictionary<string, Account> partners = new Dictionary<string, Account>();
 		/// <summary>The last code sent to each mail address or phone number.</summary>
 		private readonly Dictionary<string, string> outbox = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		private HttpListener listener;
@@ -192,9 +190,6 @@ namespace Stubs.Servers
 						break;
 					case "checkusername.aspx":
 						reply = code(checkUserName(form));
-						break;
-					case "changepassword.aspx":
-						reply = code(changePassword(form));
 						break;
 					case "restemail.aspx":
 						reply = code(restEmail(form));
@@ -338,33 +333,13 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>
-		/// openid and openkey: for the spring account (no appid) the name, or a confirmed mail,
-		/// and the password. With an appid they are the partner's user id and key: the partner has
-		/// checked them, so a first sign-in makes the account.
+		/// openid and openkey: the name, or a confirmed mail, and the password.
 		/// </summary>
 		JsonObject signIn(Dictionary<string, string> form)
 		{
 			string openId = field(form, "openid");
 			string openKey = field(form, "openkey");
-			string appId = field(form, "appid");
 			Account a;
-			if (appId.Length > 0)
-			{
-				if (openId.Length == 0)
-					return code(LOGIN_NO_ACCOUNT);
-				if (openKey.Length == 0)
-					return code(LOGIN_WRONG_PASSWORD);
-				string key = appId + ":" + openId;
-				if (!partners.TryGetValue(key, out a))
-				{
-					a = new Account();
-					a.name = key;
-					a.password = string.Empty;
-					a.uid = Interlocked.Increment(ref lastUid).ToString(CultureInfo.InvariantCulture);
-					partners[key] = a;
-				}
-				return tokenReply(a);
-			}
 			if (!accounts.TryGetValue(openId, out a))
 				a = openId.Length > 0 ? ownerOfMail(openId) : null;
 			if (a == null)
@@ -381,21 +356,6 @@ namespace Stubs.Servers
 			if (name.Trim().Length == 0)
 				return INVALID_USER_NAME;
 			return accounts.ContainsKey(name) ? DUPLICATE_USER_NAME : OK;
-		}
-
-		/// <summary>Username, Password, NewPassword.</summary>
-		int changePassword(Dictionary<string, string> form)
-		{
-			Account a;
-			if (!accounts.TryGetValue(field(form, "Username"), out a))
-				return INVALID_USER_NAME;
-			if (a.password != field(form, "Password"))
-				return INVALID_PASSWORD;
-			string newPassword = field(form, "NewPassword");
-			if (newPassword.Length == 0)
-				return INVALID_PASSWORD;
-			a.password = newPassword;
-			return OK;
 		}
 
 		/// <summary>
