@@ -210,8 +210,6 @@ namespace Stubs.Servers
 		public int port;
 		public readonly object sync = new object();
 		public readonly Dictionary<string, Func<Session, JsonObject, JsonObject>> handlers = new Dictionary<string, Func<Session, JsonObject, JsonObject>>();
-		/// <summary>Uids that asked the gateway for the server list.</summary>
-		public readonly HashSet<string> uids = new HashSet<string>();
 		/// <summary>The player name each uid has on this server.</summary>
 		public readonly Dictionary<string, string> playerNames = new Dictionary<string, string>();
 
@@ -349,7 +347,6 @@ namespace Stubs.Servers
 		JsonObject getServerListByUid(Session session, JsonObject msg)
 		{
 			string uid = msg.ContainsKey("uid") ? Convert.ToString(msg["uid"]) : string.Empty;
-			uids.Add(uid);
 			string name;
 			JsonObject server = new JsonObject();
 			server["serverName"] = serverName;

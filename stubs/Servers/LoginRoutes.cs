@@ -51,31 +51,12 @@ namespace Stubs.Servers
 		private int nextPlayerId = 10001;
 
 		/// <summary>
-		/// Adds the login routes to server, with the data from tables.json beside the program (or
-		/// beside this assembly).
-		/// </summary>
-		public static LoginRoutes register(GameServer server)
-		{
-			return register(server, null, findTables());
-		}
-
-		public static LoginRoutes register(GameServer server, string tablesPath)
-		{
-			return register(server, null, tablesPath);
-		}
-
-		/// <summary>
 		/// Adds the login routes to server, with account as the account service whose tokens the
-		/// client brings (bindUser adds names there).
+		/// client brings (bindUser adds names there), and the data of tables.json.
 		/// </summary>
 		public static LoginRoutes register(GameServer server, AccountServer account)
 		{
-			return register(server, account, findTables());
-		}
-
-		public static LoginRoutes register(GameServer server, AccountServer account, string tablesPath)
-		{
-			LoginRoutes routes = new LoginRoutes(server, account, load(tablesPath));
+			LoginRoutes routes = new LoginRoutes(server, account, load(findTables()));
 			lock (registered)
 				registered[server] = routes;
 			return routes;
@@ -416,8 +397,6 @@ namespace Stubs.Servers
 			}
 			if (uid == null)
 				return answer(500, "请先登录");
-			if (account == null)
-				return answer(0, "账号服务不可用");
 			string name = text(msg, "userId").Trim();
 			string password = text(msg, "password");
 			string btn = text(msg, "btn");
@@ -665,19 +644,11 @@ namespace Stubs.Servers
 
 		static string findTables()
 		{
-			string[] dirs = { AppContext.BaseDirectory, Path.GetDirectoryName(typeof(LoginRoutes).Assembly.Location) ?? string.Empty };
-			foreach (string dir in dirs)
-			{
-				string path = Path.Combine(dir, "Servers", "data", "tables.json");
-				if (File.Exists(path))
-					return path;
-			}
-			throw new FileNotFoundException("Servers/data/tables.json not found beside the program", "tables.json");
+			return Path.Combine(AppContext.BaseDirectory, "Servers", "data", "tables.json");
 		}
 
 		/// <summary>
-		/// Reads the data file: objects as JsonObject, arrays as lists (so they go out as JSON
-		/// arrays), numbers as long or double.
+		/// The data file, with its arrays as lists (answers send them as JSON arrays).
 		/// </summary>
 		static JsonObject load(string path)
 		{
