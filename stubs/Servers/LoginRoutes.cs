@@ -56,7 +56,7 @@ namespace Stubs.Servers
 		/// </summary>
 		public static LoginRoutes register(GameServer server, AccountServer account)
 		{
-			LoginRoutes routes = new LoginRoutes(server, account, load(findTables()));
+			LoginRoutes routes = new LoginRoutes(server, account, load(Path.Combine(AppContext.BaseDirectory, "Servers", "data", "tables.json")));
 			lock (registered)
 				registered[server] = routes;
 			return routes;
@@ -640,11 +640,6 @@ namespace Stubs.Servers
 				return c;
 			}
 			return v;
-		}
-
-		static string findTables()
-		{
-			return Path.Combine(AppContext.BaseDirectory, "Servers", "data", "tables.json");
 		}
 
 		/// <summary>
