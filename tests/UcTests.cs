@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The build's own channel: the UC SDK stand-in signs the player in.
+	/// The channels whose SDK signs the player in: uc (the build's own) and pp.
 	/// </summary>
 	public class UcTests : GameTest
 	{
@@ -43,6 +43,23 @@ namespace Tests
 				routes.requireActivation = false;
 				UCSdkManager.currentChannel = UCSdkManager.Channel.spring;
 				Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+			}
+		}
+
+		[Fact]
+		public void ppLoginIsKeptInPPConfigAndReachesTheServerList()
+		{
+			UCSdkManager.currentChannel = UCSdkManager.Channel.pp;
+			try
+			{
+				Host.Scenes.register();
+				Application.LoadLevel("loginScenes");
+				until(() => Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel") != null && Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel").text.Contains("本地一服"));
+				Assert.True(PPConfig.logined);
+			}
+			finally
+			{
+				UCSdkManager.currentChannel = UCSdkManager.Channel.spring;
 			}
 		}
 	}

@@ -94,7 +94,8 @@ namespace com.spring.jsgs.loginScene
 
 				/// <summary>
 				/// The SDK's answers (callbackType, code, data), sent to this object; code 0 is
-				/// success. They reach the game as its own messages.
+				/// success. They reach the game as its own messages; the pp build's sign-in is
+				/// kept in PPConfig and answered as PP_LOGIN.
 				/// </summary>
 				void OnUCGameSdkCallback (string json)
 				{
@@ -102,14 +103,21 @@ namespace com.spring.jsgs.loginScene
 						LogManager.debug ("UC callback", json);
 						if (System.Convert.ToInt32 (answer ["code"]) != 0)
 								return;
+						bool pp = currentChannel == Channel.pp;
 						switch (System.Convert.ToString (answer ["callbackType"])) {
 						case "init":
-								UCConfig.inited = true;
+								if (pp)
+										PPConfig.inited = true;
+								else
+										UCConfig.inited = true;
 								MessageManager.dispatch ("jsgs.uc.init");
 								break;
 						case "login":
-								UCConfig.logined = true;
-								MessageManager.dispatch ("jsgs.uc.login", answer ["data"]);
+								if (pp)
+										PPConfig.logined = true;
+								else
+										UCConfig.logined = true;
+								MessageManager.dispatch (pp ? PPConfig.PP_LOGIN : "jsgs.uc.login", answer ["data"]);
 								break;
 						case "exit":
 								Application.Quit ();
