@@ -43,7 +43,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 size;
 	}
 
 	public class AudioListener : Behaviour
@@ -84,14 +83,6 @@ namespace UnityEngine
 			startTime = time;
 			playing = false;
 		}
-	}
-
-	public class Animator : Behaviour
-	{
-		private Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public void SetTrigger(string name) { parameters[name] = true; }
 	}
 
 	public static class Resources
@@ -143,7 +134,7 @@ namespace UnityEngine
 	/// <summary>
 	/// A real request; a coroutine that yields it waits until it is done.
 	/// </summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		private static readonly HttpClient http = new HttpClient();
 		private volatile bool done;
@@ -230,39 +221,6 @@ namespace UnityEngine
 				_error = e.Message;
 			}
 			done = true;
-		}
-
-		public void Dispose()
-		{
-		}
-	}
-
-	public enum TouchScreenKeyboardType
-	{
-		Default = 0,
-		ASCIICapable = 1,
-		NumbersAndPunctuation = 2,
-		URL = 3,
-		NumberPad = 4,
-		PhonePad = 5,
-		NamePhonePad = 6,
-		EmailAddress = 7
-	}
-
-	/// <summary>
-	/// The phone keyboard: the host types into text and sets done.
-	/// </summary>
-	public class TouchScreenKeyboard
-	{
-		public string text;
-		public bool active;
-		public bool done;
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true)
-		{
-			TouchScreenKeyboard k = new TouchScreenKeyboard();
-			k.text = text;
-			k.active = true;
-			return k;
 		}
 	}
 }

@@ -41,11 +41,7 @@ namespace UnityEngine
 		private static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> releaseNext = new HashSet<KeyCode>();
 
-		public static string inputString { get; set; } = string.Empty;
 		public static Vector3 mousePosition { get; set; }
-		public static Vector3 acceleration { get; set; }
-		public static int accelerationEventCount { get; set; }
-		public static int touchCount { get; set; }
 
 		/// <summary>
 		/// The host presses a key: down this frame, up the next.
@@ -58,9 +54,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
 
 		internal static void endFrame()
 		{
@@ -71,7 +64,6 @@ namespace UnityEngine
 				up.Add(k);
 			}
 			releaseNext.Clear();
-			inputString = string.Empty;
 		}
 
 		internal static void reset()
@@ -79,7 +71,6 @@ namespace UnityEngine
 			down.Clear();
 			up.Clear();
 			releaseNext.Clear();
-			inputString = string.Empty;
 		}
 	}
 
