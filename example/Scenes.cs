@@ -1,7 +1,9 @@
 using System;
 using com.spring;
 using com.spring.jsgs.loginScene;
+using com.spring.jsgs.domain;
 using com.spring.mainScene;
+using com.spring.mainScene.Popups;
 using com.spring.mainScene.Popups.Property;
 using UnityEngine;
 
@@ -32,6 +34,7 @@ namespace Host
 		static void message(Transform button, GameObject target, string function)
 		{
 			button.gameObject.AddComponent<UIButton>();
+			button.gameObject.AddComponent<BoxCollider>().size = new Vector3(100, 50, 0);
 			UIButtonMessage m = button.gameObject.AddComponent<UIButtonMessage>();
 			m.target = target;
 			m.functionName = function;
@@ -104,24 +107,179 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The main scene: its frame (MainSceneControl) and the popups brought in so far.
+		/// Puts an object the stand-in made for a script's field where the scene holds it, under
+		/// the name the game's scripts look it up by.
+		/// </summary>
+		static GameObject place(GameObject go, Transform parent, string name)
+		{
+			go.name = name;
+			go.transform.parent = parent;
+			return go;
+		}
+
+		static GameObject node(Transform parent, string name)
+		{
+			return parent.Find(name).gameObject;
+		}
+
+		static UILabel label(Transform parent, string name)
+		{
+			return node(parent, name).AddComponent<UILabel>();
+		}
+
+		/// <summary>
+		/// The main scene: its frame (MainSceneControl) with the map panel, the info and player
+		/// panels, the menus and the popups, laid out under the names the scripts find them by;
+		/// and the prefabs and app bundles it loads by name.
 		/// </summary>
 		static void mainScene()
 		{
 			new GameObject("PanelMessage").AddComponent<MessagePanel>();
 			GameObject root = new GameObject("myPanel");
 			MainSceneControl main = root.AddComponent<MainSceneControl>();
-			foreach (GameObject panel in new GameObject[] { main.packFm, main.propertyFm, main.taskFm, main.shopPanelFm, main.rechargePanel, main.socialFm, main.auctionPanel, main.randomEventsPanel, main.quitLogin, main.popupsBoxObj, main.fightingPanel, main.specialStatusPanel })
+			foreach (GameObject panel in new GameObject[] { main.packFm, main.propertyFm, main.taskFm, main.shopPanelFm, main.rechargePanel, main.socialFm, main.auctionPanel, main.randomEventsPanel, main.quitLogin, main.popupsBoxObj, main.fightingPanel, main.specialStatusPanel, main.loadingObj, main.mapComeBackObj })
 				panel.SetActive(false);
-			for (int id = 1; id <= 6; id++)
-				message(main.bottomBtnsObj.transform.Find("Toggle" + id), root, "onMenuBtnClick");
-			message(main.popupsBoxObj.transform.Find("closeBtn"), root, "onCloseCurrentPanel");
 
-			PropertyPanel property = main.propertyFm.AddComponent<PropertyPanel>();
+			// The map panel: the map loaded, the room's entities and the back button.
+			Transform maps = place(main.mapPanelObj, root.transform, "PanelMaps").transform;
+			RoomEntityManager entities = main.roomEntityManager;
+			place(entities.gameObject, maps, "PanelEntity");
+			message(place(main.mapComeBackObj, maps.Find("PanelButton"), "ComeBack").transform, root, "mapComeBack");
+			hidden<com.spring.jsgs.loginScene.ActivePanel>(entities.activePanel);
+
+			// The bottom: the info panel and the menu.
+			Transform bottom = node(root.transform, "PanelBottom").transform;
+			InfoPanelManager info = place(main.infoPanelObj, bottom, "PanelInfo").AddComponent<InfoPanelManager>();
+			message(info.switchButton.transform, info.gameObject, "switchPanel");
+			info.InfoMsgLabel.transform.parent = info.InfoMsgPanel.transform;
+			info.InfoMsgPanel.AddComponent<InfoMsgLabelControl>().labelObj = info.InfoMsgLabel.gameObject;
+			Transform entityPanel = place(info.entityInfoMsgPanel, info.transform, "PanelEntityInfoMsg").transform;
+			info.entityInfoMsgLabel.transform.parent = entityPanel;
+			place(info.button1, entityPanel, "Button1");
+			place(info.button2, entityPanel, "Button2");
+			for (int i = 1; i <= 4; i++)
+			{
+				Transform button = entityPanel.Find("Button" + i);
+				message(button, info.gameObject, "onInfoMsgBtnClick");
+				info.entityInfoMsgBtnLabelList.Add(label(button, "Label"));
+			}
+			message(entityPanel.Find("closeBtn"), info.gameObject, "closeEntityInfoMsgPanel");
+			info.titleLabel.transform.parent = info.titleObject.transform;
+			foreach (GameObject panel in new GameObject[] { info.InfoMsgPanel, info.entityInfoMsgPanel, info.titleObject })
+				panel.SetActive(false);
+
+			Transform grid = place(main.bottomBtnsObj, bottom, "PanelMainMenu").transform.Find("ToggleGrid");
+			place(main.toggleBtn.gameObject, grid, "Toggle1");
+			main.toggleBtn.startsActive = true;
+			for (int id = 1; id <= 6; id++)
+			{
+				Transform toggle = grid.Find("Toggle" + id);
+				message(toggle, root, "onMenuBtnClick");
+				(toggle.GetComponent<UIToggle>() ?? toggle.gameObject.AddComponent<UIToggle>()).group = 1;
+			}
+			node(root.transform, "PanelPlayer").AddComponent<PlayersPanel>();
+
+			// The popups.
+			Transform popups = node(root.transform, "PanelPopups").transform;
+			main.popupsBoxObj.transform.parent = popups;
+			message(main.popupsBoxObj.transform.Find("closeBtn"), root, "onCloseCurrentPanel");
+			PartFm part = place(main.propertyFm, popups, "Panel_Role").AddComponent<PartFm>();
+			UnityEngine.Object.Destroy(part.myPanel);
+			part.myPanel = root;
+			message(part.closeBtn.transform, root, "onCloseCurrentPanel");
+			string[] tabs = { "Check_ShuXing", "Check_ZhuangBei", "Check_WuGong", "Check_ZhanJi" };
+			UIToggle[] toggles = { part.shuXingBtn, part.zhuangBeiBtn, part.wuGongBtn, part.zhanJiBtn };
+			for (int i = 0; i < tabs.Length; i++)
+			{
+				place(toggles[i].gameObject, part.transform.Find("PanelBtns"), tabs[i]).AddComponent<BoxCollider>();
+				toggles[i].group = 2;
+			}
+			part.shuXingBtn.startsActive = true;
+			foreach (GameObject panel in new GameObject[] { part.equipPanel, part.wugongPanel, part.recordPanel })
+				panel.SetActive(false);
+			PropertyPanel property = part.propertyPanel.AddComponent<PropertyPanel>();
 			property.giftBtn.transform.Find("Label").gameObject.AddComponent<UILabel>();
 			hidden<BindPanel>(property.bindPanel);
 			hidden<com.spring.ActivePanel>(property.giftObj);
-			hidden<com.spring.jsgs.loginScene.ActivePanel>(main.roomEntityManager.activePanel);
+			message(place(main.shopPanelFm, popups, "Panel_Shop").transform.Find("Btn_Close"), root, "onCloseCurrentPanel");
+			message(place(main.packFm, popups, "Panel_Package").transform.Find("Btn_Close"), root, "onCloseCurrentPanel");
+			main.packFm.AddComponent<com.spring.mainScene.Popups.PackagePanel>();
+
+			// The older menu of check boxes, showing the same panels.
+			MainSceneManager menu = node(bottom, "PanelMenu").AddComponent<MainSceneManager>();
+			GameObject[] panels = { menu.personPanel, menu.rolePanel, menu.packagePanel, menu.taskPanel, menu.socialPanel, menu.rechargePanel };
+			foreach (GameObject blank in panels)
+				UnityEngine.Object.Destroy(blank);
+			menu.personPanel = node(root.transform, "PanelPlayer");
+			menu.rolePanel = main.propertyFm;
+			menu.packagePanel = main.packFm;
+			menu.taskPanel = main.taskFm;
+			menu.socialPanel = main.socialFm;
+			menu.rechargePanel = main.rechargePanel;
+			string[] boxes = { "Checkbox_JiangHu", "Checkbox_JueSe", "Checkbox_RenWu", "Checkbox_BaoGuo", "Checkbox_SheJiao", "Checkbox_ChongZhi" };
+			UIToggle[] checks = { menu.jhTog, menu.jsTog, menu.rwTog, menu.bbTog, menu.sjTog, menu.czTog };
+			for (int i = 0; i < boxes.Length; i++)
+				place(checks[i].gameObject, menu.transform, boxes[i]);
+
+			SpecialStateControl state = main.specialStatusPanel.AddComponent<SpecialStateControl>();
+			message(state.deathBtn.transform, state.gameObject, "closeThisPanel");
+			state.deathObj.SetActive(false);
+			state.stunnedObj.SetActive(false);
+			main.randomEventsPanel.AddComponent<UIPanel>();
+			label(main.randomEventsPanel.transform, "Label");
+			node(main.randomEventsPanel.transform, "Texture").AddComponent<UITexture>();
+
+			// Prefabs and the maps' bundles.
+			Resources.define("MapButton", go => {
+				label(go.transform, "Label");
+				message(go.transform, null, "onMapBtnClick");
+			});
+			Resources.define("MonsterButton", go => {
+				RoomEntityItem item = go.AddComponent<RoomEntityItem>();
+				place(item.kSp.gameObject, go.transform, "bg");
+				place(item.imgSp.gameObject, go.transform, "Img");
+				place(item.DzObj, go.transform, "Dizziness");
+				place(item.hpSlider.gameObject, go.transform, "SliderHP");
+				message(go.transform, null, "onClick");
+			});
+			Resources.define("PanelMap", go => map(go, false));
+			foreach (MapAreaData area in DataCache.sceneData.worldMapDataList)
+			{
+				bool novice = area.roomId == 5050;
+				Resources.define(area.roomName, go => map(go, novice));
+			}
+		}
+
+		/// <summary>
+		/// A map bundle: MapManager with its background and, for an area, the room backgrounds
+		/// (its name and 0 or 1); the novice village's also holds NoviceMapManager with its task
+		/// button and label and the guide's marker (SignControl).
+		/// </summary>
+		static void map(GameObject go, bool novice)
+		{
+			MapManager map = go.AddComponent<MapManager>();
+			node(map.mapBgObj.transform, "Texture").AddComponent<UITexture>();
+			if (go.name != "PanelMap")
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					GameObject bg = node(go.transform, go.name + i);
+					node(bg.transform, "Texture").AddComponent<UITexture>();
+					bg.SetActive(false);
+					map.bgObjList.Add(bg);
+				}
+			}
+			if (!novice)
+				return;
+			NoviceMapManager guide = go.AddComponent<NoviceMapManager>();
+			message(guide.taskBtn.transform, go, "onTeskBtnClick");
+			message(node(go.transform, "jumpOverBtn").transform, go, "jumpOverNoviceMap");
+			guide.taskLabel.transform.parent = go.transform.Find("taskPanel");
+			SignControl sign = node(go.transform, "Sign").AddComponent<SignControl>();
+			if (guide.signControl.name == "signControl")
+				UnityEngine.Object.Destroy(guide.signControl.gameObject);
+			guide.signControl = sign;
+			sign.parentObj = go;
 		}
 	}
 }

@@ -15,12 +15,12 @@ namespace Tests
 	{
 		void openGiftButton()
 		{
-			until(() => shown("bottomBtnsObj/Toggle2"));
+			until(() => shown("ToggleGrid/Toggle2"));
 			Engine.frame(0.03f);
-			click("bottomBtnsObj/Toggle2");
-			until(() => shown("propertyFm/giftBtn"));
+			click("ToggleGrid/Toggle2");
+			until(() => shown("propertyPanel/giftBtn"));
 			Engine.frame(0.03f);
-			click("propertyFm/giftBtn");
+			click("propertyPanel/giftBtn");
 		}
 
 		void bind(string address, string done)
@@ -33,7 +33,7 @@ namespace Tests
 			if (!shown("bindPanel/btn_send"))
 			{
 				// The phone's panel closes once the code is sent; it is opened again to type it.
-				click("propertyFm/giftBtn");
+				click("propertyPanel/giftBtn");
 				until(() => shown("bindPanel/btn_send"));
 			}
 			type("bindPanel/codeInput", Host.Servers.account.codeSentTo(address));
@@ -54,7 +54,7 @@ namespace Tests
 			bind("hank@example.com", "恭喜您绑定邮箱成功，邮箱地址可以作为通行证登录。");
 			Assert.True(Host.Servers.account.find("hank001").emailConfirmed);
 
-			click("propertyFm/giftBtn");
+			click("propertyPanel/giftBtn");
 			until(() => shown("bindPanel/btn_send"));
 			bind("13800000002", "恭喜您绑定手机号成功。");
 			Assert.Equal("13800000002", Host.Servers.account.find("hank001").phone);
@@ -87,7 +87,7 @@ namespace Tests
 				Assert.Equal("领取成功：银钱+1000", text("PanelMessage/label"));
 				until(() => DataCache.playerData.mySelfData.silver == silver + 1000);
 
-				click("propertyFm/giftBtn");
+				click("propertyPanel/giftBtn");
 				until(() => shown("giftObj/submitBtn"));
 				type("giftObj/giftInput", "GIFT0001");
 				click("giftObj/submitBtn");

@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity engine's assets and media (not to be had here): Resources.Load
-// gives a blank placeholder; audio keeps its values and plays nothing; WWW does a real request (HttpClient, file:// reads the file) with the GAME_HOSTS
+// gives a blank placeholder, or a prefab holding what the host says it holds; audio keeps its values and plays nothing; WWW does a real request (HttpClient, file:// reads the file) with the GAME_HOSTS
 // setting pointing the game's server names at this machine.
 using System;
 using System.Collections.Generic;
@@ -43,6 +43,7 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
+		public Vector3 size;
 	}
 
 	public class AudioListener : Behaviour
@@ -87,13 +88,28 @@ namespace UnityEngine
 
 	public static class Resources
 	{
+		private static Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+
 		/// <summary>
-		/// A blank placeholder: a clip under the Sounds folder, else a blank prefab.
+		/// The host says what a prefab (or an app bundle of that name) holds: build puts its
+		/// scripts and children on the blank prefab.
+		/// </summary>
+		public static void define(string path, Action<GameObject> build)
+		{
+			prefabs[path] = build;
+		}
+
+		/// <summary>
+		/// A blank placeholder: a clip under the Sounds folder, else a prefab, blank unless the
+		/// host said what it holds.
 		/// </summary>
 		public static Object Load(string path)
 		{
 			Object o = path.StartsWith("Sounds/") ? (Object)new AudioClip() : Engine.makePrefab(new GameObject());
 			o.name = path;
+			Action<GameObject> build;
+			if (o is GameObject && prefabs.TryGetValue(path, out build))
+				build((GameObject)o);
 			return o;
 		}
 
@@ -141,6 +157,7 @@ namespace UnityEngine
 		private string _text = string.Empty;
 		private string _error;
 		private byte[] _bytes = new byte[0];
+		private AssetBundle bundle;
 		public readonly string url;
 
 		public WWW(string url) : this(url, (WWWForm)null)
@@ -174,8 +191,11 @@ namespace UnityEngine
 			{
 				if (!url.EndsWith(".unity3d"))
 					return null;
-				AssetBundle bundle = new AssetBundle();
-				bundle.mainAsset = Resources.Load(System.IO.Path.GetFileNameWithoutExtension(url));
+				if (bundle == null)
+				{
+					bundle = new AssetBundle();
+					bundle.mainAsset = Resources.Load(System.IO.Path.GetFileNameWithoutExtension(url));
+				}
 				return bundle;
 			}
 		}

@@ -29,8 +29,13 @@ namespace com.spring.jsgs.units
 			}
 		}
 
+		/// <summary>
+		/// A map's music is named after the map: it is registered the first time it is asked for.
+		/// </summary>
 		public static void playMusic(string id)
 		{
+			if (!SoundManager.hasType(id))
+				SoundManager.addSound(id, "Sounds/" + id, false);
 			SoundManager.playMusic(id);
 		}
 
