@@ -22,6 +22,9 @@ namespace Host
 			Servers.start();
 			Scenes.register();
 			Application.LoadLevel("loginScenes");
+			bool touch = Array.IndexOf(args, "--touch") >= 0;
+			if (touch)
+				Touch.start();
 
 			BlockingCollection<string> lines = new BlockingCollection<string>();
 			Thread reader = new Thread(() => {
@@ -44,7 +47,7 @@ namespace Host
 				string line;
 				if (now >= resumeAt && lines.TryTake(out line))
 				{
-					float wait = Ui.run(line.Trim());
+					float wait = touch && Touch.run(line.Trim()) ? 0 : Ui.run(line.Trim());
 					resumeAt = clock.Elapsed.TotalSeconds + wait;
 				}
 				else if (now >= resumeAt && lines.IsCompleted)

@@ -1,6 +1,7 @@
 // Plain stand-in for the Unity engine's services (not to be had here): Time, Input,
 // PlayerPrefs (kept in a file, like Unity's prefs), Application (platform set by the host,
-// LoadLevel of the scenes the host registered), Screen, QualitySettings, SystemInfo, Debug.
+// LoadLevel of the scenes the host registered), Screen, QualitySettings, SystemInfo, Debug,
+// TouchScreenKeyboard (the phone keyboard: the host types into the one last opened).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,7 +42,14 @@ namespace UnityEngine
 		private static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> releaseNext = new HashSet<KeyCode>();
 
+		public static string inputString { get; set; } = string.Empty;
 		public static Vector3 mousePosition { get; set; }
+		public static Vector3 acceleration { get; set; }
+		/// <summary>
+		/// Set by the host for one frame: the acceleration it set is a new reading.
+		/// </summary>
+		public static int accelerationEventCount { get; set; }
+		public static int touchCount { get; set; }
 
 		/// <summary>
 		/// The host presses a key: down this frame, up the next.
@@ -54,6 +62,10 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+		// No mouse: the host touches through UICamera.
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
 
 		internal static void endFrame()
 		{
@@ -64,6 +76,8 @@ namespace UnityEngine
 				up.Add(k);
 			}
 			releaseNext.Clear();
+			inputString = string.Empty;
+			accelerationEventCount = 0;
 		}
 
 		internal static void reset()
@@ -71,6 +85,45 @@ namespace UnityEngine
 			down.Clear();
 			up.Clear();
 			releaseNext.Clear();
+			inputString = string.Empty;
+			acceleration = Vector3.zero;
+			accelerationEventCount = 0;
+		}
+	}
+
+	public enum TouchScreenKeyboardType
+	{
+		Default = 0,
+		ASCIICapable = 1,
+		NumbersAndPunctuation = 2,
+		URL = 3,
+		NumberPad = 4,
+		PhonePad = 5,
+		NamePhonePad = 6,
+		EmailAddress = 7
+	}
+
+	/// <summary>
+	/// The phone keyboard: the host types into text and sets done.
+	/// </summary>
+	public class TouchScreenKeyboard
+	{
+		public string text;
+		public bool active;
+		public bool done;
+
+		/// <summary>
+		/// The keyboard last opened, for the host to type into.
+		/// </summary>
+		public static TouchScreenKeyboard current { get; private set; }
+
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type, bool autocorrection)
+		{
+			TouchScreenKeyboard k = new TouchScreenKeyboard();
+			k.text = text;
+			k.active = true;
+			current = k;
+			return k;
 		}
 	}
 
