@@ -275,11 +275,8 @@ namespace Host
 			message(guide.taskBtn.transform, go, "onTeskBtnClick");
 			message(node(go.transform, "jumpOverBtn").transform, go, "jumpOverNoviceMap");
 			guide.taskLabel.transform.parent = go.transform.Find("taskPanel");
-			SignControl sign = node(go.transform, "Sign").AddComponent<SignControl>();
-			if (guide.signControl.name == "signControl")
-				UnityEngine.Object.Destroy(guide.signControl.gameObject);
-			guide.signControl = sign;
-			sign.parentObj = go;
+			place(guide.signControl.gameObject, go.transform, "Sign");
+			guide.signControl.parentObj = go;
 		}
 	}
 }

@@ -64,11 +64,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Makes an object a prefab: an asset outside the scene, which Instantiate copies.
+		/// Makes an object a prefab: an asset outside the scene, which Instantiate copies. What is
+		/// put under a prefab later is part of it.
 		/// </summary>
-		public static GameObject makePrefab(GameObject go)
+		public static GameObject makePrefab(GameObject go, bool root = true)
 		{
-			go.transform.SetParent(null);
+			if (root)
+				go.transform.SetParent(null);
 			if (go.activeInHierarchy)
 				activeChanged(go, false);
 			foreach (GameObject o in go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))

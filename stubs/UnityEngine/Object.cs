@@ -450,6 +450,8 @@ namespace UnityEngine
 			_parent = p;
 			if (p != null)
 				p.children.Add(this);
+			if (p != null && p.gameObject.asset && !gameObject.asset)
+				Engine.makePrefab(gameObject, false);
 			bool after = gameObject.activeInHierarchy;
 			if (before != after)
 				Engine.activeChanged(gameObject, after);

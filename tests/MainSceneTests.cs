@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using com.spring.jsgs.domain;
+using SimpleJson;
+using Stubs.Servers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The main scene: the player panel, the maps and rooms, what is in a room, the novice
+	/// village, the special states and the messages.
+	/// </summary>
+	public class MainSceneTests : LoginTest
+	{
+		/// <summary>The active button whose label says text.</summary>
+		static GameObject labelled(string text)
+		{
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+			{
+				UILabel l = (UILabel)o;
+				if (l.text.Contains(text) && l.transform.parent.GetComponent<UIButton>() != null)
+					return l.transform.parent.gameObject;
+			}
+			return null;
+		}
+
+		/// <summary>The player this test plays, as the game server keeps it.</summary>
+		static JsonObject kept(string name)
+		{
+			foreach (JsonObject p in LoginRoutes.of(Host.Servers.game).players.Values)
+				if (Convert.ToString(p["name"]) == name)
+					return p;
+			return null;
+		}
+
+		[Fact]
+		public void aNewRoleSeesItsPanelAndTheVillageAndFromLevelTenTheWorldMap()
+		{
+			guestIntoGame("新来侠");
+			until(() => shown("xinshoucun(Clone)/taskBtn"));
+			Assert.Equal("新来侠", text("PanelPlayer/nameLabel"));
+			Assert.Equal("1", text("PanelPlayer/gradeLabel"));
+			Assert.Equal("100", text("PanelPlayer/silverLabel"));
+			Assert.Equal("100/100", text("PanelPlayer/qiLabel"));
+			Assert.False(shown("loadingObj"));
+			click("ToggleGrid/Toggle1");
+			Assert.Equal("江湖险恶，请先完成新手引导方能入得江湖之地。", text("PanelMessage/label"));
+
+			lock (Host.Servers.game.sync)
+			{
+				kept("新来侠")["level"] = 10;
+				kept("新来侠")["areaId"] = 1100;
+			}
+			Application.LoadLevel("loginScenes");
+			until(() => shown("serverPanel/enterBtn") || shown("loginPanel/loginBtn"));
+			Engine.frame(0.03f);
+			enterTheServer();
+			until(() => shown("area1100(Clone)/mapBgObj"));
+			Engine.frame(0.03f);
+			click("ToggleGrid/Toggle1");
+			until(() => labelled("区域一") != null);
+			Assert.NotNull(labelled("区域二"));
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+	}
+}
