@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using com.spring.jsgs.domain;
 using SimpleJson;
+using com.spring.mainScene.Popups;
 using Stubs.Servers;
 using UnityEngine;
 using Xunit;
@@ -62,6 +63,37 @@ namespace Tests
 			click("ToggleGrid/Toggle1");
 			until(() => labelled("区域一") != null);
 			Assert.NotNull(labelled("区域二"));
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+
+		[Fact]
+		public void pushedMessagesReachTheInfoPanelAndEscapeTwiceGoesBackToLogin()
+		{
+			guestIntoGame("听消息");
+			until(() => shown("xinshoucun(Clone)/taskBtn"));
+			InfoPanelManager info = (InfoPanelManager)UnityEngine.Object.FindObjectOfType(typeof(InfoPanelManager));
+			JsonObject msg = new JsonObject();
+			msg["msg"] = "【公告】开服了";
+			Host.Servers.game.push("onPublic", msg);
+			until(() => info.publicMsgLabel.text == "[ff0000]【公告】开服了[-]");
+			msg["msg"] = "系统维护";
+			Host.Servers.game.push("onSystem", msg);
+			until(() => info.publicMsgLabel.text == "[ffffff]系统维护[-]");
+			JsonObject say = new JsonObject();
+			say["kindId"] = 1;
+			Host.Servers.game.push("onNPCSay", say);
+			until(() => info.InfoMsgLabel.text.EndsWith("[7fff00]NPC一的对白一。[-]"));
+			JsonObject push = new JsonObject();
+			push["content"] = "远处传来一声钟响。";
+			Host.Servers.game.push("onRoomPush", push);
+			until(() => info.InfoMsgLabel.text.EndsWith("[ffd700]远处传来一声钟响。[-]"));
+
+			Input.press(KeyCode.Escape);
+			Engine.frame(0.03f);
+			Engine.frame(0.03f);
+			Assert.True(shown("quitLogin"));
+			Input.press(KeyCode.Escape);
+			until(() => Engine.loadedScene == "loginScenes");
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 	}
