@@ -23,6 +23,7 @@ namespace Host
 			account = new AccountServer();
 			game = new GameServer("本地一服");
 			LoginRoutes.register(game, account);
+			SceneRoutes.register(game);
 			game.start(gamePort);
 			account.start(accountPort);
 		}

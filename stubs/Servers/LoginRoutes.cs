@@ -105,6 +105,16 @@ namespace Stubs.Servers
 			return session != null && sessionUids.TryGetValue(session, out uid) ? uid : null;
 		}
 
+		/// <summary>The open session bound to uid; null when none.</summary>
+		public Session sessionOf(string uid)
+		{
+			HashSet<Session> open = new HashSet<Session>(server.sessions);
+			foreach (KeyValuePair<Session, string> kv in sessionUids)
+				if (kv.Value == uid && open.Contains(kv.Key))
+					return kv.Key;
+			return null;
+		}
+
 		/// <summary>The player of the session's uid (the kept object itself); null when none.</summary>
 		public JsonObject playerOf(Session session)
 		{
@@ -577,7 +587,7 @@ namespace Stubs.Servers
 			sessionUids[session] = uid;
 		}
 
-		static JsonObject answer(int code, string msg)
+		internal static JsonObject answer(int code, string msg)
 		{
 			JsonObject a = new JsonObject();
 			a["code"] = code;
@@ -586,14 +596,14 @@ namespace Stubs.Servers
 			return a;
 		}
 
-		static string text(JsonObject o, string key)
+		internal static string text(JsonObject o, string key)
 		{
 			if (o == null || !o.ContainsKey(key) || o[key] == null)
 				return string.Empty;
 			return Convert.ToString(o[key]);
 		}
 
-		static long number(JsonObject o, string key, long otherwise)
+		internal static long number(JsonObject o, string key, long otherwise)
 		{
 			if (o == null || !o.ContainsKey(key) || o[key] == null)
 				return otherwise;
@@ -607,7 +617,7 @@ namespace Stubs.Servers
 			}
 		}
 
-		static List<object> list(JsonObject o, string key)
+		internal static List<object> list(JsonObject o, string key)
 		{
 			List<object> l = new List<object>();
 			if (o == null || !o.ContainsKey(key))
