@@ -39,6 +39,11 @@ namespace Stubs.Servers
 			public Life life;
 			/// <summary>The entity id of the player carrying it as a body; 0 when none.</summary>
 			public long carrier;
+			/// <summary>
+			/// A player the server took out of his room (picked up, revived): his client may still
+			/// show the room, so leaveRoom succeeds until he enters a room or changes area.
+			/// </summary>
+			public bool takenOut;
 			/// <summary>A mob's hp (a player's are in his player object).</summary>
 			public long hp, maxHp;
 			/// <summary>The table row of its kind; a player's kept player object.</summary>
@@ -236,6 +241,7 @@ namespace Stubs.Servers
 			foreach (Entity e in entitiesIn(roomId))
 				if (e.type == "player" && e != me && sessionOfPlayer(e.id) == null)
 					leave(e, "disconnect");
+			me.takenOut = false;
 			if (me.roomId != roomId)
 			{
 				leave(me, "leave");
@@ -264,14 +270,14 @@ namespace Stubs.Servers
 
 		/// <summary>
 		/// The player leaves his room (the others get onRemoveEntities): code 200 and no msg (also
-		/// for a carried player, who is out of the room already); else msg.
+		/// when the server took him out of it already: carried, sold, revived); else msg.
 		/// </summary>
 		JsonObject leaveRoom(Session session, JsonObject msg)
 		{
 			Entity me = entityOf(session);
 			if (me == null)
 				return answer(500, "角色不存在");
-			if (me.carrier != 0)
+			if (me.carrier != 0 || me.takenOut)
 				return answer(200, null);
 			if (me.roomId == 0)
 				return answer(500, "你不在任何房间里");
@@ -302,6 +308,8 @@ namespace Stubs.Servers
 			if (number(a, "success", 0) != 1)
 				return a;
 			leave(me, "leave");
+			if (me != null)
+				me.takenOut = false;
 			long kept;
 			if (number(a, "areaId", -1) == areaId && roomAreas.TryGetValue(roomId, out kept) && kept == areaId)
 			{
@@ -412,7 +420,10 @@ namespace Stubs.Servers
 			body.roomId = 0;
 			body.carrier = me.id;
 			if (body.type == "player")
+			{
+				body.takenOut = true;
 				pushPlayer(body.id, "onRoomLeaved", new JsonObject());
+			}
 			return answer(1, null);
 		}
 
@@ -606,6 +617,7 @@ namespace Stubs.Servers
 			revive["hp"] = hpOf(e);
 			pushRoom(e.roomId, "onRevive", revive, 0);
 			leave(e, "revive");
+			e.takenOut = true;
 			JsonObject area = login.areaOf(number(e.row, "areaId", 0));
 			List<object> born = list(area, "bornRooms");
 			if (born.Count > 0)
