@@ -119,3 +119,63 @@ namespace Tests
 		}
 	}
 }
+
+namespace Tests
+{
+	using System.Collections.Generic;
+	using System.Threading;
+	using Pomelo.DotNetClient;
+	using SimpleJson;
+
+	/// <summary>
+	/// A second player, talking to the game server stand-in through the Pomelo client: signed in
+	/// with a token of the account service, a new role in the novice village. It keeps the pushes
+	/// it gets.
+	/// </summary>
+	public class OtherPlayer : IDisposable
+	{
+		private readonly PomeloClient client;
+		public readonly List<KeyValuePair<string, JsonObject>> pushes = new List<KeyValuePair<string, JsonObject>>();
+		public JsonObject player;
+
+		public OtherPlayer(string name)
+		{
+			client = new PomeloClient((route, data) => {
+				lock (pushes)
+					pushes.Add(new KeyValuePair<string, JsonObject>(route, data));
+			}, () => { });
+			ManualResetEvent connected = new ManualResetEvent(false);
+			client.connect("127.0.0.1", Host.Servers.gamePort, data => connected.Set());
+			Assert.True(connected.WaitOne(5000), "not connected");
+			request("connector.entryHandler.entry", "token", Stubs.Servers.Tokens.issue(Guid.NewGuid().ToString("N")));
+			player = (JsonObject)request("connector.roleHandler.createPlayer", "name", name, "sex", 1, "menpaiId", 1200)["player"];
+			request("area.playerHandler.enterScene");
+		}
+
+		/// <summary>Sends route with the key, value pairs; gives the answer.</summary>
+		public JsonObject request(string route, params object[] keyValues)
+		{
+			JsonObject msg = new JsonObject();
+			for (int i = 0; i + 1 < keyValues.Length; i += 2)
+				msg[Convert.ToString(keyValues[i])] = keyValues[i + 1];
+			JsonObject answer = null;
+			ManualResetEvent done = new ManualResetEvent(false);
+			client.request(route, msg, data => {
+				answer = data;
+				done.Set();
+			});
+			Assert.True(done.WaitOne(5000), "no answer to " + route);
+			return answer;
+		}
+
+		public long entityId
+		{
+			get { return Convert.ToInt64(player["entityId"]); }
+		}
+
+		public void Dispose()
+		{
+			client.disconnect();
+		}
+	}
+}
