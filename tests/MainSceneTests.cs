@@ -96,5 +96,84 @@ namespace Tests
 			until(() => Engine.loadedScene == "loginScenes");
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
+
+		static SceneRoutes scene
+		{
+			get { return SceneRoutes.of(Host.Servers.game); }
+		}
+
+		static InfoPanelManager info
+		{
+			get { return (InfoPanelManager)UnityEngine.Object.FindObjectOfType(typeof(InfoPanelManager)); }
+		}
+
+		/// <summary>Touches the active button whose label says text.</summary>
+		static void touch(string text)
+		{
+			until(() => labelled(text) != null);
+			Engine.frame(0.03f);
+			Assert.True(UICamera.click(labelled(text)), "cannot touch " + text);
+		}
+
+		/// <summary>Touches the map button of a room and waits until the player is in it.</summary>
+		static void enter(string room)
+		{
+			touch(room);
+			until(() => shown("ComeBack") && info.titleLabel.text == room);
+			Engine.frame(0.03f);
+		}
+
+		/// <summary>Touches what is in the room, then the action button that says action.</summary>
+		static void act(string entity, string action)
+		{
+			until(() => shown(entity));
+			click(entity);
+			touch(action);
+		}
+
+		static long idOf(string kind)
+		{
+			lock (Host.Servers.game.sync)
+				return scene.entitiesIn(DataCache.roomData.roomId).Find(e => e.row != null && Convert.ToString(e.row["name"]) == kind).id;
+		}
+
+		[Fact]
+		public void aRoomShowsWhoComesAndGoesAndAWoundedPlayerIsHealed()
+		{
+			guestIntoGame("进房侠");
+			until(() => labelled("村长家") != null);
+			using (OtherPlayer other = new OtherPlayer("路人甲"))
+			{
+				string button = "playerObj/player" + other.entityId;
+				other.request("area.sceneHandler.enterRoom", "roomId", 505004);
+				enter("村长家");
+				Assert.Contains("房间四的说明。", info.InfoMsgLabel.text);
+				Assert.False(shown("loadingObj"));
+				Assert.True(shown("npcObj/npc" + idOf("村长")));
+				until(() => shown(button));
+				Assert.Equal("路人甲", text(button + "/nameLabel"));
+
+				other.request("area.sceneHandler.leaveRoom");
+				until(() => !shown(button));
+				Assert.Contains("路人甲急匆匆的离开了", info.InfoMsgLabel.text);
+				lock (Host.Servers.game.sync)
+					other.player = (JsonObject)scene.entityOf(other.entityId).row;
+				lock (Host.Servers.game.sync)
+					other.player["hp"] = 40;
+				other.request("area.sceneHandler.enterRoom", "roomId", 505004);
+				until(() => shown(button));
+				Assert.Contains("路人甲不紧不慢的走了过来。", info.InfoMsgLabel.text);
+
+				act(button, "疗伤");
+				until(() => text("PanelMessage/label") == "你运功为对方疗伤，消耗了二十点内力。");
+				until(() => info.InfoMsgLabel.text.Contains("缓缓地将真气输入[ff9900]路人甲[-]体内"));
+				lock (Host.Servers.game.sync)
+					Assert.Equal(90L, Convert.ToInt64(other.player["hp"]));
+			}
+			click("ComeBack");
+			until(() => labelled("村长家") != null);
+			Assert.Equal("区域一", info.titleLabel.text);
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
 	}
 }
