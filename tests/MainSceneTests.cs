@@ -175,5 +175,51 @@ namespace Tests
 			Assert.Equal("区域一", info.titleLabel.text);
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
+
+		[Fact]
+		public void inTheCityNpcsAndMobsActAndAFaintedPlayerIsCarriedAndSold()
+		{
+			guestIntoGame("城里侠");
+			until(() => labelled("村长家") != null);
+			lock (Host.Servers.game.sync)
+			{
+				kept("城里侠")["level"] = 10;
+				kept("城里侠")["areaId"] = 1100;
+			}
+			Application.LoadLevel("loginScenes");
+			until(() => shown("serverPanel/enterBtn") || shown("loginPanel/loginBtn"));
+			Engine.frame(0.03f);
+			enterTheServer();
+			long silver = 0;
+			enter("房间七");
+			act("npcObj/npc" + idOf("NPC一"), "动作一");
+			until(() => text("PanelMessage/label") == "NPC一给了你十两银子。");
+			until(() => (silver = DataCache.playerData.mySelfData.silver) == 110);
+			act("npcObj/npc" + idOf("NPC二"), "买卖");
+			Assert.True(shown("Panel_Shop"));
+			click("Panel_Shop/Btn_Close");
+			click("ComeBack");
+
+			using (OtherPlayer other = new OtherPlayer("被卖侠"))
+			{
+				other.request("area.sceneHandler.changeArea", "mapId", 5050, "areaId", 1100);
+				other.request("area.sceneHandler.enterRoom", "roomId", 110002);
+				enter("房间八");
+				act("monsterObj/character1<" + idOf("角色一"), "动作二");
+				until(() => text("PanelMessage/label") == "角色一塞给你一些银两。");
+				string button = "playerObj/player" + other.entityId;
+				until(() => shown(button));
+				lock (Host.Servers.game.sync)
+					scene.knockOut(idOf("角色二"), other.entityId, false);
+				until(() => shown(button + "/Dizziness"));
+				act(button, "背起");
+				until(() => !shown(button) && DataCache.playerData.mySelfData.bag.getIndex() >= 0);
+				act("npcObj/npc" + idOf("NPC八"), "卖");
+				until(() => DataCache.playerData.mySelfData.silver == silver + 5 + 100);
+				lock (other.pushes)
+					Assert.Contains(other.pushes, p => p.Key == "onAreaChanged");
+			}
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
 	}
 }
