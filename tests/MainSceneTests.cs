@@ -221,5 +221,32 @@ namespace Tests
 			}
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
+
+		[Fact]
+		public void theGuidePointsAtEachStepAndTheLastStepLeavesTheVillage()
+		{
+			guestIntoGame("新手侠");
+			until(() => shown("xinshoucun(Clone)/taskBtn"));
+			Engine.frame(0.03f);
+			Transform sign = GameObject.Find("xinshoucun(Clone)/Sign").transform;
+			Assert.Equal(GameObject.Find("taskBtn").transform.localPosition.x, sign.localPosition.x);
+			click("xinshoucun(Clone)/taskBtn");
+			Assert.Equal("mapBgObj", sign.parent.name);
+			Assert.Equal(labelled("村长家").transform.localPosition.x, sign.localPosition.x);
+
+			enter("村长家");
+			act("npcObj/npc" + idOf("村长"), "对话");
+			until(() => text("taskPanel/taskLabel") == "村西的铁匠处给你准备了新手礼物，快去领取吧。");
+			Assert.Equal(2, DataCache.playerData.mySelfData.level);
+			Assert.Equal("PanelButton", sign.parent.name);
+			act("npcObj/npc" + idOf("村长"), "对话");
+			until(() => text("PanelMessage/label") == "快去完成后面新手任务吧。");
+
+			click("xinshoucun(Clone)/jumpOverBtn");
+			until(() => shown("masterParent/1300"));
+			lock (Host.Servers.game.sync)
+				Assert.Equal(10L, Convert.ToInt64(kept("新手侠")["level"]));
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
 	}
 }
