@@ -176,20 +176,27 @@ namespace Tests
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 
-		[Fact]
-		public void inTheCityNpcsAndMobsActAndAFaintedPlayerIsCarriedAndSold()
+		/// <summary>A new role, made level 10 in area 1100 by the server, enters the game again.</summary>
+		static void intoTheCity(string name)
 		{
-			guestIntoGame("城里侠");
+			guestIntoGame(name);
 			until(() => labelled("村长家") != null);
 			lock (Host.Servers.game.sync)
 			{
-				kept("城里侠")["level"] = 10;
-				kept("城里侠")["areaId"] = 1100;
+				kept(name)["level"] = 10;
+				kept(name)["areaId"] = 1100;
 			}
 			Application.LoadLevel("loginScenes");
 			until(() => shown("serverPanel/enterBtn") || shown("loginPanel/loginBtn"));
 			Engine.frame(0.03f);
 			enterTheServer();
+			until(() => Engine.loadedScene == "mainScene");
+		}
+
+		[Fact]
+		public void inTheCityNpcsAndMobsActAndAFaintedPlayerIsCarriedAndSold()
+		{
+			intoTheCity("城里侠");
 			long silver = 0;
 			enter("房间七");
 			act("npcObj/npc" + idOf("NPC一"), "动作一");
@@ -246,6 +253,51 @@ namespace Tests
 			until(() => shown("masterParent/1300"));
 			lock (Host.Servers.game.sync)
 				Assert.Equal(10L, Convert.ToInt64(kept("新手侠")["level"]));
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+
+		[Fact]
+		public void aFaintedPlayerCarriedAwayCannotMoveUntilHeWakesAndTheDeadRevive()
+		{
+			intoTheCity("倒地侠");
+			GameObject state = ((com.spring.mainScene.MainSceneControl)UnityEngine.Object.FindObjectOfType(typeof(com.spring.mainScene.MainSceneControl))).specialStatusPanel;
+			long me = DataCache.playerData.mySelfData.entityId;
+			scene.faintSeconds = scene.reviveSeconds = 5;
+			try
+			{
+				using (OtherPlayer other = new OtherPlayer("扛人侠"))
+				{
+					other.request("area.sceneHandler.changeArea", "mapId", 5050, "areaId", 1100);
+					other.request("area.sceneHandler.enterRoom", "roomId", 110002);
+					enter("房间八");
+					lock (Host.Servers.game.sync)
+						scene.knockOut(idOf("角色二"), me, false);
+					until(() => shown("stunnedObj"));
+					Assert.Contains("大约需要[ffff00]", text("specialStatusPanel/stunnedLabel"));
+					Assert.Equal(1L, Convert.ToInt64(other.request("area.sceneHandler.pickItem", "targetId", me)["code"]));
+					until(() => text("specialStatusPanel/stunnedLabel").EndsWith("迷迷糊糊中，你隐约觉得被人扛起来。"));
+					until(() => shown("ComeBack"));
+					click("ComeBack");
+					touch("房间七");
+					until(() => text("PanelMessage/label") == "你现在动弹不得");
+					until(() => !state.activeSelf);
+					Assert.Equal(EntityStatus.Alive, DataCache.playerData.mySelfData.entityStatus);
+				}
+
+				enter("房间七");
+				lock (Host.Servers.game.sync)
+					scene.knockOut(idOf("NPC一"), me, true);
+				until(() => shown("deathObj"));
+				Assert.Equal("还有[ffff00]25秒[-]自动复活…", text("deathTime"));
+				until(() => shown("deathBtn"));
+				Assert.Equal(EntityStatus.Alive, DataCache.playerData.mySelfData.entityStatus);
+				click("deathBtn");
+				until(() => !state.activeSelf);
+			}
+			finally
+			{
+				scene.faintSeconds = scene.reviveSeconds = 30;
+			}
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 	}
