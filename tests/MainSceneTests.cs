@@ -69,8 +69,19 @@ namespace Tests
 		[Fact]
 		public void pushedMessagesReachTheInfoPanelAndEscapeTwiceGoesBackToLogin()
 		{
-			guestIntoGame("听消息");
-			until(() => shown("xinshoucun(Clone)/taskBtn"));
+			scene.chanceRate = 1;
+			try
+			{
+				guestIntoGame("听消息");
+				until(() => shown("xinshoucun(Clone)/taskBtn"));
+			}
+			finally
+			{
+				scene.chanceRate = 0.2;
+			}
+			GameObject randomEvent = ((com.spring.mainScene.MainSceneControl)UnityEngine.Object.FindObjectOfType(typeof(com.spring.mainScene.MainSceneControl))).randomEventsPanel;
+			Assert.StartsWith("随机事件", randomEvent.transform.Find("Label").GetComponent<UILabel>().text);
+			Assert.Null(DataCache.sceneData.mapMsgObj);
 			InfoPanelManager info = (InfoPanelManager)UnityEngine.Object.FindObjectOfType(typeof(InfoPanelManager));
 			JsonObject msg = new JsonObject();
 			msg["msg"] = "【公告】开服了";
@@ -289,6 +300,7 @@ namespace Tests
 					scene.knockOut(idOf("NPC一"), me, true);
 				until(() => shown("deathObj"));
 				Assert.Equal("还有[ffff00]25秒[-]自动复活…", text("deathTime"));
+				Assert.Equal(1, DataCache.playerData.mySelfData.talentData.killedCount);
 				until(() => shown("deathBtn"));
 				Assert.Equal(EntityStatus.Alive, DataCache.playerData.mySelfData.entityStatus);
 				click("deathBtn");

@@ -1,7 +1,8 @@
 // Plain stand-in for the game server's scene routes: entering and leaving the rooms of an area,
 // what is in each room (NPCs, mobs, players), talking to NPCs and their custom actions, picking
 // up a fainted body, healing another player, selling a body, the novice village's tasks, and the
-// faint, death, wake-up and revival that the fight (not here) brings about through knockOut.
+// faint, death (with the players' kill counts), wake-up and revival that the fight (not here)
+// brings about through knockOut.
 // What the players did (who is in which room, each entity's life state, the bodies carried, the
 // novice task reached) is kept per server in memory; which NPCs and mobs stand in which room,
 // what their kinds do, the scene settings, the random events and the novice tasks' rewards come
@@ -206,6 +207,8 @@ namespace Stubs.Servers
 					setHp(t, 0);
 					setLife(t, Life.dead);
 					pushRoom(t.roomId, "onDied", down, 0);
+					count(entityOf(attackerId), "killCount");
+					count(t, "killedCount");
 					schedule(t, reviveSeconds, afterDeath);
 				}
 				else
@@ -914,6 +917,25 @@ namespace Stubs.Servers
 			Session s = sessionOfPlayer(id);
 			if (s != null)
 				s.push(route, msg);
+		}
+
+		/// <summary>
+		/// One more of a player's counts kept in his data (killCount, killedCount), pushed to him
+		/// as onDataChange {result:[{key, value}]}.
+		/// </summary>
+		void count(Entity e, string key)
+		{
+			if (e == null || e.type != "player")
+				return;
+			JsonObject data = e.row["data"] as JsonObject;
+			long value = number(data, key, 0) + 1;
+			data[key] = value;
+			JsonObject change = new JsonObject();
+			change["key"] = key;
+			change["value"] = value;
+			JsonObject msg = new JsonObject();
+			msg["result"] = new List<JsonObject> { change };
+			pushPlayer(e.id, "onDataChange", msg);
 		}
 
 		/// <summary>Pushes route to each player in the room but except.</summary>
