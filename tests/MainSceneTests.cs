@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using com.spring.jsgs.domain;
 using SimpleJson;
+using com.spring.mainScene;
 using com.spring.mainScene.Popups;
+using garnotix.units;
 using Stubs.Servers;
 using UnityEngine;
 using Xunit;
@@ -46,8 +48,14 @@ namespace Tests
 			Assert.Equal("100", text("PanelPlayer/silverLabel"));
 			Assert.Equal("100/100", text("PanelPlayer/qiLabel"));
 			Assert.False(shown("loadingObj"));
+			Assert.Equal("Sounds/xinshoucun", GlobalManager.globalObject.transform.FindChild("Music").GetComponent<AudioSource>().clip.name);
 			click("ToggleGrid/Toggle1");
 			Assert.Equal("江湖险恶，请先完成新手引导方能入得江湖之地。", text("PanelMessage/label"));
+			click("PanelMenu/Checkbox_JueSe");
+			until(() => shown("Panel_Role/PanelBtns/Check_ZhuangBei"));
+			Engine.frame(0.03f);
+			click("PanelBtns/Check_ZhuangBei");
+			Assert.True(shown("Panel_Role/equipPanel") && !shown("Panel_Role/propertyPanel"));
 
 			lock (Host.Servers.game.sync)
 			{
@@ -79,7 +87,7 @@ namespace Tests
 			{
 				scene.chanceRate = 0.2;
 			}
-			GameObject randomEvent = ((com.spring.mainScene.MainSceneControl)UnityEngine.Object.FindObjectOfType(typeof(com.spring.mainScene.MainSceneControl))).randomEventsPanel;
+			GameObject randomEvent = main.randomEventsPanel;
 			Assert.StartsWith("随机事件", randomEvent.transform.Find("Label").GetComponent<UILabel>().text);
 			Assert.Null(DataCache.sceneData.mapMsgObj);
 			InfoPanelManager info = (InfoPanelManager)UnityEngine.Object.FindObjectOfType(typeof(InfoPanelManager));
@@ -111,6 +119,11 @@ namespace Tests
 		static SceneRoutes scene
 		{
 			get { return SceneRoutes.of(Host.Servers.game); }
+		}
+
+		static MainSceneControl main
+		{
+			get { return (MainSceneControl)UnityEngine.Object.FindObjectOfType(typeof(MainSceneControl)); }
 		}
 
 		static InfoPanelManager info
@@ -271,7 +284,7 @@ namespace Tests
 		public void aFaintedPlayerCarriedAwayCannotMoveUntilHeWakesAndTheDeadRevive()
 		{
 			intoTheCity("倒地侠");
-			GameObject state = ((com.spring.mainScene.MainSceneControl)UnityEngine.Object.FindObjectOfType(typeof(com.spring.mainScene.MainSceneControl))).specialStatusPanel;
+			GameObject state = main.specialStatusPanel;
 			long me = DataCache.playerData.mySelfData.entityId;
 			scene.faintSeconds = scene.reviveSeconds = 5;
 			try
