@@ -281,12 +281,12 @@ namespace Tests
 		}
 
 		[Fact]
-		public void aFaintedPlayerCarriedAwayCannotMoveUntilHeWakesAndTheDeadRevive()
+		public void aFaintedPlayerCarriedAwayCannotMoveAndIsSoldAndTheDeadRevive()
 		{
 			intoTheCity("倒地侠");
 			GameObject state = main.specialStatusPanel;
 			long me = DataCache.playerData.mySelfData.entityId;
-			scene.faintSeconds = scene.reviveSeconds = 5;
+			scene.reviveSeconds = 5;
 			try
 			{
 				using (OtherPlayer other = new OtherPlayer("扛人侠"))
@@ -304,13 +304,18 @@ namespace Tests
 					click("ComeBack");
 					touch("房间七");
 					until(() => text("PanelMessage/label") == "你现在动弹不得");
+
+					// Sold: awake, told where, and moved to that area.
+					Assert.Equal(1L, Convert.ToInt64(other.request("area.playerHandler.sellPlayer", "entityId", idOf("NPC八"), "index", 0)["code"]));
 					until(() => !state.activeSelf);
 					Assert.Equal(EntityStatus.Alive, DataCache.playerData.mySelfData.entityStatus);
+					until(() => text("PanelMessage/label") == "迷迷糊糊中，你被人卖到了区域一的村长家。");
+					until(() => labelled("村长家") != null, 15);
 				}
 
-				enter("房间七");
+				enter("村长家");
 				lock (Host.Servers.game.sync)
-					scene.knockOut(idOf("NPC一"), me, true);
+					scene.knockOut(idOf("村长"), me, true);
 				until(() => shown("deathObj"));
 				Assert.Equal("还有[ffff00]25秒[-]自动复活…", text("deathTime"));
 				Assert.Equal(1, DataCache.playerData.mySelfData.talentData.killedCount);
