@@ -328,13 +328,10 @@ namespace Stubs.Servers
 		/// <summary>An NPC of the room that talks pushes onNPCSay {entityId, npcId, kindId}: code 1; else code and msg.</summary>
 		JsonObject npcTalk(Session session, JsonObject msg)
 		{
-			Entity me = entityOf(session);
-			string why = cannotAct(me);
-			if (why != null)
-				return answer(0, why);
-			Entity npc = entityOf(number(msg, "targetId", 0));
-			if (npc == null || npc.type != "npc" || npc.roomId != me.roomId)
-				return answer(102, "这里没有这个人。");
+			Entity me, npc;
+			JsonObject refused = targetOf(session, msg, "targetId", out me, out npc, "npc");
+			if (refused != null)
+				return refused;
 			if (!accepts(npc, "talk"))
 				return answer(0, text(npc.row, "name") + "不想理你。");
 			JsonObject say = new JsonObject();
@@ -352,13 +349,10 @@ namespace Stubs.Servers
 		/// </summary>
 		JsonObject act(Session session, JsonObject msg, string type)
 		{
-			Entity me = entityOf(session);
-			string why = cannotAct(me);
-			if (why != null)
-				return answer(0, why);
-			Entity target = entityOf(number(msg, "targetId", 0));
-			if (target == null || target.type != type || target.roomId != me.roomId)
-				return answer(102, "这里没有这个目标。");
+			Entity me, target;
+			JsonObject refused = targetOf(session, msg, "targetId", out me, out target, type);
+			if (refused != null)
+				return refused;
 			string action = text(msg, "action");
 			JsonObject actions = target.row != null && target.row.ContainsKey("actions") ? target.row["actions"] as JsonObject : null;
 			JsonObject what = actions != null && actions.ContainsKey(action) ? actions[action] as JsonObject : null;
@@ -381,13 +375,10 @@ namespace Stubs.Servers
 		/// </summary>
 		JsonObject pickItem(Session session, JsonObject msg)
 		{
-			Entity me = entityOf(session);
-			string why = cannotAct(me);
-			if (why != null)
-				return answer(0, why);
-			Entity body = entityOf(number(msg, "targetId", 0));
-			if (body == null || body.type == "npc" || body == me || body.roomId != me.roomId)
-				return answer(102, "这里没有这个目标。");
+			Entity me, body;
+			JsonObject refused = targetOf(session, msg, "targetId", out me, out body, "mob", "player");
+			if (refused != null)
+				return refused;
 			if (body.life != Life.fainted)
 				return answer(0, "对方没有昏迷，背不起来。");
 			List<object> items = bagItems(me.row);
@@ -437,13 +428,10 @@ namespace Stubs.Servers
 		/// </summary>
 		JsonObject lifeHeal(Session session, JsonObject msg)
 		{
-			Entity me = entityOf(session);
-			string why = cannotAct(me);
-			if (why != null)
-				return answer(0, why);
-			Entity target = entityOf(number(msg, "targetId", 0));
-			if (target == null || target.type != "player" || target == me || target.roomId != me.roomId)
-				return answer(102, "这里没有这个人。");
+			Entity me, target;
+			JsonObject refused = targetOf(session, msg, "targetId", out me, out target, "player");
+			if (refused != null)
+				return refused;
 			if (target.life != Life.alive)
 				return answer(0, text(target.row, "name") + "现在没法疗伤。");
 			if (hpOf(target) >= number(target.row, "maxHp", 0))
@@ -516,13 +504,10 @@ namespace Stubs.Servers
 		/// </summary>
 		JsonObject sellPlayer(Session session, JsonObject msg)
 		{
-			Entity me = entityOf(session);
-			string why = cannotAct(me);
-			if (why != null)
-				return answer(0, why);
-			Entity npc = entityOf(number(msg, "entityId", 0));
-			if (npc == null || npc.type != "npc" || npc.roomId != me.roomId)
-				return answer(102, "这里没有这个人。");
+			Entity me, npc;
+			JsonObject refused = targetOf(session, msg, "entityId", out me, out npc, "npc");
+			if (refused != null)
+				return refused;
 			JsonObject deal = npc.row != null && npc.row.ContainsKey("sellPlayer") ? npc.row["sellPlayer"] as JsonObject : null;
 			if (!accepts(npc, "sellPlayer") || deal == null)
 				return answer(0, text(npc.row, "name") + "不做这个买卖。");
@@ -695,6 +680,23 @@ namespace Stubs.Servers
 			}
 			e.row = player;
 			return e;
+		}
+
+		/// <summary>
+		/// The session's player, when he can act, and the other entity of his room that msg's key
+		/// names, of one of the types; null, else the answer saying why not.
+		/// </summary>
+		JsonObject targetOf(Session session, JsonObject msg, string key, out Entity me, out Entity target, params string[] types)
+		{
+			me = entityOf(session);
+			target = null;
+			string why = cannotAct(me);
+			if (why != null)
+				return answer(0, why);
+			target = entityOf(number(msg, key, 0));
+			if (target == null || Array.IndexOf(types, target.type) < 0 || target == me || target.roomId != me.roomId)
+				return answer(102, "这里没有这个目标。");
+			return null;
 		}
 
 		/// <summary>Null when the player can act in a room, else why not.</summary>
