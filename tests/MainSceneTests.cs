@@ -71,6 +71,8 @@ namespace Tests
 			click("ToggleGrid/Toggle1");
 			until(() => labelled("区域一") != null);
 			Assert.NotNull(labelled("区域二"));
+			touch("区域一");
+			until(() => labelled("村长家") != null);
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 
@@ -223,6 +225,8 @@ namespace Tests
 			intoTheCity("城里侠");
 			long silver = 0;
 			enter("房间七");
+			act("npcObj/npc" + idOf("NPC一"), "对话");
+			until(() => info.InfoMsgLabel.text.EndsWith("[7fff00]NPC一的对白一。[-]"));
 			act("npcObj/npc" + idOf("NPC一"), "动作一");
 			until(() => text("PanelMessage/label") == "NPC一给了你十两银子。");
 			until(() => (silver = DataCache.playerData.mySelfData.silver) == 110);
