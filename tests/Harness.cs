@@ -179,3 +179,102 @@ namespace Tests
 		}
 	}
 }
+
+namespace Tests
+{
+	using com.spring.jsgs.domain;
+	using com.spring.mainScene;
+	using com.spring.mainScene.Popups;
+	using SimpleJson;
+	using Stubs.Servers;
+
+	/// <summary>
+	/// A start into the main scene: what the player touches there (map, room, entity and action
+	/// buttons by their labels) and what the game server keeps.
+	/// </summary>
+	public abstract class MainSceneTest : LoginTest
+	{
+		/// <summary>The active button whose label says text.</summary>
+		protected static GameObject labelled(string text)
+		{
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+			{
+				UILabel l = (UILabel)o;
+				if (l.text.Contains(text) && l.transform.parent.GetComponent<UIButton>() != null)
+					return l.transform.parent.gameObject;
+			}
+			return null;
+		}
+
+		/// <summary>The player this test plays, as the game server keeps it.</summary>
+		protected static JsonObject kept(string name)
+		{
+			foreach (JsonObject p in LoginRoutes.of(Host.Servers.game).players.Values)
+				if (Convert.ToString(p["name"]) == name)
+					return p;
+			return null;
+		}
+
+		protected static SceneRoutes scene
+		{
+			get { return SceneRoutes.of(Host.Servers.game); }
+		}
+
+		protected static MainSceneControl main
+		{
+			get { return (MainSceneControl)UnityEngine.Object.FindObjectOfType(typeof(MainSceneControl)); }
+		}
+
+		protected static InfoPanelManager info
+		{
+			get { return (InfoPanelManager)UnityEngine.Object.FindObjectOfType(typeof(InfoPanelManager)); }
+		}
+
+		/// <summary>Touches the active button whose label says text.</summary>
+		protected static void touch(string text)
+		{
+			until(() => labelled(text) != null);
+			Engine.frame(0.03f);
+			Assert.True(UICamera.click(labelled(text)), "cannot touch " + text);
+		}
+
+		/// <summary>Touches the map button of a room and waits until the player is in it.</summary>
+		protected static void enter(string room)
+		{
+			touch(room);
+			until(() => shown("ComeBack") && info.titleLabel.text == room);
+			Engine.frame(0.03f);
+		}
+
+		/// <summary>Touches what is in the room, then the action button that says action.</summary>
+		protected static void act(string entity, string action)
+		{
+			until(() => shown(entity));
+			click(entity);
+			touch(action);
+		}
+
+		protected static long idOf(string kind)
+		{
+			lock (Host.Servers.game.sync)
+				return scene.entitiesIn(DataCache.roomData.roomId).Find(e => e.row != null && Convert.ToString(e.row["name"]) == kind).id;
+		}
+
+		/// <summary>A new role, made level 10 in area 1100 by the server, enters the game again.</summary>
+		protected static void intoTheCity(string name)
+		{
+			guestIntoGame(name);
+			until(() => labelled("村长家") != null);
+			lock (Host.Servers.game.sync)
+			{
+				kept(name)["level"] = 10;
+				kept(name)["areaId"] = 1100;
+			}
+			Application.LoadLevel("loginScenes");
+			until(() => shown("serverPanel/enterBtn") || shown("loginPanel/loginBtn"));
+			Engine.frame(0.03f);
+			enterTheServer();
+			until(() => Engine.loadedScene == "mainScene");
+		}
+	}
+}

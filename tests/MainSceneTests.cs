@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using com.spring.jsgs.domain;
-using SimpleJson;
-using com.spring.mainScene;
 using com.spring.mainScene.Popups;
 using garnotix.units;
-using Stubs.Servers;
+using SimpleJson;
 using UnityEngine;
 using Xunit;
 
@@ -15,29 +12,8 @@ namespace Tests
 	/// The main scene: the player panel, the maps and rooms, what is in a room, the novice
 	/// village, the special states and the messages.
 	/// </summary>
-	public class MainSceneTests : LoginTest
+	public class MainSceneTests : MainSceneTest
 	{
-		/// <summary>The active button whose label says text.</summary>
-		static GameObject labelled(string text)
-		{
-			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
-			{
-				UILabel l = (UILabel)o;
-				if (l.text.Contains(text) && l.transform.parent.GetComponent<UIButton>() != null)
-					return l.transform.parent.gameObject;
-			}
-			return null;
-		}
-
-		/// <summary>The player this test plays, as the game server keeps it.</summary>
-		static JsonObject kept(string name)
-		{
-			foreach (JsonObject p in LoginRoutes.of(Host.Servers.game).players.Values)
-				if (Convert.ToString(p["name"]) == name)
-					return p;
-			return null;
-		}
-
 		[Fact]
 		public void aNewRoleSeesItsPanelAndTheVillageAndFromLevelTenTheWorldMap()
 		{
@@ -118,51 +94,6 @@ namespace Tests
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 
-		static SceneRoutes scene
-		{
-			get { return SceneRoutes.of(Host.Servers.game); }
-		}
-
-		static MainSceneControl main
-		{
-			get { return (MainSceneControl)UnityEngine.Object.FindObjectOfType(typeof(MainSceneControl)); }
-		}
-
-		static InfoPanelManager info
-		{
-			get { return (InfoPanelManager)UnityEngine.Object.FindObjectOfType(typeof(InfoPanelManager)); }
-		}
-
-		/// <summary>Touches the active button whose label says text.</summary>
-		static void touch(string text)
-		{
-			until(() => labelled(text) != null);
-			Engine.frame(0.03f);
-			Assert.True(UICamera.click(labelled(text)), "cannot touch " + text);
-		}
-
-		/// <summary>Touches the map button of a room and waits until the player is in it.</summary>
-		static void enter(string room)
-		{
-			touch(room);
-			until(() => shown("ComeBack") && info.titleLabel.text == room);
-			Engine.frame(0.03f);
-		}
-
-		/// <summary>Touches what is in the room, then the action button that says action.</summary>
-		static void act(string entity, string action)
-		{
-			until(() => shown(entity));
-			click(entity);
-			touch(action);
-		}
-
-		static long idOf(string kind)
-		{
-			lock (Host.Servers.game.sync)
-				return scene.entitiesIn(DataCache.roomData.roomId).Find(e => e.row != null && Convert.ToString(e.row["name"]) == kind).id;
-		}
-
 		[Fact]
 		public void aRoomShowsWhoComesAndGoesAndAWoundedPlayerIsHealed()
 		{
@@ -200,23 +131,6 @@ namespace Tests
 			until(() => labelled("村长家") != null);
 			Assert.Equal("区域一", info.titleLabel.text);
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
-		}
-
-		/// <summary>A new role, made level 10 in area 1100 by the server, enters the game again.</summary>
-		static void intoTheCity(string name)
-		{
-			guestIntoGame(name);
-			until(() => labelled("村长家") != null);
-			lock (Host.Servers.game.sync)
-			{
-				kept(name)["level"] = 10;
-				kept(name)["areaId"] = 1100;
-			}
-			Application.LoadLevel("loginScenes");
-			until(() => shown("serverPanel/enterBtn") || shown("loginPanel/loginBtn"));
-			Engine.frame(0.03f);
-			enterTheServer();
-			until(() => Engine.loadedScene == "mainScene");
 		}
 
 		[Fact]
