@@ -20,6 +20,8 @@ namespace Host
 			if (channel >= 0 && channel + 1 < args.Length)
 				com.spring.jsgs.loginScene.UCSdkManager.currentChannel = (com.spring.jsgs.loginScene.UCSdkManager.Channel)Enum.Parse(typeof(com.spring.jsgs.loginScene.UCSdkManager.Channel), args[channel + 1]);
 			Servers.start();
+			if (Array.IndexOf(args, "--activation") >= 0)
+				Servers.askForActivation();
 			Scenes.register();
 			Application.LoadLevel("loginScenes");
 			bool touch = Array.IndexOf(args, "--touch") >= 0;

@@ -28,6 +28,17 @@ namespace Host
 			account.start(accountPort);
 		}
 
+		/// <summary>
+		/// The game server asks each account for an activation code before its first role, and
+		/// says which codes it holds.
+		/// </summary>
+		public static void askForActivation()
+		{
+			LoginRoutes routes = LoginRoutes.of(game);
+			routes.requireActivation = true;
+			Console.WriteLine("[server] activation codes: " + string.Join(", ", routes.activateCodes));
+		}
+
 		public static void stop()
 		{
 			if (game != null)

@@ -48,8 +48,12 @@ namespace Tests
 			type("resetObj/mailInput", address);
 			click("resetObj/btn_send");
 			until(() => text("resetObj/label_warn").StartsWith("发送验证码成功"));
-			type("resetObj/codeInput", Host.Servers.account.codeSentTo(address));
+			string sent = Host.Servers.account.codeSentTo(address);
+			type("resetObj/codeInput", sent.Substring(0, 5) + (sent[5] == '0' ? "1" : "0"));
 			type("resetObj/passwordInput", "newpass1");
+			click("resetObj/btn_ensure");
+			until(() => text("resetObj/label_warn") == "[ff0000]" + ErrorData.getSpringError(13) + "[-]");
+			type("resetObj/codeInput", sent);
 			click("resetObj/btn_ensure");
 			until(() => !shown("resetObj/usernameInput"));
 		}
@@ -80,15 +84,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void kickedOutShowsTheNoticeAndGoesBackToTheLoginScene()
+		public void aSecondSignInKicksTheFirstWithItsNoticeBackToTheLoginScene()
 		{
-			guestIntoGame("被踢侠");
+			string uid = Host.Servers.account.addAccount("kick001", "secret1").uid;
+			type("loginPanel/userName", "kick001");
+			type("loginPanel/password", "secret1");
+			intoGame("被踢侠");
 			until(() => shown("PanelMessage/label"));
-			foreach (Session s in Host.Servers.game.sessions)
-				s.kick("another login");
-			until(() => text("PanelMessage/label") == "您的账号在另一地点登陆，即将退回登陆界面");
-			until(() => Engine.loadedScene == "loginScenes" && shown("loginPanel/loginBtn"));
-			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+			using (new OtherPlayer("被踢侠", uid))
+			{
+				until(() => text("PanelMessage/label") != string.Empty);
+				Assert.Equal("您的账号在另一地点登陆，即将退回登陆界面", text("PanelMessage/label"));
+				until(() => Engine.loadedScene == "loginScenes" && shown("loginPanel/loginBtn"));
+			}
 		}
 	}
 }

@@ -12,12 +12,7 @@ namespace Tests
 		[Fact]
 		public void aGuestBindsANewNameAndAMailAndTheNextLoginFollows()
 		{
-			guestIntoGame("绑定侠");
-			Application.LoadLevel("loginScenes");
-			until(() => shown("loginPanel/loginBtn"));
-			GameObject safe = ((LoginManager)UnityEngine.Object.FindObjectOfType(typeof(LoginManager))).accountSafe;
-			safe.SetActive(true);
-			Engine.frame(0.03f);
+			backFromTheVillage("绑定侠");
 			click("accountSafe/btn_create");
 			until(() => shown("obj_create/userName"));
 			Engine.frame(0.03f);
@@ -25,10 +20,8 @@ namespace Tests
 			type("obj_create/password", "secret1");
 			until(() => text("obj_create/alterLabel") == "点击绑定按钮，绑定该新账号");
 			click("obj_create/ensureBtn");
-			until(() => PlayerPrefs.GetString("User Name") == "bound001");
+			until(() => PlayerPrefs.GetString("User Name") == "bound001" && shown("masterPanel/ensureBtn"));
 
-			safe.SetActive(true);
-			Engine.frame(0.03f);
 			click("accountSafe/btn_bind");
 			Engine.frame(0.03f);
 			type("obj_mail/input_mail", "bound@example.com");

@@ -95,6 +95,32 @@ namespace Tests
 			click("serverPanel/enterBtn");
 		}
 
+		/// <summary>The player this test plays, as the game server keeps it.</summary>
+		protected static SimpleJson.JsonObject kept(string name)
+		{
+			foreach (SimpleJson.JsonObject p in Stubs.Servers.LoginRoutes.of(Host.Servers.game).players.Values)
+				if (Convert.ToString(p["name"]) == name)
+					return p;
+			return null;
+		}
+
+		/// <summary>
+		/// A new guest's role made level 10 in the novice village by the server: entering the game
+		/// again sends it back to the login scene, to the account safety panel.
+		/// </summary>
+		protected static void backFromTheVillage(string name)
+		{
+			guestIntoGame(name);
+			lock (Host.Servers.game.sync)
+				kept(name)["level"] = 10;
+			Application.LoadLevel("loginScenes");
+			until(() => shown("loginPanel/loginBtn"));
+			Engine.frame(0.03f);
+			enterTheServer();
+			until(() => shown("accountSafe/btn_next"));
+			Engine.frame(0.03f);
+		}
+
 		/// <summary>
 		/// A new guest (a new device) enters the server, names a role and reaches the main scene.
 		/// </summary>
@@ -129,8 +155,8 @@ namespace Tests
 
 	/// <summary>
 	/// A second player, talking to the game server stand-in through the Pomelo client: signed in
-	/// with a token of the account service, a new role in the novice village. It keeps the pushes
-	/// it gets.
+	/// with a token of the account service, a new account's role in the novice village. It keeps
+	/// the pushes it gets.
 	/// </summary>
 	public class OtherPlayer : IDisposable
 	{
@@ -138,7 +164,8 @@ namespace Tests
 		public readonly List<KeyValuePair<string, JsonObject>> pushes = new List<KeyValuePair<string, JsonObject>>();
 		public JsonObject player;
 
-		public OtherPlayer(string name)
+		/// <summary>Signs in as uid (a new one when null); a new account makes a role named name.</summary>
+		public OtherPlayer(string name, string uid = null)
 		{
 			client = new PomeloClient((route, data) => {
 				lock (pushes)
@@ -147,8 +174,9 @@ namespace Tests
 			ManualResetEvent connected = new ManualResetEvent(false);
 			client.connect("127.0.0.1", Host.Servers.gamePort, data => connected.Set());
 			Assert.True(connected.WaitOne(5000), "not connected");
-			request("connector.entryHandler.entry", "token", Stubs.Servers.Tokens.issue(Guid.NewGuid().ToString("N")));
-			player = (JsonObject)request("connector.roleHandler.createPlayer", "name", name, "sex", 1, "menpaiId", 1200)["player"];
+			player = (JsonObject)request("connector.entryHandler.entry", "token", Stubs.Servers.Tokens.issue(uid ?? Guid.NewGuid().ToString("N"))).GetValueOrDefault("player");
+			if (player == null)
+				player = (JsonObject)request("connector.roleHandler.createPlayer", "name", name, "sex", 1, "menpaiId", 1200)["player"];
 			request("area.playerHandler.enterScene");
 		}
 
@@ -206,14 +234,6 @@ namespace Tests
 			return null;
 		}
 
-		/// <summary>The player this test plays, as the game server keeps it.</summary>
-		protected static JsonObject kept(string name)
-		{
-			foreach (JsonObject p in LoginRoutes.of(Host.Servers.game).players.Values)
-				if (Convert.ToString(p["name"]) == name)
-					return p;
-			return null;
-		}
 
 		protected static SceneRoutes scene
 		{

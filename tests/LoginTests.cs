@@ -44,16 +44,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void disCommandDisconnects()
+		public void disCommandDisconnectsBackToTheLoginScene()
 		{
-			bool connected = false, closed = false;
-			Action onClose = () => closed = true;
-			MessageManager.addListener("disconnect", onClose);
-			SocketClient.connet("127.0.0.1", 13012, data => connected = true);
-			until(() => connected);
+			guestIntoGame("断开侠");
 			Assert.True(LogManager.runCmd("dis"));
-			until(() => closed);
-			MessageManager.removeListener("disconnect", onClose);
+			until(() => text("PanelMessage/label") == "您与服务器断开链接，2秒后退回登陆界面。");
+			until(() => Engine.loadedScene == "loginScenes");
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 
 		[Fact]
@@ -101,9 +98,8 @@ namespace Tests
 		[Fact]
 		public void aRoleBackFromTheNoviceVillagePicksASectAndAnAvatar()
 		{
-			guestIntoGame("选门派");
-			DataCache.repeatRegist = true;
-			Application.LoadLevel("loginScenes");
+			backFromTheVillage("选门派");
+			click("accountSafe/btn_next");
 			until(() => shown("masterParent/1300"));
 			Engine.frame(0.03f);
 			click("masterParent/1300");

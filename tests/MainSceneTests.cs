@@ -192,7 +192,7 @@ namespace Tests
 			until(() => text("PanelMessage/label") == "快去完成后面新手任务吧。");
 
 			click("xinshoucun(Clone)/jumpOverBtn");
-			until(() => shown("masterParent/1300"));
+			until(() => shown("accountSafe/btn_next"));
 			lock (Host.Servers.game.sync)
 				Assert.Equal(10L, Convert.ToInt64(kept("新手侠")["level"]));
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);

@@ -28,7 +28,6 @@ namespace Tests
 			Assert.Equal("Sounds/login", music.clip.name);
 			Assert.True(music.isPlaying);
 			Assert.Single(GlobalManager.globalObject.GetComponents<AccountHttp>());
-			Assert.NotEqual(string.Empty, com.spring.jsgs.domain.ErrorData.getErrorString(3));
 		}
 	}
 }

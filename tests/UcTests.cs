@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using com.spring.jsgs.loginScene;
 using Stubs.Servers;
 using UnityEngine;
@@ -12,17 +13,27 @@ namespace Tests
 	public class UcTests : GameTest
 	{
 		[Fact]
-		public void ucLoginGoesThroughTheSdkTokenAndActivatesANewRole()
+		public void ucStartsCleanLogsInThroughTheSdkTokenAndActivatesANewRole()
 		{
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", Guid.NewGuid().ToString());
-			LoginRoutes routes = LoginRoutes.of(Host.Servers.game);
-			routes.requireActivation = true;
+			Host.Servers.askForActivation();
 			try
 			{
 				UCSdkManager.currentChannel = UCSdkManager.Channel.uc;
 				Host.Scenes.register();
-				Application.LoadLevel("loginScenes");
-				until(() => Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel") != null && Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel").text.Contains("本地一服"));
+				TextWriter output = Console.Out;
+				StringWriter log = new StringWriter();
+				Console.SetOut(log);
+				try
+				{
+					Application.LoadLevel("loginScenes");
+					until(() => Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel") != null && Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel").text.Contains("本地一服"));
+				}
+				finally
+				{
+					Console.SetOut(output);
+				}
+				Assert.DoesNotContain("Exception", log.ToString());
 				Assert.True(UCConfig.logined);
 				Assert.Equal("uc_android", Umeng.Analytics.ChannelId);
 				Assert.True(Host.Ui.click("ucLoginPanel/enterBtn"));
@@ -40,14 +51,14 @@ namespace Tests
 			}
 			finally
 			{
-				routes.requireActivation = false;
+				LoginRoutes.of(Host.Servers.game).requireActivation = false;
 				UCSdkManager.currentChannel = UCSdkManager.Channel.spring;
 				Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 			}
 		}
 
 		[Fact]
-		public void ppLoginIsKeptInPPConfigAndReachesTheServerList()
+		public void ppLoginReachesTheServerListAndEntersIt()
 		{
 			UCSdkManager.currentChannel = UCSdkManager.Channel.pp;
 			try
@@ -55,7 +66,8 @@ namespace Tests
 				Host.Scenes.register();
 				Application.LoadLevel("loginScenes");
 				until(() => Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel") != null && Host.Ui.find<UILabel>("ucLoginPanel/currentServerLabel").text.Contains("本地一服"));
-				Assert.True(PPConfig.logined);
+				Assert.True(Host.Ui.click("ucLoginPanel/enterBtn"));
+				until(() => GameObject.Find("nicknamePanel/nicknameInput") != null);
 			}
 			finally
 			{

@@ -82,6 +82,8 @@ namespace Stubs.Servers
 		const int PHONE_OTHER_ACCOUNT = 4;
 		/// <summary>Wrong codes an account may send in a day ("每天只能验证3次").</summary>
 		const int CODE_TRIES = 3;
+		/// <summary>The code BindMail sends: bind the mail at once and tell it so by a mail.</summary>
+		const string CONFIRM_BY_MAIL = "0000";
 
 		private static int lastUid = 10000;
 
@@ -280,17 +282,21 @@ namespace Stubs.Servers
 			return a.emailConfirmed && mail.Length > 0 && string.Equals(a.email, mail, StringComparison.OrdinalIgnoreCase);
 		}
 
-		/// <summary>Sends a new code to the address (into the outbox) for this account.</summary>
+		/// <summary>
+		/// Sends a new code to the address (into the outbox) for this account: the mail or text
+		/// shows in the host's output, where the player reads it.
+		/// </summary>
 		void sendCode(Account a, string key, string address)
 		{
 			string c = RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6", CultureInfo.InvariantCulture);
 			a.codes[key] = c;
 			outbox[address] = c;
+			Console.WriteLine("[" + (address.Contains("@") ? "mail" : "text") + " to " + address + "] 验证码：" + c);
 		}
 
 		/// <summary>
-		/// The code is right when it is the one sent to this address, or, when none was asked
-		/// for, any non-empty code. After CODE_TRIES wrong codes in a day every check answers 23.
+		/// The code is right when it is the one sent to this address. After CODE_TRIES wrong codes
+		/// in a day every check answers 23.
 		/// </summary>
 		static int checkCode(Account a, string key, string c)
 		{
@@ -303,7 +309,7 @@ namespace Stubs.Servers
 			if (a.failedCodes >= CODE_TRIES)
 				return LIMIT_SECURITY;
 			string sent;
-			bool right = a.codes.TryGetValue(key, out sent) ? sent == c : c.Length > 0;
+			bool right = a.codes.TryGetValue(key, out sent) && sent == c;
 			if (!right)
 			{
 				a.failedCodes++;
@@ -363,7 +369,8 @@ namespace Stubs.Servers
 		/// (RestPassword, ResetPanel: Password is the new one) and to bind a mail (BindPanel,
 		/// BindMail: Password is the account's). It is a reset when Email is the account's
 		/// confirmed mail, else a bind when Password is the account's. An empty Code asks for a
-		/// code to be sent to the mail; a code then changes the account.
+		/// code to be sent to the mail; a code then changes the account. BindMail's code 0000 binds
+		/// at once.
 		/// </summary>
 		int restEmail(Dictionary<string, string> form)
 		{
@@ -391,9 +398,9 @@ namespace Stubs.Servers
 			}
 			if (password.Length == 0 || password != a.password)
 			{
-				// A wrong password on the second step of a bind; else a mail this account has not
-				// bound (RestPassword shows 4 as that).
-				return a.codes.ContainsKey(key) && password.Length > 0 ? INVALID_PASSWORD : INVALID_EMAIL;
+				// A wrong password on the second step of a bind or on BindMail's request; else a
+				// mail this account has not bound (RestPassword shows 4 as that).
+				return (a.codes.ContainsKey(key) || c == CONFIRM_BY_MAIL) && password.Length > 0 ? INVALID_PASSWORD : INVALID_EMAIL;
 			}
 			if (mail.Length == 0)
 				return INVALID_EMAIL;
@@ -405,9 +412,12 @@ namespace Stubs.Servers
 				sendCode(a, key, mail);
 				return OK;
 			}
-			int bindCode = checkCode(a, key, c);
+			bool confirmByMail = c == CONFIRM_BY_MAIL && !a.codes.ContainsKey(key);
+			int bindCode = confirmByMail ? OK : checkCode(a, key, c);
 			if (bindCode != OK)
 				return bindCode;
+			if (confirmByMail)
+				Console.WriteLine("[mail to " + mail + "] 您的邮箱已绑定账号 " + a.name + "。");
 			a.email = mail;
 			a.emailConfirmed = true;
 			return OK;

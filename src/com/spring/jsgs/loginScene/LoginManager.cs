@@ -657,7 +657,9 @@ namespace com.spring.jsgs.loginScene
         private void repeatRegist()
         {
             loginRegist.SetActive(false);
-            masterPanel.SetActive(true);
+            // The game's own accounts are offered account safety first; its next (Go_Next) opens
+            // the sect panel.
+            (UCSdkManager.currentChannel == UCSdkManager.Channel.spring ? accountSafe : masterPanel).SetActive(true);
         }
 
         void goMaster()

@@ -279,6 +279,11 @@ namespace com.spring.jsgs.loginScene
 			}
 			
 			grid.repositionNow = true;
+			// Before the server list has come (a first start) there is no server to show.
+			if (serverList.Count == 0)
+			{
+				return;
+			}
 			
 			// LaterServer holds only the server name. A missing or renamed server falls back to
 			// the first entry.

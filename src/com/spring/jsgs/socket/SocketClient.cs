@@ -13,13 +13,15 @@ namespace com.spring.jsgs.socket
 	/// The game's one Pomelo connection. Answers, pushes and the close come off the socket's
 	/// thread into a queue that is emptied on the frame loop (GlobalManager.update), so every
 	/// callback runs on the game's thread. What a closed connection still had queued is dropped,
-	/// except its "disconnect" message, which is dispatched once per connection.
+	/// except its "disconnect" message, which is dispatched once per connection (but for one the
+	/// server kicked).
 	/// </summary>
 	public static class SocketClient
 	{
 		private static PomeloClient client;
 		private static Dictionary<string, List<Action<JsonObject>>> listeners = new Dictionary<string, List<Action<JsonObject>>>();
 		private static Queue<Action> queue = new Queue<Action>();
+		private static PomeloClient kicked;
 
 		static SocketClient()
 		{
@@ -160,6 +162,7 @@ namespace com.spring.jsgs.socket
 			if (route == EventsCode.onKick)
 			{
 				DataCache.isKickOut = true;
+				kicked = c;
 			}
 			List<Action<JsonObject>> list;
 			if (listeners.TryGetValue(route, out list))
@@ -178,7 +181,11 @@ namespace com.spring.jsgs.socket
 				client = null;
 			}
 			LogManager.debug("disconnected");
-			MessageManager.dispatch("disconnect");
+			// A kicked connection ends through the game's kick path (DataCache.isKickOut).
+			if (c != kicked)
+			{
+				MessageManager.dispatch("disconnect");
+			}
 		}
 
 		private static void enqueue(Action action)
