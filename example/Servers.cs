@@ -24,6 +24,7 @@ namespace Host
 			game = new GameServer("本地一服");
 			LoginRoutes.register(game, account);
 			SceneRoutes.register(game);
+			FightRoutes.register(game);
 			game.start(gamePort);
 			account.start(accountPort);
 		}

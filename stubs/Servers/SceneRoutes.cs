@@ -1,7 +1,7 @@
 // Plain stand-in for the game server's scene routes: entering and leaving the rooms of an area,
 // what is in each room (NPCs, mobs, players), talking to NPCs and their custom actions, picking
 // up a fainted body, healing another player, selling a body, the novice village's tasks, and the
-// faint, death (with the players' kill counts), wake-up and revival that the fight (not here)
+// faint, death (with the players' kill counts), wake-up and revival that the fight (FightRoutes)
 // brings about through knockOut.
 // What the players did (who is in which room, each entity's life state, the bodies carried, the
 // novice task reached) is kept per server in memory; which NPCs and mobs stand in which room,
@@ -182,10 +182,11 @@ namespace Stubs.Servers
 		/// <summary>
 		/// The target, in a room, is stunned (kill false: fainted for faintSeconds, then it wakes)
 		/// or killed (a player revives in his area's born room after reviveSeconds, a mob's body
-		/// goes away and the mob comes back later). The room gets onAttack, then onFaint or
-		/// onDied. False when the target is not in a room or already dead.
+		/// goes away and the mob comes back later). The room gets onAttack (its result carrying
+		/// bonus as msg, when given: what the attacker won), then onFaint or onDied. False when
+		/// the target is not in a room or already dead.
 		/// </summary>
-		public bool knockOut(long attackerId, long targetId, bool kill)
+		public bool knockOut(long attackerId, long targetId, bool kill, JsonObject bonus = null)
 		{
 			lock (server.sync)
 			{
@@ -195,6 +196,8 @@ namespace Stubs.Servers
 				JsonObject result = new JsonObject();
 				result["result"] = kill ? 2 : 10;
 				result["damage"] = kill ? hpOf(t) : 0;
+				if (bonus != null)
+					result["msg"] = bonus;
 				JsonObject attack = new JsonObject();
 				attack["attackerId"] = attackerId;
 				attack["targetId"] = targetId;
@@ -648,7 +651,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>Runs then once after seconds, under the server's sync.</summary>
-		Timer later(int seconds, Action then)
+		internal Timer later(double seconds, Action then)
 		{
 			Timer t = null;
 			t = new Timer(delegate {
@@ -658,7 +661,7 @@ namespace Stubs.Servers
 					then();
 				}
 			}, null, Timeout.Infinite, Timeout.Infinite);
-			t.Change(Math.Max(0, seconds) * 1000L, Timeout.Infinite);
+			t.Change((long)(Math.Max(0, seconds) * 1000), Timeout.Infinite);
 			return t;
 		}
 
@@ -686,7 +689,7 @@ namespace Stubs.Servers
 		/// The session's player, when he can act, and the other entity of his room that msg's key
 		/// names, of one of the types; null, else the answer saying why not.
 		/// </summary>
-		JsonObject targetOf(Session session, JsonObject msg, string key, out Entity me, out Entity target, params string[] types)
+		internal JsonObject targetOf(Session session, JsonObject msg, string key, out Entity me, out Entity target, params string[] types)
 		{
 			me = entityOf(session);
 			target = null;
@@ -700,7 +703,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>Null when the player can act in a room, else why not.</summary>
-		static string cannotAct(Entity me)
+		internal static string cannotAct(Entity me)
 		{
 			if (me == null)
 				return "角色不存在";
@@ -721,7 +724,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>The row of a data table with this id; null when none.</summary>
-		JsonObject rowOf(string table, long id)
+		internal JsonObject rowOf(string table, long id)
 		{
 			foreach (object o in list(login.data["tables"] as JsonObject, table))
 				if (number(o as JsonObject, "id", -1) == id)
@@ -758,12 +761,12 @@ namespace Stubs.Servers
 			return v;
 		}
 
-		long hpOf(Entity e)
+		internal long hpOf(Entity e)
 		{
 			return e.type == "player" ? number(e.row, "hp", 0) : e.hp;
 		}
 
-		void setHp(Entity e, long hp)
+		internal void setHp(Entity e, long hp)
 		{
 			if (e.type == "player")
 				e.row["hp"] = hp;
@@ -813,7 +816,7 @@ namespace Stubs.Servers
 			return o;
 		}
 
-		static JsonObject change(long entityId, string key, long value)
+		internal static JsonObject change(long entityId, string key, long value)
 		{
 			JsonObject o = new JsonObject();
 			o["entityId"] = entityId;
@@ -822,8 +825,8 @@ namespace Stubs.Servers
 			return o;
 		}
 
-		/// <summary>Adds n (may be negative) to the player's silver or gold and pushes onChange to him.</summary>
-		void give(Entity me, string key, long n)
+		/// <summary>Adds n (may be negative) to the player's silver, gold or exp and pushes onChange to him.</summary>
+		internal void give(Entity me, string key, long n)
 		{
 			if (n == 0)
 				return;
@@ -874,7 +877,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>The kept list of the player's bag items (made when missing).</summary>
-		static List<object> bagItems(JsonObject player)
+		internal static List<object> bagItems(JsonObject player)
 		{
 			JsonObject bag = player.ContainsKey("bag") ? player["bag"] as JsonObject : null;
 			if (bag == null)
@@ -906,7 +909,7 @@ namespace Stubs.Servers
 			return index;
 		}
 
-		Session sessionOfPlayer(long id)
+		internal Session sessionOfPlayer(long id)
 		{
 			foreach (KeyValuePair<string, JsonObject> kv in login.players)
 				if (number(kv.Value, "entityId", number(kv.Value, "id", 0)) == id)
@@ -914,7 +917,7 @@ namespace Stubs.Servers
 			return null;
 		}
 
-		void pushPlayer(long id, string route, JsonObject msg)
+		internal void pushPlayer(long id, string route, JsonObject msg)
 		{
 			Session s = sessionOfPlayer(id);
 			if (s != null)
@@ -941,7 +944,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>Pushes route to each player in the room but except.</summary>
-		void pushRoom(long roomId, string route, JsonObject msg, long except)
+		internal void pushRoom(long roomId, string route, JsonObject msg, long except)
 		{
 			foreach (Entity e in entitiesIn(roomId))
 				if (e.type == "player" && e.id != except)
