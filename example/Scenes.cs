@@ -3,6 +3,7 @@ using com.spring;
 using com.spring.jsgs.loginScene;
 using com.spring.jsgs.domain;
 using com.spring.mainScene;
+using com.spring.mainScene.Fight;
 using com.spring.mainScene.Popups;
 using com.spring.mainScene.Popups.Property;
 using UnityEngine;
@@ -229,7 +230,43 @@ namespace Host
 			label(main.randomEventsPanel.transform, "Label");
 			node(main.randomEventsPanel.transform, "Texture").AddComponent<UITexture>();
 
+			// The fighting panel: each side's energy panel (name, bars, portrait, buffs), the
+			// moves and unique skills, the flee (leave) and dose buttons, and the effects.
+			FightingManager fight = main.fightingPanel.AddComponent<FightingManager>();
+			UnityEngine.Object.Destroy(fight.playerPanelManager.gameObject);
+			fight.playerPanelManager = place(fight.playerEnergy.gameObject, fight.transform, "PlayerEnergy").AddComponent<PanelChangeManager>();
+			fight.enemyPanelManager = place(fight.enemyEnergy.gameObject, fight.transform, "EnemyEnergy").AddComponent<PanelChangeManager>();
+			node(fight.playerEnergy.transform, "Buffs").AddComponent<CombatBuffManager>();
+			node(fight.enemyEnergy.transform, "Buffs").AddComponent<CombatBuffManager>();
+			fight.skillBtnObj.transform.parent = fight.gestPanel.transform;
+			fight.uniqueSkillPanel.transform.parent = fight.skillPanel.transform;
+			fight.skillEffectsManager.transform.parent = fight.effectPanel.transform;
+			Transform flee = node(fight.transform, "fleeBtn").transform;
+			message(flee, fight.gameObject, "requestLeaveFighting");
+			place(fight.btnLabel.gameObject, flee, "Label");
+			Transform dose = node(fight.transform, "doseBtn").transform;
+			message(dose, fight.gameObject, "requestDose");
+			label(dose, "Label").text = "服药";
+			node(dose, "Sprite").AddComponent<UISprite>().fillAmount = 0;
+
 			// Prefabs and the maps' bundles.
+			Resources.define("GestMovesBtn", go => {
+				message(go.transform, null, "onGestMovesBtnClick");
+				label(go.transform, "Label");
+				node(go.transform, "SpriteImg").AddComponent<UISprite>();
+			});
+			Resources.define("UniqueSkillBtn", go => {
+				message(go.transform, null, "onUniqueSkillClick");
+				label(go.transform, "Label");
+				node(go.transform, "CoolingSprite").AddComponent<UISprite>().fillAmount = 0;
+			});
+			Resources.define("NormalAttackObj", go => node(go.transform, "Sprite").AddComponent<UISprite>());
+			Resources.define("DamageLabelObject", go => label(go.transform, "Label"));
+			foreach (string effect in new string[] { "Buff", "Dodge", "Fist" })
+				Resources.define("Effects/" + effect + "Controller", go => go.AddComponent<UISpriteAnimation>());
+			foreach (EquipmentData weapon in DataCache.equipmentList.equipmentList)
+				if (weapon.weaponType != string.Empty)
+					Resources.define("Effects/" + weapon.weaponType + "Controller", go => go.AddComponent<Animator>());
 			Resources.define("MapButton", go => {
 				label(go.transform, "Label");
 				message(go.transform, null, "onMapBtnClick");

@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity engine's assets and media (not to be had here): Resources.Load
-// gives a blank placeholder, or a prefab holding what the host says it holds; audio keeps its values and plays nothing; WWW does a real request (HttpClient, file:// reads the file) with the GAME_HOSTS
+// gives a blank placeholder, or a prefab holding what the host says it holds; audio and animators keep their values and play nothing; WWW does a real request (HttpClient, file:// reads the file) with the GAME_HOSTS
 // setting pointing the game's server names at this machine.
 using System;
 using System.Collections.Generic;
@@ -84,6 +84,14 @@ namespace UnityEngine
 			startTime = time;
 			playing = false;
 		}
+	}
+
+	public class Animator : Behaviour
+	{
+		private Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public void SetTrigger(string name) { parameters[name] = true; }
 	}
 
 	public static class Resources

@@ -555,9 +555,9 @@ namespace com.spring.mainScene
 			AttackResults tResults	= DataCache.attackData.attackResults;
 			AttackPackets ACPack	= new AttackPackets();
 			ACPack.setData(playerTvp ,enemyTvp ,playerAnimator ,enemyAnimator ,DataCache.attackData,DataCache.playerData.mySelfData);
-			// A None result gives no projectile; the combat text is still written by
+			// A Null result gives no projectile; the combat text is still written by
 			// showFightMsgStr.
-			if (tResults != AttackResults.None) {
+			if (tResults != AttackResults.Null) {
 				if (attackerID == attackerTargetID || beatenID == attackerTargetID) {
 					setEnemyData();
 				}
