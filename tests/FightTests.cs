@@ -147,14 +147,18 @@ namespace Tests
 		}
 
 		[Fact]
-		public void anotherPlayerInTheRoomChallengesAndTheFightEndsWhenOneYields()
+		public void aMirrorAndAnotherPlayerInTheRoomAreChallengedAndEachFightEndsWhenOneYields()
 		{
 			guestIntoGame("应战侠");
-			until(() => labelled("村西桃花林") != null);
+			until(() => labelled("英雄坟") != null);
+			enter("英雄坟");
+			act("monsterObj/character4<" + idOf("大师兄"), "挑战");
+			until(() => info.InfoMsgLabel.text.Contains("[ff9900]你[-]哈哈大笑，说道：承让了。"));
+			touch("离开");
+			until(() => !panel.activeSelf);
 			using (OtherPlayer other = new OtherPlayer("挑战者"))
 			{
-				other.request("area.sceneHandler.enterRoom", "roomId", 505006);
-				enter("村西桃花林");
+				other.request("area.sceneHandler.enterRoom", "roomId", 505005);
 				JsonObject answer = other.request("area.fightHandler.challenge", "targetId", DataCache.playerData.mySelfData.entityId);
 				Assert.Equal(1L, Convert.ToInt64(answer["code"]));
 				until(() => panel.activeSelf);
