@@ -202,6 +202,31 @@ namespace Host
 			property.giftBtn.transform.Find("Label").gameObject.AddComponent<UILabel>();
 			hidden<BindPanel>(property.bindPanel);
 			hidden<com.spring.ActivePanel>(property.giftObj);
+			foreach (Component c in new Component[] { property.killSubBtn, property.killCancelBtn, property.killAlterLabel, property.killInput, property.killSetting })
+				c.transform.parent = property.killPanel.transform;
+			property.killPanel.SetActive(false);
+			property.sc.gameObject.SetActive(false);
+
+			// The skill tab: the sect's skills (two rows of five) and the basic ones, copies of the
+			// SkillItem prefab; the give-up panel, the special moves, the fight set (CommonSkill)
+			// and its own security code panel. The records tab.
+			SkillItem item = skillItem();
+			SkillPanel skills = part.wugongPanel.AddComponent<SkillPanel>();
+			for (int i = 0; i < 10; i++)
+				skills.fightList.Add(copy(item, node(skills.grid.transform, "fightRow" + (i / 5 + 1)).transform, "skill" + i));
+			for (int i = 0; i < 12; i++)
+				skills.basicList.Add(copy(item, node(skills.transform, "basicGrid").transform, "basic" + i));
+			label(skills.learnBtn.transform, "Label");
+			foreach (Component c in new Component[] { skills.giveupInput, skills.sureBtn, skills.cancelBtn, skills.alterLabel, skills.killSetting })
+				c.transform.parent = skills.giveupObject.transform;
+			skills.textList.transform.parent = skills.closeBtn.transform.parent = skills.uniqueDesc.transform;
+			label(skills.textList.transform, "Label");
+			UnityEngine.Object.Destroy(skills.cs.item.gameObject);
+			skills.cs.item = item;
+			skills.sc = hidden<SecurityCode>(node(skills.transform, "sc"));
+			foreach (GameObject panel in new GameObject[] { skills.giveupObject, skills.uniqueDesc, skills.cs.gameObject })
+				panel.SetActive(false);
+			part.recordPanel.AddComponent<com.spring.mainScene.Popups.Record.RecordFm>();
 			message(place(main.shopPanelFm, popups, "Panel_Shop").transform.Find("Btn_Close"), root, "onCloseCurrentPanel");
 			message(place(main.packFm, popups, "Panel_Package").transform.Find("Btn_Close"), root, "onCloseCurrentPanel");
 			main.packFm.AddComponent<com.spring.mainScene.Popups.PackagePanel>();
@@ -285,6 +310,25 @@ namespace Host
 				bool novice = area.roomId == 5050;
 				Resources.define(area.roomName, go => map(go, novice));
 			}
+		}
+
+		/// <summary>
+		/// The SkillItem prefab: its icon (Item), the button, holds the name and level labels.
+		/// </summary>
+		static SkillItem skillItem()
+		{
+			SkillItem item = new GameObject("SkillItem").AddComponent<SkillItem>();
+			place(item.item.gameObject, item.transform, "Item").AddComponent<UIButton>();
+			item.nameLabel.transform.parent = item.levelLabel.transform.parent = item.item.transform;
+			Engine.makePrefab(item.gameObject);
+			return item;
+		}
+
+		static SkillItem copy(SkillItem prefab, Transform parent, string name)
+		{
+			SkillItem item = (SkillItem)UnityEngine.Object.Instantiate(prefab);
+			place(item.gameObject, parent, name);
+			return item;
 		}
 
 		/// <summary>

@@ -25,6 +25,7 @@ namespace Host
 			LoginRoutes.register(game, account);
 			SceneRoutes.register(game);
 			FightRoutes.register(game);
+			SkillRoutes.register(game);
 			game.start(gamePort);
 			account.start(accountPort);
 		}

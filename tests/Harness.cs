@@ -280,14 +280,14 @@ namespace Tests
 				return scene.entitiesIn(DataCache.roomData.roomId).Find(e => e.row != null && Convert.ToString(e.row["name"]) == kind).id;
 		}
 
-		/// <summary>A new role, made level 10 in area 1100 by the server, enters the game again.</summary>
-		protected static void intoTheCity(string name)
+		/// <summary>A new role, made level 10 (or level) in area 1100 by the server, enters the game again.</summary>
+		protected static void intoTheCity(string name, int level = 10)
 		{
 			guestIntoGame(name);
 			until(() => labelled("村长家") != null);
 			lock (Host.Servers.game.sync)
 			{
-				kept(name)["level"] = 10;
+				kept(name)["level"] = level;
 				kept(name)["areaId"] = 1100;
 			}
 			Application.LoadLevel("loginScenes");

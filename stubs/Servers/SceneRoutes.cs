@@ -785,7 +785,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>Out of its room; the others there get onRemoveEntities with the reason.</summary>
-		void leave(Entity e, string action)
+		internal void leave(Entity e, string action)
 		{
 			if (e == null || e.roomId == 0)
 				return;

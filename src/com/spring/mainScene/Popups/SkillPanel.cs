@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using com.spring.jsgs.domain;
 using garnotix.units;
