@@ -47,8 +47,8 @@ namespace Stubs.Servers
 
 		/// <summary>
 		/// A skill of the player's sect he has not learned, from its requireLevel, for learnPoints
-		/// potential points (onChange skillPoint): learned at level 1 (onUpgradeSkill). Code 1 and
-		/// result {msg, skill}; else code 0 and result {msg}.
+		/// potential points (onChange skillPoint): learned at level 1 (onUpgradeSkill). Code 1, status
+		/// true, skill and result {msg}; else code 0 and result {msg}.
 		/// </summary>
 		JsonObject learnSkill(Session session, JsonObject msg)
 		{
@@ -81,8 +81,8 @@ namespace Stubs.Servers
 		/// <summary>
 		/// A learned skill no higher than the player's literacy (his literate level) rises a level
 		/// for lingwuPoints potential points (onChange skillPoint, onUpgradeSkill); each
-		/// talentEvery levels raise the talent of its kind (onUpgradeTalent). Code 1 and result
-		/// {msg, skill}; else code 0 and result {msg}.
+		/// talentEvery levels raise the talent of its kind (onUpgradeTalent). Code 1, status true,
+		/// skill and result {msg}; else code 0 and result {msg}.
 		/// </summary>
 		JsonObject lingwuSkill(Session session, JsonObject msg)
 		{
@@ -250,10 +250,13 @@ namespace Stubs.Servers
 		{
 			JsonObject r = new JsonObject();
 			r["msg"] = msg;
-			if (skill != null)
-				r["skill"] = copy(skill);
 			JsonObject a = answer(code, null);
 			a["result"] = r;
+			if (skill != null)
+			{
+				a["status"] = true;
+				a["skill"] = copy(skill);
+			}
 			return a;
 		}
 
