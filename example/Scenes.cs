@@ -5,6 +5,7 @@ using com.spring.jsgs.domain;
 using com.spring.mainScene;
 using com.spring.mainScene.Fight;
 using com.spring.mainScene.Popups;
+using com.spring.mainScene.Popups.Mission;
 using com.spring.mainScene.Popups.Property;
 using UnityEngine;
 
@@ -273,6 +274,49 @@ namespace Host
 			message(dose, fight.gameObject, "requestDose");
 			label(dose, "Label").text = "服药";
 			node(dose, "Sprite").AddComponent<UISprite>().fillAmount = 0;
+			// The task popup (menu 4): the daily tasks' list and its row prefab.
+			TaskPanel tasks = main.taskFm.AddComponent<TaskPanel>();
+			tasks.panel.AddComponent<UIScrollView>();
+			tasks.grid.transform.parent = tasks.panel.transform;
+			tasks.grid.AddComponent<UIGrid>();
+			TaskItem row = prefab(tasks.taskItem.gameObject).GetComponent<TaskItem>();
+			row.taskBtnLabel.transform.parent = row.taskBtnSprite.transform.parent = row.taskBtn.transform;
+
+			// The social popup (menu 5): its tabs, the chat (with the player info it opens), the
+			// friend and enemy list, the ranks and the help.
+			SocialPanel social = main.socialFm.AddComponent<SocialPanel>();
+			node(social.transform, "Background").AddComponent<UISprite>();
+			UIButton[] socialTabs = { social.btn_chat, social.btn_friend, social.btn_enemy, social.btn_rank, social.btn_help };
+			for (int i = 0; i < socialTabs.Length; i++)
+				node(place(socialTabs[i].gameObject, social.transform, "Check_" + (i + 1)).transform, "Sprite").AddComponent<UISprite>();
+			NewChatPanel chat = social.chatPanel.AddComponent<NewChatPanel>();
+			string[] chatButtons = { "world_1", "master_2", "whisper_3", "notice_4", "friend_5", "emotion_6", "send_7" };
+			UIButton[] chatTabs = { chat.worldBtn, chat.masterBtn, chat.whiperBtn, chat.noticeBtn, chat.friendBtn, chat.emotionBtn, chat.sendBtn };
+			for (int i = 0; i < chatTabs.Length; i++)
+			{
+				Transform button = place(chatTabs[i].gameObject, chat.transform, chatButtons[i]).transform;
+				label(button, "Label");
+				node(button, "Sprite").AddComponent<UISprite>();
+			}
+			chat.notContentLabel.gameObject.AddComponent<UITextList>();
+			chat.msgGrid.transform.parent = chat.msgShowPanel.transform;
+			chat.friendGrid.transform.parent = chat.popupFriend.transform;
+			chat.emotionGrid.transform.parent = chat.popupEmotion.transform;
+			prefab(chat.chatItem.gameObject);
+			prefab(chat.chatListItem.gameObject);
+			foreach (GameObject panel in new GameObject[] { chat.popupFriend, chat.popupEmotion, chat.collider })
+				panel.SetActive(false);
+			place(chat.pi.gameObject, chat.transform, "PlayerInfo").SetActive(false);
+			RankPanel rank = social.rankPanel.AddComponent<RankPanel>();
+			label(rank.tog_menu.transform, "Label");
+			node(rank.tog_menu.transform, "Sprite").AddComponent<UISprite>();
+			rank.tog_menu.group = 3;
+			prefab(rank.tog_menu.gameObject);
+			rank.grid.transform.parent = node(rank.transform, "ScrollView").AddComponent<UIScrollView>().transform;
+			prefab(rank.rankItem.gameObject);
+			FriendPanel friends = social.friendPanel.AddComponent<FriendPanel>();
+			UnityEngine.Object.Destroy(friends.rankItem.gameObject);
+			friends.rankItem = rank.rankItem;
 
 			// Prefabs and the maps' bundles.
 			Resources.define("GestMovesBtn", go => {

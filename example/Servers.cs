@@ -26,6 +26,7 @@ namespace Host
 			SceneRoutes.register(game);
 			FightRoutes.register(game);
 			SkillRoutes.register(game);
+			SocialRoutes.register(game);
 			game.start(gamePort);
 			account.start(accountPort);
 		}

@@ -68,6 +68,11 @@ namespace Stubs.Servers
 		public int respawnSeconds;
 		/// <summary>How many bodies a player can carry.</summary>
 		public int maxBodies;
+		/// <summary>
+		/// Told what a player did that a task may ask for: (the player, npcTalked, itemFound,
+		/// mobKilled, playerKilled or level, the other entity or null).
+		/// </summary>
+		internal Action<Entity, string, Entity> did;
 
 		private readonly SortedDictionary<long, Entity> entities = new SortedDictionary<long, Entity>();
 		private readonly JsonObject settings;
@@ -212,6 +217,7 @@ namespace Stubs.Servers
 					pushRoom(t.roomId, "onDied", down, 0);
 					count(entityOf(attackerId), "killCount");
 					count(t, "killedCount");
+					done(entityOf(attackerId), t.type == "mob" ? "mobKilled" : "playerKilled", t);
 					schedule(t, reviveSeconds, afterDeath);
 				}
 				else
@@ -342,6 +348,7 @@ namespace Stubs.Servers
 			say["npcId"] = npc.kindId;
 			say["kindId"] = npc.kindId;
 			session.push("onNPCSay", say);
+			done(me, "npcTalked", npc);
 			return answer(1, null);
 		}
 
@@ -421,6 +428,7 @@ namespace Stubs.Servers
 				body.takenOut = true;
 				pushPlayer(body.id, "onRoomLeaved", new JsonObject());
 			}
+			done(me, "itemFound", body);
 			return answer(1, null);
 		}
 
@@ -478,6 +486,7 @@ namespace Stubs.Servers
 					task = o as JsonObject;
 			level = taskId == 9 ? 10 : level + 1;
 			me.row["level"] = level;
+			done(me, "level", null);
 			give(me, "silver", number(task, "silver", 0));
 			give(me, "gold", number(task, "gold", 0));
 			foreach (object id in list(task, "items"))
@@ -666,6 +675,12 @@ namespace Stubs.Servers
 		}
 
 		// ---- helpers ----
+
+		void done(Entity me, string what, Entity other)
+		{
+			if (did != null && me != null && me.type == "player")
+				did(me, what, other);
+		}
 
 		/// <summary>The player's entity (made on first need), with his id as entity id.</summary>
 		Entity playerEntity(JsonObject player)
