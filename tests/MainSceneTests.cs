@@ -165,8 +165,10 @@ namespace Tests
 				until(() => !shown(button) && DataCache.playerData.mySelfData.bag.getIndex() >= 0);
 				act("npcObj/npc" + idOf("NPC八"), "卖");
 				until(() => DataCache.playerData.mySelfData.silver == silver + 5 + 100);
-				lock (other.pushes)
-					Assert.Contains(other.pushes, p => p.Key == "onAreaChanged");
+				until(() => {
+					lock (other.pushes)
+						return other.pushes.Exists(p => p.Key == "onAreaChanged");
+				});
 			}
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
