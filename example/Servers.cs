@@ -27,6 +27,7 @@ namespace Host
 			FightRoutes.register(game);
 			SkillRoutes.register(game);
 			SocialRoutes.register(game);
+			BagRoutes.register(game);
 			game.start(gamePort);
 			account.start(accountPort);
 		}

@@ -466,8 +466,9 @@ namespace Stubs.Servers
 		/// <summary>
 		/// taskId, the player's level (below 10) or 9 (the last step, also to skip the village):
 		/// the level rises (to 10 after step 9), the step's reward of noviceTasks is given
-		/// (onChange, onAddItem), the player gets onUpgrade {player} and an onSystem line; after
-		/// the last step everyone gets an onPublic announcement. Code 1 and msg; else 0 and msg.
+		/// (onChange, onAddItem; onSetEquip for equipment), the player gets onUpgrade {player} and
+		/// an onSystem line; after the last step everyone gets an onPublic announcement. Code 1
+		/// and msg; else 0 and msg.
 		/// </summary>
 		JsonObject submitNoviceTask(Session session, JsonObject msg)
 		{
@@ -491,6 +492,8 @@ namespace Stubs.Servers
 			give(me, "gold", number(task, "gold", 0));
 			foreach (object id in list(task, "items"))
 				addItem(me, Convert.ToInt64(id));
+			foreach (object id in list(task, "equipments"))
+				BagRoutes.of(server).addEquip(me, Convert.ToInt64(id));
 			JsonObject upgrade = new JsonObject();
 			upgrade["player"] = copy(me.row);
 			session.push("onUpgrade", upgrade);
@@ -748,7 +751,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>The entity as the client parses it in a room (Monster, GameNPC, PlayerData).</summary>
-		JsonObject view(Entity e)
+		internal JsonObject view(Entity e)
 		{
 			if (e.type == "player")
 				return (JsonObject)copy(e.row);
@@ -809,7 +812,7 @@ namespace Stubs.Servers
 			pushRoom(roomId, "onRemoveEntities", removed(e.id, action), 0);
 		}
 
-		static JsonObject added(string type, JsonObject entity, string action)
+		internal static JsonObject added(string type, JsonObject entity, string action)
 		{
 			JsonObject all = new JsonObject();
 			all[type] = new List<JsonObject> { entity };
@@ -850,7 +853,7 @@ namespace Stubs.Servers
 		}
 
 		/// <summary>One of the item into the player's bag (onto its stack, else at a free index) and onAddItem to him.</summary>
-		void addItem(Entity me, long id)
+		internal void addItem(Entity me, long id)
 		{
 			List<object> items = bagItems(me.row);
 			JsonObject item = null;
@@ -907,18 +910,19 @@ namespace Stubs.Servers
 			return items;
 		}
 
-		static bool isBody(JsonObject item)
+		internal static bool isBody(JsonObject item)
 		{
 			string type = text(item, "type");
 			return type == "mob" || type == "player";
 		}
 
-		static int freeIndex(List<object> items)
+		/// <summary>The lowest bag key not used, from 1 (the client takes an index of 0 or less for no bag cell).</summary>
+		internal static int freeIndex(List<object> items)
 		{
 			HashSet<long> used = new HashSet<long>();
 			foreach (object o in items)
 				used.Add(number(o as JsonObject, "key", -1));
-			int index = 0;
+			int index = 1;
 			while (used.Contains(index))
 				index++;
 			return index;
