@@ -16,7 +16,7 @@ namespace Host
 	/// them, which start hidden, and the prefabs' scripts. The stand-in hands each script the
 	/// other references it names.
 	/// </summary>
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public static void register()
 		{
@@ -35,7 +35,8 @@ namespace Host
 		/// </summary>
 		static void message(Transform button, GameObject target, string function)
 		{
-			button.gameObject.AddComponent<UIButton>();
+			if (button.GetComponent<UIButton>() == null)
+				button.gameObject.AddComponent<UIButton>();
 			button.gameObject.AddComponent<BoxCollider>().size = new Vector3(100, 50, 0);
 			UIButtonMessage m = button.gameObject.AddComponent<UIButtonMessage>();
 			m.target = target;
@@ -229,8 +230,8 @@ namespace Host
 				panel.SetActive(false);
 			part.recordPanel.AddComponent<com.spring.mainScene.Popups.Record.RecordFm>();
 			message(place(main.shopPanelFm, popups, "Panel_Shop").transform.Find("Btn_Close"), root, "onCloseCurrentPanel");
-			message(place(main.packFm, popups, "Panel_Package").transform.Find("Btn_Close"), root, "onCloseCurrentPanel");
-			main.packFm.AddComponent<com.spring.mainScene.Popups.PackagePanel>();
+			place(main.packFm, popups, "Panel_Package");
+			bag(root, main, part);
 
 			// The older menu of check boxes, showing the same panels.
 			MainSceneManager menu = node(bottom, "PanelMenu").AddComponent<MainSceneManager>();

@@ -11,7 +11,7 @@ namespace Host
 	/// </summary>
 	public static class Ui
 	{
-		public const string help = "click PATH | type PATH TEXT | submit PATH | key escape|home|enter | show | wait SECONDS | quit";
+		public const string help = "click PATH | dclick PATH | drag PATH TO | type PATH TEXT | submit PATH | key escape|home|enter | show | wait SECONDS | quit";
 
 		/// <summary>
 		/// Runs one line; gives the seconds to wait before the next one.
@@ -36,6 +36,15 @@ namespace Host
 					if (!click(arg))
 						Console.WriteLine("cannot touch " + arg);
 					return 0.2f;
+				case "dclick":
+					if (!UICamera.doubleClick(at(arg)))
+						Console.WriteLine("cannot touch " + arg);
+					return 0.2f;
+				case "drag":
+					GameObject from = at(arg), to = parts.Length > 2 ? at(parts[2]) : null;
+					if (from == null || to == null || !UICamera.drag(from, to.transform.position - from.transform.position))
+						Console.WriteLine("cannot drag " + line.Substring(5));
+					return 0.2f;
 				case "type":
 				case "submit":
 					UIInput input = find<UIInput>(arg);
@@ -56,11 +65,31 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A touch on the object at the path (its last names, "panel/button").
+		/// A touch on the object at the path (its last names, "panel/button"), else on the
+		/// active button whose label or icon says it.
 		/// </summary>
 		public static bool click(string path)
 		{
-			return UICamera.click(GameObject.Find(path));
+			return UICamera.click(at(path));
+		}
+
+		public static GameObject at(string path)
+		{
+			return GameObject.Find(path) ?? labelled(path);
+		}
+
+		/// <summary>The active button whose label (a label under it) or icon (its sprite) says text.</summary>
+		public static GameObject labelled(string text)
+		{
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UIWidget)))
+			{
+				UIWidget w = (UIWidget)o;
+				if (w is UILabel && ((UILabel)w).text == text && w.transform.parent.GetComponent<UIButton>() != null)
+					return w.transform.parent.gameObject;
+				if (w is UISprite && ((UISprite)w).spriteName == text && w.GetComponent<UIButton>() != null)
+					return w.gameObject;
+			}
+			return null;
 		}
 
 		public static T find<T>(string path) where T : Component
@@ -90,8 +119,10 @@ namespace Host
 					text = "input \"" + ((UIInput)c).value + "\"";
 				else if (c is UIToggle)
 					text = "toggle " + ((UIToggle)c).value;
+				else if (c is UIDragObject)
+					text = "draggable at " + c.transform.localPosition;
 				else if (c is UIButton)
-					text = "button" + (((UIButton)c).isEnabled ? string.Empty : " (off)");
+					text = "button" + (c.GetComponent<UISprite>() != null && c.GetComponent<UISprite>().spriteName != string.Empty ? " [" + c.GetComponent<UISprite>().spriteName + "]" : string.Empty) + (((UIButton)c).isEnabled ? string.Empty : " (off)");
 				if (text != null)
 					list.Add(pathOf(c.transform) + "  " + text);
 			}

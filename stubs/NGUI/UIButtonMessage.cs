@@ -1,10 +1,20 @@
-// Small working replacement for NGUI (not to be had here): on a click, sends functionName to the
-// target object (its own object when no target is set), with the clicked object as argument.
+// Small working replacement for NGUI (not to be had here): on a click (or a double click, as its
+// trigger says), sends functionName to the target object (its own object when no target is set),
+// with the clicked object as argument.
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
+	public enum Trigger
+	{
+		OnClick,
+		OnDoubleClick
+	}
+
 	private GameObject mTarget;
+
+	/// <summary>The touch that sends the message.</summary>
+	public Trigger trigger = Trigger.OnClick;
 
 	/// <summary>Name of the method called on the target's scripts.</summary>
 	public string functionName;
@@ -18,7 +28,13 @@ public class UIButtonMessage : MonoBehaviour
 
 	void OnClick()
 	{
-		if (enabled)
+		if (enabled && trigger == Trigger.OnClick)
+			send();
+	}
+
+	void OnDoubleClick()
+	{
+		if (enabled && trigger == Trigger.OnDoubleClick)
 			send();
 	}
 

@@ -1,6 +1,7 @@
 // Small working replacement for NGUI (not to be had here): keeps the selected object, and
-// delivers a touch to an object the way NGUI's UICamera does (OnPress, then OnClick, sent to
-// every script on it), which is how the host and the tests click.
+// delivers a touch, a double touch or a drag to an object the way NGUI's UICamera does (OnPress,
+// then OnClick, OnDoubleClick or OnDrag, sent to every script on it), which is how the host and
+// the tests click and drag.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -36,6 +37,32 @@ public class UICamera : MonoBehaviour
 		if (go == null || !go.activeInHierarchy)
 			return true;
 		go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>
+	/// Two touches on the object, the second also sending OnDoubleClick, as NGUI does.
+	/// </summary>
+	public static bool doubleClick(GameObject go)
+	{
+		if (!click(go) || !click(go))
+			return false;
+		go.SendMessage("OnDoubleClick", null, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>
+	/// A drag of the object by delta: OnPress(true), OnDrag(delta), then OnPress(false) where it
+	/// was let go. False when the touch could not reach it.
+	/// </summary>
+	public static bool drag(GameObject go, Vector2 delta)
+	{
+		if (go == null || !go.activeInHierarchy)
+			return false;
+		selectedObject = go;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 }

@@ -54,9 +54,6 @@ namespace com.spring.mainScene.Popups
             // rcount is the number of fixed character slots under staticBox.
             rcount = staticBox.transform.childCount;
 
-            equipShow.SetActive(true);
-            equipUpgrade.SetActive(false);
-
             rolePic.spriteName = pd.imgId + string.Empty;
 
             initCell();
