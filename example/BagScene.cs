@@ -93,8 +93,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Five gem cells (DiamondItem) item_1 to item_5 under parent, made before the script
-		/// that lists them, which owns then hands it in their order.
+		/// Five gem cells (DiamondItem) item_1 to item_5 under parent, for the script that lists
+		/// them: the stand-in would hand it one cell five times, so owns sets them in order.
 		/// </summary>
 		static DiamondItem[] gemCells(Transform parent, bool recast)
 		{

@@ -84,7 +84,7 @@ namespace Host
 			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UIWidget)))
 			{
 				UIWidget w = (UIWidget)o;
-				if (w is UILabel && ((UILabel)w).text == text && w.transform.parent.GetComponent<UIButton>() != null)
+				if (w is UILabel && ((UILabel)w).text == text && w.transform.parent != null && w.transform.parent.GetComponent<UIButton>() != null)
 					return w.transform.parent.gameObject;
 				if (w is UISprite && ((UISprite)w).spriteName == text && w.GetComponent<UIButton>() != null)
 					return w.gameObject;
@@ -122,7 +122,10 @@ namespace Host
 				else if (c is UIDragObject)
 					text = "draggable at " + c.transform.localPosition;
 				else if (c is UIButton)
-					text = "button" + (c.GetComponent<UISprite>() != null && c.GetComponent<UISprite>().spriteName != string.Empty ? " [" + c.GetComponent<UISprite>().spriteName + "]" : string.Empty) + (((UIButton)c).isEnabled ? string.Empty : " (off)");
+				{
+					UISprite icon = c.GetComponent<UISprite>();
+					text = "button" + (icon != null && icon.spriteName != string.Empty ? " [" + icon.spriteName + "]" : string.Empty) + (((UIButton)c).isEnabled ? string.Empty : " (off)");
+				}
 				if (text != null)
 					list.Add(pathOf(c.transform) + "  " + text);
 			}
