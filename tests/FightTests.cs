@@ -17,11 +17,13 @@ namespace Tests
 		public FightTests()
 		{
 			FightRoutes.of(Host.Servers.game).roundSeconds = 0.3;
+			scene.faintSeconds = 5;
 		}
 
 		public override void Dispose()
 		{
 			FightRoutes.of(Host.Servers.game).roundSeconds = 1;
+			scene.faintSeconds = 30;
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 			base.Dispose();
 			// A fight cut off by the test's end leaves its target in the player's data, as a
@@ -45,9 +47,13 @@ namespace Tests
 					kept(name)[(string)figures[i]] = figures[i + 1];
 		}
 
-		/// <summary>The button of a 野兔 of the room that is alive, its life made full (earlier tests' blows left it less).</summary>
+		/// <summary>
+		/// The button of a 野兔 of the room that is alive (one knocked out by a test before may
+		/// have to wake first), its life made full (earlier tests' blows left it less).
+		/// </summary>
 		static string rabbit()
 		{
+			until(() => scene.entitiesIn(DataCache.roomData.roomId).Exists(m => m.type == "mob" && m.life == SceneRoutes.Life.alive));
 			lock (Host.Servers.game.sync)
 			{
 				SceneRoutes.Entity e = scene.entitiesIn(DataCache.roomData.roomId).Find(m => m.type == "mob" && m.life == SceneRoutes.Life.alive);

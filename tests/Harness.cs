@@ -210,6 +210,7 @@ namespace Tests
 
 namespace Tests
 {
+	using System.Collections.Generic;
 	using com.spring.jsgs.domain;
 	using com.spring.mainScene;
 	using com.spring.mainScene.Popups;
@@ -274,10 +275,14 @@ namespace Tests
 			touch(action);
 		}
 
+		/// <summary>The entity id of one of that kind in the player's room, an alive one when there is one.</summary>
 		protected static long idOf(string kind)
 		{
 			lock (Host.Servers.game.sync)
-				return scene.entitiesIn(DataCache.roomData.roomId).Find(e => e.row != null && Convert.ToString(e.row["name"]) == kind).id;
+			{
+				List<SceneRoutes.Entity> all = scene.entitiesIn(DataCache.roomData.roomId).FindAll(e => e.row != null && Convert.ToString(e.row["name"]) == kind);
+				return (all.Find(e => e.life == SceneRoutes.Life.alive) ?? all[0]).id;
+			}
 		}
 
 		/// <summary>A new role, made level 10 (or level) in area 1100 by the server, enters the game again.</summary>

@@ -4,7 +4,6 @@ using com.spring.jsgs.domain;
 using com.spring.jsgs.loginScene;
 using com.spring.jsgs.socket;
 using garnotix.units;
-using SimpleJson;
 using UnityEngine;
 using Xunit;
 
@@ -70,10 +69,7 @@ namespace Tests
 			enterTheServer();
 			until(() => shown("nicknamePanel/nicknameInput") && Host.Ui.find<UIInput>("nicknamePanel/nicknameInput").value != string.Empty);
 
-			JsonObject other = new JsonObject();
-			other["name"] = "老侠客";
-			lock (Host.Servers.game.sync)
-				Stubs.Servers.LoginRoutes.of(Host.Servers.game).players["other"] = other;
+			new OtherPlayer("老侠客").Dispose();
 			type("nicknamePanel/nicknameInput", "老侠客");
 			until(() => text("nicknamePanel/alterLabel") == "[ff0000]很遗憾该昵称不能使用。[-]");
 			type("nicknamePanel/nicknameInput", "新侠客");

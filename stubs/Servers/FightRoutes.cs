@@ -175,7 +175,8 @@ namespace Stubs.Servers
 
 		/// <summary>
 		/// The player, in a room, takes a medicine of his bag that heals type (hp, np): one fewer
-		/// (onRemoveItem {indexs}), the value raised by what it heals, up to its maximum (onChange
+		/// (onRemoveItem {indexs}), the value raised by what it heals (percent of the maximum, as an
+		/// item used from the bag heals), up to its maximum (onChange
 		/// to the room). Code 1 and the new value under type; else 0 (none in the bag), 53 (full)
 		/// or 0 and msg.
 		/// </summary>
@@ -190,7 +191,7 @@ namespace Stubs.Servers
 			foreach (object o in SceneRoutes.bagItems(me.row))
 			{
 				row = text(o as JsonObject, "type") == "item" ? scene.rowOf("item", number(o as JsonObject, "id", 0)) : null;
-				if (text(row, "kind") == "medicine" && type.Length > 0 && text(row, "heal") == type)
+				if (text(row, "kind") == "medicine" && type.Length > 0 && number(row, type, 0) > 0)
 				{
 					item = o as JsonObject;
 					break;
@@ -201,7 +202,7 @@ namespace Stubs.Servers
 			long value = number(me.row, type, 0), max = number(me.row, "max" + char.ToUpper(type[0]) + type.Substring(1), 0);
 			if (value >= max)
 				return answer(53, null);
-			value = Math.Min(max, value + number(row, type, 0));
+			value = Math.Min(max, value + (type == "jp" ? number(row, type, 0) : max * number(row, type, 0) / 100));
 			me.row[type] = value;
 			scene.pushRoom(me.roomId, "onChange", SceneRoutes.change(me.id, type, value), 0);
 			item["count"] = number(item, "count", 1) - 1;
