@@ -35,6 +35,7 @@ namespace Tests
 		/// <summary>Touches the bag cell that holds name.</summary>
 		static void pick(string name)
 		{
+			until(() => main.packFm.GetComponentsInChildren<PackageItem>().Any(c => c.nameLabel.text == name));
 			Assert.True(UICamera.click(main.packFm.GetComponentsInChildren<PackageItem>().First(c => c.nameLabel.text == name).item.gameObject));
 		}
 
