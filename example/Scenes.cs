@@ -232,6 +232,7 @@ namespace Host
 			message(place(main.shopPanelFm, popups, "Panel_Shop").transform.Find("Btn_Close"), root, "onCloseCurrentPanel");
 			place(main.packFm, popups, "Panel_Package");
 			bag(root, main, part);
+			trade(root, main);
 
 			// The older menu of check boxes, showing the same panels.
 			MainSceneManager menu = node(bottom, "PanelMenu").AddComponent<MainSceneManager>();

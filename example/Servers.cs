@@ -28,6 +28,7 @@ namespace Host
 			SkillRoutes.register(game);
 			SocialRoutes.register(game);
 			BagRoutes.register(game);
+			TradeRoutes.register(game);
 			game.start(gamePort);
 			account.start(accountPort);
 		}

@@ -73,6 +73,8 @@ namespace Stubs.Servers
 		/// mobKilled, playerKilled or level, the other entity or null).
 		/// </summary>
 		internal Action<Entity, string, Entity> did;
+		/// <summary>Each player sold to an NPC, and the NPC's kind id (TradeRoutes redeems them).</summary>
+		internal readonly Dictionary<long, long> soldTo = new Dictionary<long, long>();
 
 		private readonly SortedDictionary<long, Entity> entities = new SortedDictionary<long, Entity>();
 		private readonly JsonObject settings;
@@ -544,6 +546,7 @@ namespace Stubs.Servers
 			else if (body != null)
 			{
 				body.carrier = 0;
+				soldTo[body.id] = npc.kindId;
 				body.row["areaId"] = number(deal, "areaId", 0);
 				body.row["roomId"] = number(deal, "roomId", 0);
 				wake(body);

@@ -1,0 +1,29 @@
+using com.spring.mainScene;
+using com.spring.mainScene.Popups.Shop;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		/// <summary>
+		/// The shop popup (ShopPanel: its buttons under the names it tells them apart by, its grid
+		/// in a scroll view, the goods' prefab ShopItem and the exchange and literacy prefab
+		/// MoneyItem, touched as buttons).
+		/// </summary>
+		static void trade(GameObject root, MainSceneControl main)
+		{
+			ShopPanel shop = main.shopPanelFm.AddComponent<ShopPanel>();
+			UIButton[] buttons = { shop.allBtn, shop.weaponBtn, shop.defencsBtn, shop.medicineBtn, shop.otherBtn, shop.buyBtn };
+			string[] names = { "Btn_All", "Btn_WuQi", "Btn_FangJu", "Btn_YaoPin", "Btn_Other", "Btn_Buy" };
+			for (int i = 0; i < buttons.Length; i++)
+				place(buttons[i].gameObject, shop.transform, names[i]).AddComponent<BoxCollider>().size = new Vector3(100, 50, 0);
+			shop.allBtn.gameObject.AddComponent<UIToggle>();
+			label(shop.buyBtn.transform, "Label");
+			label(shop.moneyChange.transform, "Label");
+			shop.grid.transform.parent = node(shop.transform, "scroll").AddComponent<UIScrollView>().transform;
+			prefab(shop.shopItem.gameObject, typeof(UIButton), typeof(BoxCollider));
+			prefab(shop.moneyItem.gameObject, typeof(UIButton), typeof(BoxCollider));
+		}
+	}
+}

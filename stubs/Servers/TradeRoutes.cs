@@ -1,0 +1,219 @@
+// Plain stand-in for the game server's trade routes: an NPC's goods and buying them, exchanging
+// gold for silver, learning literacy for silver, the players sold to an NPC and redeeming one,
+// and the recharge products. Goods and prices come from the npc and item tables, the exchange
+// rate, the literacy costs and what redeeming costs from the trade settings of data/tables.json,
+// the products from the product table; what each player has is kept in his player object (as
+// LoginRoutes keeps it), the players sold in SceneRoutes.
+using System;
+using System.Collections.Generic;
+using SimpleJson;
+using static Stubs.Servers.LoginRoutes;
+
+namespace Stubs.Servers
+{
+	/// <summary>
+	/// The trade routes of one GameServer: <c>TradeRoutes.register(server)</c>, after
+	/// SceneRoutes.register, adds them to its handlers. Handlers run under the server's sync.
+	/// </summary>
+	public class TradeRoutes
+	{
+		public readonly GameServer server;
+		public readonly SceneRoutes scene;
+		/// <summary>The trade settings of tables.json (goldToSilver, literate costs, redeem).</summary>
+		public readonly JsonObject settings;
+
+		public static TradeRoutes register(GameServer server)
+		{
+			return new TradeRoutes(server, SceneRoutes.of(server));
+		}
+
+		private TradeRoutes(GameServer server, SceneRoutes scene)
+		{
+			this.server = server;
+			this.scene = scene;
+			settings = scene.login.data.ContainsKey("trade") ? (JsonObject)scene.login.data["trade"] : new JsonObject();
+			server.handlers["area.playerHandler.getItemList"] = getItemList;
+			server.handlers["area.playerHandler.buyItem"] = buyItem;
+			server.handlers["area.playerHandler.convertGoldToSilver"] = convertGoldToSilver;
+			server.handlers["area.playerHandler.learnLiterate"] = learnLiterate;
+			server.handlers["area.playerHandler.getSellPlayer"] = getSellPlayer;
+			server.handlers["area.playerHandler.redeemPlayer"] = redeemPlayer;
+			server.handlers["area.payHandler.getProducts"] = getProducts;
+		}
+
+		/// <summary>The NPC entityId of the player's room: its goods as list [{id, cooldown, silver, gold, count}].</summary>
+		JsonObject getItemList(Session session, JsonObject msg)
+		{
+			SceneRoutes.Entity me, npc;
+			JsonObject refused = scene.targetOf(session, msg, "entityId", out me, out npc, "npc");
+			if (refused != null)
+				return refused;
+			List<object> goods = new List<object>();
+			foreach (object o in goodsOf(npc.row))
+				goods.Add(copy(o));
+			JsonObject a = answer(200, null);
+			a["list"] = goods;
+			return a;
+		}
+
+		static List<object> goodsOf(JsonObject npcRow)
+		{
+			return npcRow != null && npcRow.ContainsKey("sellItem") && npcRow["sellItem"] is List<object> ? (List<object>)npcRow["sellItem"] : new List<object>();
+		}
+
+		/// <summary>
+		/// nums of the item kindId from an NPC of the room of kind npcType that sells it, at the
+		/// item table's price (gold when it has one, else silver): the money taken (onChange) and
+		/// the items put on the bag's stack or a free cell. Answers result {result, index}: 1, else
+		/// the error code (102 not sold here, 103 too little silver, 104 too little gold, 105 bag full).
+		/// </summary>
+		JsonObject buyItem(Session session, JsonObject msg)
+		{
+			SceneRoutes.Entity me = scene.entityOf(session);
+			string why = SceneRoutes.cannotAct(me);
+			if (why != null)
+				return answer(0, why);
+			long kindId = number(msg, "kindId", 0), nums = number(msg, "nums", 1);
+			JsonObject row = scene.rowOf("item", kindId);
+			if (row == null || nums <= 0 || !sold(me.roomId, number(msg, "npcType", 0), kindId))
+				return bought(102, 0);
+			long gold = number(row, "gold", 0) * nums, silver = gold > 0 ? 0 : number(row, "silver", 0) * nums;
+			if (number(me.row, "silver", 0) < silver)
+				return bought(103, 0);
+			if (number(me.row, "gold", 0) < gold)
+				return bought(104, 0);
+			List<object> items = SceneRoutes.bagItems(me.row);
+			JsonObject item = items.Find(o => text(o as JsonObject, "type") == "item" && number(o as JsonObject, "id", 0) == kindId) as JsonObject;
+			if (item == null)
+			{
+				if (items.Count >= number((JsonObject)me.row["bag"], "itemCount", 20))
+					return bought(105, 0);
+				item = new JsonObject { { "key", SceneRoutes.freeIndex(items) }, { "id", kindId }, { "type", "item" }, { "count", 0L }, { "img", Convert.ToString(kindId) } };
+				items.Add(item);
+			}
+			item["count"] = number(item, "count", 0) + nums;
+			scene.give(me, "silver", -silver);
+			scene.give(me, "gold", -gold);
+			return bought(1, number(item, "key", 0));
+		}
+
+		bool sold(long roomId, long npcType, long kindId)
+		{
+			foreach (SceneRoutes.Entity e in scene.entitiesIn(roomId))
+				if (e.type == "npc" && number(e.row, "kindType", -1) == npcType)
+					foreach (object o in goodsOf(e.row))
+						if (number(o as JsonObject, "id", 0) == kindId)
+							return true;
+			return false;
+		}
+
+		static JsonObject bought(int result, long index)
+		{
+			JsonObject a = answer(1, null);
+			a["result"] = new JsonObject { { "result", result }, { "index", index } };
+			return a;
+		}
+
+		/// <summary>gold for silver at the goldToSilver rate (onChange both): result 1, else 104 (too little gold).</summary>
+		JsonObject convertGoldToSilver(Session session, JsonObject msg)
+		{
+			SceneRoutes.Entity me = scene.entityOf(session);
+			if (me == null)
+				return answer(500, "角色不存在");
+			long gold = number(msg, "gold", 0);
+			JsonObject a = answer(1, null);
+			if (gold <= 0 || number(me.row, "gold", 0) < gold)
+			{
+				a["result"] = 104;
+				return a;
+			}
+			scene.give(me, "gold", -gold);
+			scene.give(me, "silver", gold * number(settings, "goldToSilver", 100));
+			a["result"] = 1;
+			return a;
+		}
+
+		/// <summary>
+		/// One of the literate costs in silver raises the player's literate skill by the levels
+		/// that cost gives: result {msg, skill}; too little silver: result {msg}.
+		/// </summary>
+		JsonObject learnLiterate(Session session, JsonObject msg)
+		{
+			SceneRoutes.Entity me = scene.entityOf(session);
+			if (me == null)
+				return answer(500, "角色不存在");
+			long cost = number(msg, "cost", 0);
+			JsonObject levels = settings.ContainsKey("literate") ? (JsonObject)settings["literate"] : new JsonObject();
+			JsonObject result = new JsonObject();
+			JsonObject a = answer(1, null);
+			a["result"] = result;
+			if (!levels.ContainsKey(Convert.ToString(cost)))
+			{
+				result["msg"] = "先生不教这个。";
+				return a;
+			}
+			if (number(me.row, "silver", 0) < cost)
+			{
+				result["msg"] = "你的银两不够，学习需要" + cost + "两银子。";
+				return a;
+			}
+			scene.give(me, "silver", -cost);
+			JsonObject skill = (JsonObject)((JsonObject)((JsonObject)me.row["data"])["basicSkillMap"])["literate"];
+			skill["level"] = number(skill, "level", 0) + number(levels, Convert.ToString(cost), 1);
+			result["msg"] = "你花了" + cost + "两银子读书，读书识字提升到" + number(skill, "level", 0) + "级。";
+			JsonObject learnt = (JsonObject)copy(skill);
+			learnt["type"] = "literate";
+			result["skill"] = learnt;
+			return a;
+		}
+
+		/// <summary>The players sold to the NPC entityId's kind: result [{playerId, name, price, imgId}].</summary>
+		JsonObject getSellPlayer(Session session, JsonObject msg)
+		{
+			SceneRoutes.Entity me, npc;
+			JsonObject refused = scene.targetOf(session, msg, "entityId", out me, out npc, "npc");
+			if (refused != null)
+				return refused;
+			List<object> result = new List<object>();
+			foreach (KeyValuePair<long, long> kv in scene.soldTo)
+			{
+				SceneRoutes.Entity p = scene.entityOf(kv.Key);
+				if (kv.Value == npc.kindId && p != null)
+					result.Add(new JsonObject { { "playerId", p.id }, { "name", text(p.row, "name") }, { "price", number(settings, "redeem", 0) }, { "imgId", text(p.row, "imgId") } });
+			}
+			JsonObject a = answer(200, null);
+			a["result"] = result;
+			return a;
+		}
+
+		/// <summary>
+		/// A player sold to the NPC's kind is redeemed for the redeem silver (onChange): code 1 and
+		/// msg, the player told (onMatchMes); else 0 and msg.
+		/// </summary>
+		JsonObject redeemPlayer(Session session, JsonObject msg)
+		{
+			SceneRoutes.Entity me, npc;
+			JsonObject refused = scene.targetOf(session, msg, "entityId", out me, out npc, "npc");
+			if (refused != null)
+				return refused;
+			long id = number(msg, "playerId", 0), soldTo, price = number(settings, "redeem", 0);
+			SceneRoutes.Entity p = scene.entityOf(id);
+			if (p == null || !scene.soldTo.TryGetValue(id, out soldTo) || soldTo != npc.kindId)
+				return answer(0, "这里没有这个人。");
+			if (number(me.row, "silver", 0) < price)
+				return answer(0, "你的银两不够，赎人需要" + price + "两银子。");
+			scene.give(me, "silver", -price);
+			scene.soldTo.Remove(id);
+			scene.pushPlayer(id, "onMatchMes", new JsonObject { { "msg", text(me.row, "name") + "花了" + price + "两银子把你赎了出来。" } });
+			return answer(1, "你花了" + price + "两银子赎回了" + text(p.row, "name") + "。");
+		}
+
+		/// <summary>The product table's products.</summary>
+		JsonObject getProducts(Session session, JsonObject msg)
+		{
+			JsonObject a = answer(200, null);
+			a["products"] = copy(((JsonObject)((JsonObject)scene.login.data["tables"])["product"])["products"]);
+			return a;
+		}
+	}
+}
