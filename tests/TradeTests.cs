@@ -52,5 +52,65 @@ namespace Tests
 			Assert.Equal(40, me.silver);
 			Assert.Equal(3, countOf(5001));
 		}
+
+		[Fact]
+		public void theBankerExchangesGoldForSilverAndRefusesMoreGoldThanThePlayerHas()
+		{
+			guestIntoGame("换银侠");
+			enter("钱庄");
+			act("npcObj/npc" + idOf("NPC六"), "兑换");
+			touch("5两黄金");
+			Assert.Equal("兑换500两银子", text("Panel_Shop/currentItemDesc"));
+			click("Btn_Buy");
+			message("[ff0000]兑换失败[-]");
+			lock (Host.Servers.game.sync)
+				kept("换银侠")["gold"] = 7L;
+			click("Btn_Buy");
+			until(() => me.silver == 600);
+			message("[00ff00]兑换成功，谢谢光临！[-]");
+			lock (Host.Servers.game.sync)
+				Assert.Equal(2L, kept("换银侠")["gold"]);
+			Assert.Equal(2, me.gold);
+		}
+
+		[Fact]
+		public void literacyIsLearntForSilverAndABookDearerThanTheSilverRefused()
+		{
+			intoTheCity("读书侠");
+			enter("房间七");
+			act("npcObj/npc" + idOf("NPC九"), "学习");
+			touch("100两银子");
+			click("Btn_Buy");
+			message("你花了100两银子读书，读书识字提升到11级。");
+			Assert.Equal(11, DataCache.skillUpdate.level);
+			until(() => me.silver == 0);
+			touch("500两银子");
+			click("Btn_Buy");
+			message("你的银两不够，学习需要500两银子。");
+		}
+
+		[Fact]
+		public void aPlayerSoldToTheNpcIsRedeemedForSilver()
+		{
+			intoTheCity("救命侠");
+			using (OtherPlayer other = new OtherPlayer("被卖侠"))
+			{
+				lock (Host.Servers.game.sync)
+				{
+					scene.soldTo[other.entityId] = 8;
+					kept("救命侠")["silver"] = 250L;
+				}
+				enter("房间八");
+				act("npcObj/npc" + idOf("NPC八"), "赎人");
+				touch("被卖侠");
+				Assert.Equal("200两", text("shopItem(Clone)/priceLabel"));
+				click("Btn_Buy");
+				message("你花了200两银子赎回了被卖侠。");
+				until(() => me.silver == 50);
+				until(() => labelled("被卖侠") == null);
+				lock (Host.Servers.game.sync)
+					Assert.False(scene.soldTo.ContainsKey(other.entityId));
+			}
+		}
 	}
 }

@@ -74,7 +74,7 @@ namespace Stubs.Servers
 		/// </summary>
 		internal Action<Entity, string, Entity> did;
 		/// <summary>Each player sold to an NPC, and the NPC's kind id (TradeRoutes redeems them).</summary>
-		internal readonly Dictionary<long, long> soldTo = new Dictionary<long, long>();
+		public readonly Dictionary<long, long> soldTo = new Dictionary<long, long>();
 
 		private readonly SortedDictionary<long, Entity> entities = new SortedDictionary<long, Entity>();
 		private readonly JsonObject settings;

@@ -177,13 +177,22 @@ namespace Stubs.Servers
 			List<object> result = new List<object>();
 			foreach (KeyValuePair<long, long> kv in scene.soldTo)
 			{
-				SceneRoutes.Entity p = scene.entityOf(kv.Key);
+				JsonObject p = playerOf(kv.Key);
 				if (kv.Value == npc.kindId && p != null)
-					result.Add(new JsonObject { { "playerId", p.id }, { "name", text(p.row, "name") }, { "price", number(settings, "redeem", 0) }, { "imgId", text(p.row, "imgId") } });
+					result.Add(new JsonObject { { "playerId", kv.Key }, { "name", text(p, "name") }, { "price", number(settings, "redeem", 0) }, { "imgId", text(p, "imgId") } });
 			}
 			JsonObject a = answer(200, null);
 			a["result"] = result;
 			return a;
+		}
+
+		/// <summary>The kept player with this entity id; null when none.</summary>
+		JsonObject playerOf(long id)
+		{
+			foreach (JsonObject p in scene.login.players.Values)
+				if (number(p, "entityId", 0) == id)
+					return p;
+			return null;
 		}
 
 		/// <summary>
@@ -197,7 +206,7 @@ namespace Stubs.Servers
 			if (refused != null)
 				return refused;
 			long id = number(msg, "playerId", 0), soldTo, price = number(settings, "redeem", 0);
-			SceneRoutes.Entity p = scene.entityOf(id);
+			JsonObject p = playerOf(id);
 			if (p == null || !scene.soldTo.TryGetValue(id, out soldTo) || soldTo != npc.kindId)
 				return answer(0, "这里没有这个人。");
 			if (number(me.row, "silver", 0) < price)
@@ -205,7 +214,7 @@ namespace Stubs.Servers
 			scene.give(me, "silver", -price);
 			scene.soldTo.Remove(id);
 			scene.pushPlayer(id, "onMatchMes", new JsonObject { { "msg", text(me.row, "name") + "花了" + price + "两银子把你赎了出来。" } });
-			return answer(1, "你花了" + price + "两银子赎回了" + text(p.row, "name") + "。");
+			return answer(1, "你花了" + price + "两银子赎回了" + text(p, "name") + "。");
 		}
 
 		/// <summary>The product table's products.</summary>
