@@ -9,7 +9,9 @@ namespace Host
 		/// <summary>
 		/// The shop popup (ShopPanel: its buttons under the names it tells them apart by, its grid
 		/// in a scroll view, the goods' prefab ShopItem and the exchange and literacy prefab
-		/// MoneyItem, touched as buttons).
+		/// MoneyItem, touched as buttons); the recharge popup (RechargePanel with its row prefab
+		/// RechargeItem, whose purchase button is touched), PurchaseManager on its own object, and
+		/// the UC SDK's receiver (UCSdkManager) that its payment answers come to.
 		/// </summary>
 		static void trade(GameObject root, MainSceneControl main)
 		{
@@ -24,6 +26,14 @@ namespace Host
 			shop.grid.transform.parent = node(shop.transform, "scroll").AddComponent<UIScrollView>().transform;
 			prefab(shop.shopItem.gameObject, typeof(UIButton), typeof(BoxCollider));
 			prefab(shop.moneyItem.gameObject, typeof(UIButton), typeof(BoxCollider));
+
+			RechargePanel recharge = main.rechargePanel.AddComponent<RechargePanel>();
+			recharge.sandglass.SetActive(false);
+			prefab(recharge.rechargeItem.gameObject);
+			label(recharge.rechargeItem.purchaseButton.transform, "Label").text = "购买";
+			recharge.rechargeItem.purchaseButton.gameObject.AddComponent<BoxCollider>();
+			new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
+			new GameObject("UCSdkManager").AddComponent<com.spring.jsgs.loginScene.UCSdkManager>();
 		}
 	}
 }

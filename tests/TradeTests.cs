@@ -112,5 +112,53 @@ namespace Tests
 					Assert.False(scene.soldTo.ContainsKey(other.entityId));
 			}
 		}
+
+		[Fact]
+		public void theRechargePopupListsTheProductsAndAnUnpaidChoiceCreditsNothing()
+		{
+			guestIntoGame("充值侠");
+			List<object> charged = new List<object>();
+			System.Action<garnotix.units.Message> ok = m => charged.Add(m.args[0]);
+			garnotix.units.MessageManager.addListener("UCChargeOk", ok);
+			try
+			{
+				click("ToggleGrid/Toggle6");
+				until(() => main.rechargePanel.GetComponentsInChildren<RechargeItem>().Length == 2);
+				RechargeItem first = main.rechargePanel.GetComponentsInChildren<RechargeItem>().First(r => r.descLabel.text == "商品一的说明。");
+				Assert.Equal("￥6元", first.amount.text);
+				Assert.True(UICamera.click(first.purchaseButton.gameObject));
+				for (int i = 0; i < 5; i++)
+					Engine.frame(0.03f);
+				Assert.Empty(charged);
+				Assert.Equal(0, me.gold);
+				lock (Host.Servers.game.sync)
+					Assert.Equal(0L, System.Convert.ToInt64(kept("充值侠")["gold"]));
+				GameObject.Find("UCSdkManager").SendMessage("OnUCGameSdkCallback", "{\"callbackType\":\"pay\",\"code\":0,\"data\":\"order1\"}");
+				Assert.Equal(new object[] { "order1" }, charged);
+			}
+			finally
+			{
+				garnotix.units.MessageManager.removeListener("UCChargeOk", ok);
+			}
+		}
+
+		[Fact]
+		public void anAlipayPaymentThroughTheAndroidPlugInComesBackUnpaid()
+		{
+			guestIntoGame("支付侠");
+			int code = 0;
+			System.Action<PurchaseTransaction> done = t => code = t.resultCode;
+			PurchaseManager.onPurchaseProduct += done;
+			try
+			{
+				PurchaseManager.PurchaseProductAlipay("商品一", "商品一的说明。", "6", "1");
+				until(() => code != 0);
+				Assert.Equal(6001, code);
+			}
+			finally
+			{
+				PurchaseManager.onPurchaseProduct -= done;
+			}
+		}
 	}
 }

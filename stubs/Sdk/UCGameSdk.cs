@@ -61,9 +61,10 @@ public static class UCGameSdk
 	}
 
 	/// <summary>
-	/// Nothing is paid: no payment answer ever comes.
+	/// Nothing is paid: the answer is the SDK's for a payment the player left (code -500).
 	/// </summary>
 	public static void pay(bool allowContinuousPay, float amount, int serverId, string roleId, string roleName, string grade, string customInfo, string notifyUrl)
 	{
+		answer("pay", -500, string.Empty);
 	}
 }

@@ -122,6 +122,9 @@ namespace com.spring.jsgs.loginScene
 						case "exit":
 								Application.Quit ();
 								break;
+						case "pay":
+								MessageManager.dispatch (MessageCommand.UCCHARGEOK, answer ["data"]);
+								break;
 						}
 				}
 		}
