@@ -1,4 +1,5 @@
 using com.spring.mainScene;
+using com.spring.mainScene.Popups;
 using com.spring.mainScene.Popups.Shop;
 using UnityEngine;
 
@@ -9,7 +10,8 @@ namespace Host
 		/// <summary>
 		/// The shop popup (ShopPanel: its buttons under the names it tells them apart by, its grid
 		/// in a scroll view, the goods' prefab ShopItem and the exchange and literacy prefab
-		/// MoneyItem, touched as buttons); the recharge popup (RechargePanel with its row prefab
+		/// MoneyItem, touched as buttons); the auction popup (AuctionPanel: its tabs, bid and
+		/// buy-out buttons, its lots' prefab AuctionItem and its confirming popup); the recharge popup (RechargePanel with its row prefab
 		/// RechargeItem, whose purchase button is touched), PurchaseManager on its own object, and
 		/// the UC SDK's receiver (UCSdkManager) that its payment answers come to.
 		/// </summary>
@@ -26,6 +28,15 @@ namespace Host
 			shop.grid.transform.parent = node(shop.transform, "scroll").AddComponent<UIScrollView>().transform;
 			prefab(shop.shopItem.gameObject, typeof(UIButton), typeof(BoxCollider));
 			prefab(shop.moneyItem.gameObject, typeof(UIButton), typeof(BoxCollider));
+
+			AuctionPanel auction = main.auctionPanel.AddComponent<AuctionPanel>();
+			UIButton[] tabs = { auction.allBtn, auction.weaponBtn, auction.defencsBtn, auction.medicineBtn, auction.otherBtn, auction.btn_jp, auction.btn_ykj };
+			string[] tabNames = { "Btn_All", "Btn_WuQi", "Btn_FangJu", "Btn_YaoPin", "Btn_Other", "Btn_jp", "Btn_ykj" };
+			for (int i = 0; i < tabs.Length; i++)
+				place(tabs[i].gameObject, auction.transform, tabNames[i]).AddComponent<BoxCollider>().size = new Vector3(100, 50, 0);
+			auction.grid.transform.parent = node(auction.transform, "scroll").AddComponent<UIScrollView>().transform;
+			prefab(auction.auctionItem.gameObject, typeof(UIButton), typeof(BoxCollider));
+			place(auction.popup.gameObject, auction.transform, "popup").SetActive(false);
 
 			RechargePanel recharge = main.rechargePanel.AddComponent<RechargePanel>();
 			recharge.sandglass.SetActive(false);

@@ -160,5 +160,52 @@ namespace Tests
 				PurchaseManager.onPurchaseProduct -= done;
 			}
 		}
+
+		[Fact]
+		public void anItemPutUpAtTheAuctioneerIsOutbidOnlyAboveTheLastBidAndBoughtOut()
+		{
+			intoTheCity("寄卖侠");
+			enter("房间七");
+			lock (Host.Servers.game.sync)
+				((List<object>)((JsonObject)kept("寄卖侠")["bag"])["items"]).Add(new JsonObject { { "key", 9 }, { "id", 3 }, { "type", "item" }, { "count", 1 } });
+			Host.Servers.game.push("onAddItem", new JsonObject { { "index", 9 }, { "item", new JsonObject { { "kindId", 3 }, { "type", "item" } } } });
+			click("ToggleGrid/Toggle3");
+			touch("物品三");
+			click("Btn_Auction");
+			type("auctionPopup/cPriceInput", "0");
+			type("auctionPopup/yPriceInput", "5");
+			click("auctionPopup/btn");
+			Assert.Equal("竞拍价格必须大于物品的价值", text("auctionPopup/label"));
+			type("auctionPopup/cPriceInput", "2");
+			click("auctionPopup/btn");
+			message("寄卖成功！");
+			until(() => countOf(3) == 0);
+			long npc = idOf("NPC十");
+			using (OtherPlayer buyer = new OtherPlayer("竞买侠"))
+			{
+				lock (Host.Servers.game.sync)
+					kept("竞买侠")["gold"] = 10L;
+				System.Func<string, int, object> bid = (route, gold) => buyer.request("area.playerHandler." + route, "id", 1, "auctionId", 1, "gold", gold, "kindId", 3, "npcId", npc)["result"];
+				Assert.Equal(0L, System.Convert.ToInt64(bid("auctionItem", 2)));
+				Assert.Equal(1L, System.Convert.ToInt64(bid("auctionItem", 3)));
+				click("Panel_Package/Btn_Close");
+				act("npcObj/npc" + npc, "寄存");
+				touch("物品三");
+				Assert.Equal("3两", text("auctionItem(Clone)/labelJPJ"));
+				Assert.Equal("4", Host.Ui.find<UIInput>("input_jpj").value);
+				click("Btn_jp");
+				Assert.Equal("是否花费4两黄金竞拍物品三", text("popup/contentLabel"));
+				Engine.frame(0.03f);
+				click("popup/ensureBtn");
+				message("不能竞拍自己寄卖的物品");
+				Assert.Equal(1L, System.Convert.ToInt64(bid("buyItemforAuction", 5)));
+				until(() => me.gold == 5);
+				lock (Host.Servers.game.sync)
+				{
+					Assert.Equal(5L, kept("竞买侠")["gold"]);
+					Assert.Contains(((List<object>)((JsonObject)kept("竞买侠")["bag"])["items"]).Cast<JsonObject>(), i => System.Convert.ToInt64(i["id"]) == 3);
+				}
+			}
+		}
 	}
 }
