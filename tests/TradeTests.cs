@@ -93,7 +93,7 @@ namespace Tests
 		public void aPlayerSoldToTheNpcIsRedeemedForSilver()
 		{
 			intoTheCity("救命侠");
-			using (OtherPlayer other = new OtherPlayer("被卖侠"))
+			using (OtherPlayer other = new OtherPlayer("待赎侠"))
 			{
 				lock (Host.Servers.game.sync)
 				{
@@ -102,12 +102,12 @@ namespace Tests
 				}
 				enter("房间八");
 				act("npcObj/npc" + idOf("NPC八"), "赎人");
-				touch("被卖侠");
+				touch("待赎侠");
 				Assert.Equal("200两", text("shopItem(Clone)/priceLabel"));
 				click("Btn_Buy");
-				message("你花了200两银子赎回了被卖侠。");
+				message("你花了200两银子赎回了待赎侠。");
 				until(() => me.silver == 50);
-				until(() => labelled("被卖侠") == null);
+				until(() => labelled("待赎侠") == null);
 				lock (Host.Servers.game.sync)
 					Assert.False(scene.soldTo.ContainsKey(other.entityId));
 			}
