@@ -72,7 +72,7 @@ namespace Tests
 			openBag();
 			pick("新手礼包");
 			click("Btn_ZhuangBei");
-			until(() => cells().Contains("白宝石 6"));
+			until(() => cells().Contains("白宝石 6") && cells().Contains("装备二 1") && !cells().Contains("新手礼包 1"));
 		}
 
 		[Fact]
@@ -95,7 +95,6 @@ namespace Tests
 			guestIntoGame("用包侠");
 			change("用包侠", "hp", 40);
 			openTheBox();
-			Assert.Contains("装备二 1", cells());
 			pick("物品一");
 			click("Btn_ZhuangBei");
 			message("你服用了物品一，恢复了气血50点。");

@@ -53,6 +53,12 @@ namespace Tests
 			until(() => shown("propertyPanel/biLi"));
 			Assert.Equal("20", text("propertyPanel/biLi"));
 			Assert.StartsWith("[000000]1（", text("propertyPanel/dengJi"));
+			// The server keeps what it pushes, so a later answer with the whole player agrees.
+			lock (Host.Servers.game.sync)
+			{
+				kept("看属性")["bl"] = 25;
+				kept("看属性")["level"] = 2;
+			}
 			JsonObject change = new JsonObject();
 			change["entityId"] = DataCache.playerData.mySelfData.entityId;
 			change["key"] = "bl";
