@@ -76,7 +76,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Keeps the Euler angles it was made from; nothing turns.
+	/// Keeps the Euler angles it was made from, each in [0, 360) as Unity gives them; nothing turns.
 	/// </summary>
 	public struct Quaternion
 	{
@@ -87,7 +87,7 @@ namespace UnityEngine
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			Quaternion q = new Quaternion();
-			q.euler = new Vector3(x, y, z);
+			q.euler = new Vector3(angle(x), angle(y), angle(z));
 			return q;
 		}
 
@@ -99,7 +99,13 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return euler; }
-			set { euler = value; }
+			set { euler = Euler(value).euler; }
+		}
+
+		private static float angle(float a)
+		{
+			a %= 360f;
+			return a < 0f ? a + 360f : a;
 		}
 	}
 
