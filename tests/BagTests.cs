@@ -265,17 +265,22 @@ namespace Tests
 				Assert.Equal(t.gameObject, column.GetComponent<EquipmentColumnType>().equipObject);
 				return column.name;
 			};
-			Host.Ui.run("drag items/equip2 columns/column3");
+			// As the host does: a line, then its wait, in which the item slides to its column.
+			Action<string> run = line => {
+				float end = Time.time + Host.Ui.run(line);
+				until(() => Time.time >= end);
+			};
+			run("drag items/equip2 columns/column3");
 			Assert.Equal("column2", at("equip2"));
-			Host.Ui.run("drag items/equip1 columns/column2");
+			run("drag items/equip1 columns/column2");
 			Assert.Equal("column2", at("equip1"));
 			Assert.Equal("column1", at("equip2"));
-			Host.Ui.run("drag items/equip1 columns/column3");
+			run("drag items/equip1 columns/column3");
 			Assert.Equal("column3", at("equip1"));
 			Assert.Null(GameObject.Find("columns/column2").GetComponent<EquipmentColumnType>().equipObject);
-			Host.Ui.run("dclick items/equip2");
+			run("dclick items/equip2");
 			Assert.Equal("column4", at("equip2"));
-			Host.Ui.run("dclick items/equip1");
+			run("dclick items/equip1");
 			Assert.Equal("column1", at("equip1"));
 		}
 	}

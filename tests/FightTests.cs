@@ -99,10 +99,11 @@ namespace Tests
 			Assert.NotNull(panel.GetComponentInChildren<UISpriteAnimation>());
 			until(() => text("PlayerEnergy/npLabel") == "40/50");
 			touch("绝招一");
-			until(() => text("PanelMessage/label") == "绝招一还没有准备好。");
+			until(() => text("PanelMessage/label") == "该绝招冷却中...");
 			lock (Host.Servers.game.sync)
 				kept("绝招侠")["np"] = 5;
-			touch("绝招一");
+			touch("武功二");
+			touch("绝招二");
 			until(() => text("PanelMessage/label") == "你没有足够的内力。");
 		}
 
@@ -116,8 +117,12 @@ namespace Tests
 			until(() => text("PlayerEnergy/hpLabel") == "89/100");
 			until(() => info.InfoMsgLabel.text.Contains("你慌忙中吞了颗丸子，气色好多了。"));
 			Assert.Equal(1, DataCache.playerData.mySelfData.bag.items.Find(i => i.id == 1).count);
+			touch("服药");
+			until(() => text("PanelMessage/label") == "服药冷却中.....");
 			lock (Host.Servers.game.sync)
 				((List<object>)((JsonObject)kept("服药侠")["bag"])["items"]).Clear();
+			UISprite cooldown = GameObject.Find("doseBtn/Sprite").GetComponent<UISprite>();
+			until(() => cooldown.fillAmount == 0);
 			touch("服药");
 			until(() => text("PanelMessage/label") == "你背包空空的没有药丸可以吃了！");
 		}

@@ -67,6 +67,7 @@ namespace Tests
 			}
 			GameObject randomEvent = main.randomEventsPanel;
 			Assert.StartsWith("随机事件", randomEvent.transform.Find("Label").GetComponent<UILabel>().text);
+			Assert.True(randomEvent.activeSelf);
 			Assert.Null(DataCache.sceneData.mapMsgObj);
 			InfoPanelManager info = (InfoPanelManager)UnityEngine.Object.FindObjectOfType(typeof(InfoPanelManager));
 			JsonObject msg = new JsonObject();
@@ -84,6 +85,11 @@ namespace Tests
 			push["content"] = "远处传来一声钟响。";
 			Host.Servers.game.push("onRoomPush", push);
 			until(() => info.InfoMsgLabel.text.EndsWith("[ffd700]远处传来一声钟响。[-]"));
+			click("switchButton");
+			Assert.False(info.InfoMsgPanel.activeSelf);
+			click("switchButton");
+			Assert.True(info.InfoMsgPanel.activeSelf);
+			until(() => !randomEvent.activeSelf);
 
 			Input.press(KeyCode.Escape);
 			Engine.frame(0.03f);
@@ -182,11 +188,17 @@ namespace Tests
 			Transform sign = GameObject.Find("xinshoucun(Clone)/Sign").transform;
 			Assert.Equal(GameObject.Find("taskBtn").transform.localPosition.x, sign.localPosition.x);
 			click("xinshoucun(Clone)/taskBtn");
-			Assert.Equal("mapBgObj", sign.parent.name);
+			until(() => sign.parent.name == "mapBgObj");
 			Assert.Equal(labelled("村长家").transform.localPosition.x, sign.localPosition.x);
 
 			enter("村长家");
-			act("npcObj/npc" + idOf("村长"), "对话");
+			click("npcObj/npc" + idOf("村长"));
+			until(() => shown("PanelEntityInfoMsg/Button1"));
+			Transform button1 = GameObject.Find("PanelEntityInfoMsg/Button1").transform;
+			Assert.Equal(button1.parent, sign.parent);
+			Assert.Equal(button1.localPosition.x, sign.localPosition.x);
+			touch("对话");
+			Assert.True(info.InfoMsgPanel.activeSelf);
 			until(() => text("taskPanel/taskLabel") == "村西的铁匠处给你准备了新手礼物，快去领取吧。");
 			Assert.Equal(2, DataCache.playerData.mySelfData.level);
 			Assert.Equal("PanelButton", sign.parent.name);

@@ -1,6 +1,6 @@
 // Plain stand-in for HOTween (not to be had here): a sequence keeps its tweens, intervals and
-// callbacks at their places in time; Play runs them at once, in the order they would end, and
-// then the sequence's OnComplete.
+// callbacks at their places in time; once played, each ends at its place on the engine's clock,
+// in the order they end, and then the sequence's OnComplete runs.
 using System.Collections.Generic;
 using Holoville.HOTween.Core;
 
@@ -16,6 +16,7 @@ namespace Holoville.HOTween
 			internal TweenDelegate.TweenCallback callback;
 			internal TweenDelegate.TweenCallbackWParms callbackWParms;
 			internal object[] callbackParms;
+			internal bool done;
 		}
 
 		private readonly List<Step> mSteps = new List<Step>();
@@ -48,6 +49,8 @@ namespace Holoville.HOTween
 			s.time = p_time;
 			s.end = p_time + (p_twMember == null ? 0f : p_twMember.fullDuration);
 			s.tween = p_twMember;
+			if (p_twMember != null)
+				HOTween.adopt(p_twMember);
 			add(s);
 			return mDuration;
 		}
@@ -92,42 +95,42 @@ namespace Holoville.HOTween
 			isComplete = false;
 		}
 
-		/// <summary>
-		/// Runs the steps at once, in the order they end (steps that end together in the order
-		/// they were added): a tween's end values are set again (its own OnComplete ran when
-		/// HOTween.To made it), a callback is called. Then the sequence's OnComplete runs. A killed
-		/// or already completed sequence does nothing.
-		/// </summary>
+		/// <summary>Starts it on the engine's clock. A killed, playing or completed sequence goes on as it is.</summary>
 		public void Play()
 		{
-			if (destroyed || isComplete)
-				return;
-			List<Step> steps = new List<Step>(mSteps);
+			if (!destroyed && !isComplete)
+				HOTween.play(this);
+		}
+
+		/// <summary>
+		/// Ends the steps whose end has come, in the order they end (steps that end together in
+		/// the order they were added): a tween sets its end values and runs its OnComplete, a
+		/// callback is called. At its end the sequence's OnComplete runs.
+		/// </summary>
+		internal override void advance(float elapsed)
+		{
 			// List.Sort is not stable; the index keeps steps that end together in order.
 			List<KeyValuePair<int, Step>> order = new List<KeyValuePair<int, Step>>();
-			for (int i = 0; i < steps.Count; i++)
-				order.Add(new KeyValuePair<int, Step>(i, steps[i]));
+			for (int i = 0; i < mSteps.Count; i++)
+				order.Add(new KeyValuePair<int, Step>(i, mSteps[i]));
 			order.Sort((a, b) => a.Value.end != b.Value.end ? a.Value.end.CompareTo(b.Value.end) : a.Key.CompareTo(b.Key));
 			foreach (KeyValuePair<int, Step> kv in order)
 			{
-				if (destroyed)
-					return;
 				Step s = kv.Value;
+				if (destroyed || s.end > elapsed + 0.0001f)
+					return;
+				if (s.done)
+					continue;
+				s.done = true;
 				if (s.tween != null)
-					s.tween.replay();
+					s.tween.advance(elapsed - s.time);
 				else if (s.callback != null)
 					s.callback();
 				else if (s.callbackWParms != null)
 					s.callbackWParms(new TweenEvent(this, s.callbackParms));
 			}
-			if (!destroyed)
+			if (!destroyed && elapsed >= mDuration - 0.0001f)
 				complete();
-		}
-
-		internal override void replay()
-		{
-			isComplete = false;
-			Play();
 		}
 
 		private void add(Step s)

@@ -17,10 +17,7 @@ namespace Holoville.HOTween
 	public class TweenParms : ABSTweenComponentParms
 	{
 		internal readonly List<KeyValuePair<string, object>> props = new List<KeyValuePair<string, object>>();
-		internal EaseType ease = EaseType.EaseOutQuad;
 		internal float delay;
-		internal int loops = 1;
-		internal LoopType loopType = LoopType.Restart;
 
 		/// <summary>A property or field of the target, and the value it ends at.</summary>
 		public TweenParms Prop(string p_propName, object p_endVal)
@@ -29,24 +26,22 @@ namespace Holoville.HOTween
 			return this;
 		}
 
+		/// <summary>No values are drawn in between, so the ease changes nothing.</summary>
 		public TweenParms Ease(EaseType p_easeType)
 		{
-			ease = p_easeType;
 			return this;
 		}
 
-		/// <summary>Kept; the stand-in does no timing, so the end values are set at once.</summary>
+		/// <summary>The tween waits this long before its duration starts.</summary>
 		public TweenParms Delay(float p_delay)
 		{
 			delay = p_delay;
 			return this;
 		}
 
-		/// <summary>Kept; a looping tween ends at its end values like any other.</summary>
+		/// <summary>A looping tween ends at its end values once, like any other.</summary>
 		public TweenParms Loops(int p_loops, LoopType p_loopType)
 		{
-			loops = p_loops;
-			loopType = p_loopType;
 			return this;
 		}
 

@@ -1,5 +1,6 @@
 // Plain stand-in for HOTween (not to be had here): a tween sets the end values of its properties
-// on the target at once (no timing) and then runs its OnComplete.
+// on the target once its delay and duration have passed on the engine's clock, and then runs its
+// OnComplete.
 using System;
 using System.Globalization;
 using System.Reflection;
@@ -14,12 +15,13 @@ namespace Holoville.HOTween
 		internal ABSTweenComponentParms parms;
 		internal bool isComplete;
 		internal bool destroyed;
+		internal float started;
 
-		/// <summary>Length in (virtual) seconds, used only to order a sequence's steps.</summary>
+		/// <summary>Length in seconds, delay included.</summary>
 		internal abstract float fullDuration { get; }
 
-		/// <summary>Sets the end state again, as a sequence does when it plays this step.</summary>
-		internal abstract void replay();
+		/// <summary>Brings it to the given seconds since it started; it completes at its full duration.</summary>
+		internal abstract void advance(float elapsed);
 
 		/// <summary>Stops it for good: a killed tween or sequence does nothing more.</summary>
 		public void Kill()
@@ -71,28 +73,19 @@ namespace Holoville.HOTween
 			}
 		}
 
-		/// <summary>Sets the end values and runs OnComplete (HOTween.To calls it).</summary>
-		internal void run()
+		/// <summary>At its full duration: sets the end values and runs OnComplete.</summary>
+		internal override void advance(float elapsed)
 		{
 			if (targetGone)
 			{
 				destroyed = true;
 				return;
 			}
-			setEndValues();
-			complete();
-		}
-
-		internal override void replay()
-		{
-			if (!targetGone)
-				setEndValues();
-		}
-
-		private void setEndValues()
-		{
+			if (isComplete || elapsed < fullDuration - 0.0001f)
+				return;
 			foreach (var prop in ((TweenParms)parms).props)
 				setValue(mTarget, prop.Key, prop.Value);
+			complete();
 		}
 
 		private static void setValue(object target, string name, object endValue)

@@ -56,6 +56,7 @@ namespace UnityEngine
 			loadedScene = null;
 			quit = false;
 			Input.reset();
+			Holoville.HOTween.HOTween.reset();
 		}
 
 		internal static void register(GameObject go)
@@ -445,7 +446,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One frame: Start for the scripts not started yet, Update, Invoke timers, coroutines,
+		/// One frame: Start for the scripts not started yet, Update, tweens, Invoke timers, coroutines,
 		/// then the objects destroyed during the frame and a pending scene load.
 		/// </summary>
 		public static void frame(float deltaTime)
@@ -478,6 +479,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in live)
 				if (mb.started && mb.isActiveAndEnabled && !mb.destroyed)
 					call(mb, "Update");
+			Holoville.HOTween.HOTween.update();
 			foreach (GameObject go in allObjects())
 				foreach (Component c in go.components.ToArray())
 				{
