@@ -23,6 +23,7 @@ namespace Host
 			if (Array.IndexOf(args, "--activation") >= 0)
 				Servers.askForActivation();
 			Scenes.register();
+			PurchaseManager.onPurchaseProduct += t => Console.WriteLine("[alipay] " + t.resultCode);
 			Application.LoadLevel("loginScenes");
 			bool touch = Array.IndexOf(args, "--touch") >= 0;
 			if (touch)

@@ -11,7 +11,7 @@ namespace Host
 	/// </summary>
 	public static class Ui
 	{
-		public const string help = "click PATH | dclick PATH | drag PATH TO | type PATH TEXT | submit PATH | key escape|home|enter | show | wait SECONDS | quit";
+		public const string help = "click PATH | dclick PATH | drag PATH TO | type PATH TEXT | submit PATH | key escape|home|enter | show | alipay SUBJECT BODY PRICE PRODUCTID | wait SECONDS | quit";
 
 		/// <summary>
 		/// Runs one line; gives the seconds to wait before the next one.
@@ -57,6 +57,13 @@ namespace Host
 					return 0.2f;
 				case "key":
 					Input.press(arg == "escape" ? KeyCode.Escape : arg == "home" ? KeyCode.Home : KeyCode.Return);
+					return 0.2f;
+				case "alipay":
+					string[] pay = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (pay.Length == 5)
+						PurchaseManager.PurchaseProductAlipay(pay[1], pay[2], pay[3], pay[4]);
+					else
+						Console.WriteLine("alipay SUBJECT BODY PRICE PRODUCTID");
 					return 0.2f;
 			}
 			if (!LogManager.runCmd(line))

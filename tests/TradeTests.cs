@@ -151,7 +151,7 @@ namespace Tests
 			PurchaseManager.onPurchaseProduct += done;
 			try
 			{
-				PurchaseManager.PurchaseProductAlipay("商品一", "商品一的说明。", "6", "1");
+				Host.Ui.run("alipay 商品一 商品一的说明。 6 1");
 				until(() => code != 0);
 				Assert.Equal(6001, code);
 			}

@@ -51,8 +51,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Plays nothing: it keeps its clip, volume and position; it is playing from Play until
-	/// Pause or Stop or the clip's length has passed.
+	/// Plays nothing: it keeps its clip, volume and position and says which clip starts; it is
+	/// playing from Play until Pause or Stop or the clip's length has passed.
 	/// </summary>
 	public class AudioSource : Behaviour
 	{
@@ -77,6 +77,8 @@ namespace UnityEngine
 		{
 			startedAt = Time.time;
 			playing = true;
+			if (clip != null)
+				Debug.Log("[sound] " + clip.name);
 		}
 
 		public void Pause()
