@@ -21,11 +21,6 @@ public class EventDelegate
 		mCallback = call;
 	}
 
-	public bool isValid
-	{
-		get { return mCallback != null; }
-	}
-
 	/// <summary>Runs the callback. Returns false when there is none.</summary>
 	public bool Execute()
 	{
@@ -94,15 +89,6 @@ public class EventDelegate
 			}
 			++i;
 		}
-	}
-
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list != null)
-			foreach (EventDelegate del in list)
-				if (del != null && del.isValid)
-					return true;
-		return false;
 	}
 
 	/// <summary>Replaces what the list holds with this one callback.</summary>

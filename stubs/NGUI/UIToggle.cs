@@ -19,9 +19,6 @@ public class UIToggle : MonoBehaviour
 	/// <summary>The state the toggle takes at its Start.</summary>
 	public bool startsActive;
 
-	/// <summary>When false, a toggle of a group cannot be turned off by itself.</summary>
-	public bool optionCanBeNone;
-
 	/// <summary>What a change of value runs.</summary>
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	private bool mIsActive = true;
@@ -34,7 +31,7 @@ public class UIToggle : MonoBehaviour
 		{
 			if (!mStarted)
 				startsActive = value;
-			else if (group == 0 || value || optionCanBeNone)
+			else if (group == 0 || value)
 				set(value);
 		}
 	}

@@ -205,8 +205,8 @@ namespace Stubs.Servers
 	public class GameServer
 	{
 		public string serverName;
-		/// <summary>Heartbeat interval in seconds given in the handshake; 0 for none.</summary>
-		public int heartbeat = 3;
+		/// <summary>Heartbeat interval in seconds given in the handshake.</summary>
+		private const int heartbeat = 3;
 		public int port;
 		public readonly object sync = new object();
 		public readonly Dictionary<string, Func<Session, JsonObject, JsonObject>> handlers = new Dictionary<string, Func<Session, JsonObject, JsonObject>>();
@@ -247,15 +247,12 @@ namespace Stubs.Servers
 			accept.IsBackground = true;
 			accept.Name = "game-server-accept";
 			accept.Start();
-			if (heartbeat > 0)
-			{
-				// A client silent for three intervals is gone.
-				heartbeatTimer = new Timer(delegate {
-					foreach (Session s in sessions)
-						if (s.idleMs > heartbeat * 3000L)
-							s.close();
-				}, null, heartbeat * 1000, heartbeat * 1000);
-			}
+			// A client silent for three intervals is gone.
+			heartbeatTimer = new Timer(delegate {
+				foreach (Session s in sessions)
+					if (s.idleMs > heartbeat * 3000L)
+						s.close();
+			}, null, heartbeat * 1000, heartbeat * 1000);
 		}
 
 		public void stop()
