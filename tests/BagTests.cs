@@ -102,7 +102,7 @@ namespace Tests
 
 			click("Btn_Tidy");
 			until(() => cells().Count(c => c.StartsWith("物品一")) == 1);
-			Assert.Equal(new[] { "装备二 1", "物品一 2", "白宝石 6", "图纸 1", "玄铁 2" }, cells().Take(5));
+			Assert.Equal(new[] { "装备二 1", "物品一 2", "物品三 1", "白宝石 6", "图纸 1", "玄铁 2" }, cells().Take(6));
 			pick("物品一");
 			type("sellInput", "2");
 			click("Btn_Sell");

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using com.spring.jsgs.domain;
 using com.spring.jsgs.loginScene;
-using com.spring.jsgs.socket;
 using garnotix.units;
 using UnityEngine;
 using Xunit;
@@ -53,13 +52,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void registerFailureReachesTheRegisterCallback()
+		public void theRegisterPanelRefusesATakenName()
 		{
 			Host.Servers.account.addAccount("taken01", "secret1");
-			int failCode = -1;
-			PlayerClient.regist("taken01", "secret1", null, (code, data) => failCode = code, null);
-			until(() => failCode >= 0);
-			Assert.NotEqual(0, failCode);
+			click("loginPanel/registBtn");
+			until(() => shown("registPanel/ensureBtn"));
+			Engine.frame(0.03f);
+			type("registPanel/password", "secret2");
+			type("registPanel/userName", "taken01");
+			until(() => text("registPanel/alterLabel") == "[ff0000]账号已存在。[-]");
+			click("registPanel/ensureBtn");
+			Engine.runUntil(() => false, 1f);
+			Assert.Equal("[ff0000]账号已存在。[-]", text("registPanel/alterLabel"));
+			Assert.False(shown("serverPanel/currentServerLabel"));
 		}
 
 		[Fact]

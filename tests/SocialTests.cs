@@ -38,11 +38,10 @@ namespace Tests
 			return null;
 		}
 
-		static void send(string content, string emote = "")
+		static void send(string content)
 		{
 			until(() => Host.Ui.find<UIButton>("chatPanel/send_7").isEnabled);
 			type("chatPanel/contentInput", content);
-			type("chatPanel/emotionInput", emote);
 			click("chatPanel/send_7");
 			Engine.runUntil(() => false, 0.5f);
 		}
@@ -94,7 +93,10 @@ namespace Tests
 				click("ToggleGrid/Toggle5");
 				until(() => shown("chatPanel/send_7"));
 				Engine.frame(0.03f);
-				send("大家好", "表情一");
+				click("chatPanel/emotion_6");
+				click("emotionGrid/chatListItem(Clone)");
+				Assert.Equal("表情一", Host.Ui.find<UIInput>("chatPanel/emotionInput").value);
+				send("大家好");
 				until(() => heard(other, SocialRoutes.world, "大家好", 1));
 				until(() => text("msgGrid/i__00000/contentLabel") == "[339999]你做了表情一。[-]");
 				Assert.Equal("[339933]你说：大家好[-]", text("msgGrid/i__00001/contentLabel"));
@@ -139,15 +141,18 @@ namespace Tests
 		}
 
 		[Fact]
-		public void theFriendAndEnemyTabsListTheirPlayersAndAFriendSelectedIsDeleted()
+		public void theFriendAndEnemyTabsListAFriendAndAKillerAndAFriendSelectedIsDeleted()
 		{
 			guestIntoGame("交友侠");
+			enter("村长家");
 			using (OtherPlayer friend = new OtherPlayer("好友侠"))
 			using (OtherPlayer enemy = new OtherPlayer("仇人侠"))
 			{
 				PopupClient.addSocialPlayer("好友侠", 1, null);
-				PopupClient.addSocialPlayer("仇人侠", 2, null);
-				Engine.runUntil(() => false, 0.5f);
+				enemy.request("area.sceneHandler.enterRoom", "roomId", DataCache.roomData.roomId);
+				enemy.request("area.fightHandler.attack", "targetId", DataCache.playerData.mySelfData.entityId, "type", "kill");
+				until(() => info.InfoMsgLabel.text.Contains("[ff9900]你[-]被[ff9900]仇人侠[-]杀死了。"), 15);
+				touch("离开");
 				click("ToggleGrid/Toggle5");
 				until(() => DataCache.friendList.friendList != null && DataCache.friendList.friendList.Count == 2);
 				click("socialFm/Check_2");

@@ -162,14 +162,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void anItemPutUpAtTheAuctioneerIsOutbidOnlyAboveTheLastBidAndBoughtOut()
+		public void anItemFromTheGiftBoxPutUpAtTheAuctioneerIsOutbidOnlyAboveTheLastBidAndBoughtOut()
 		{
 			intoTheCity("寄卖侠");
 			enter("房间七");
-			lock (Host.Servers.game.sync)
-				((List<object>)((JsonObject)kept("寄卖侠")["bag"])["items"]).Add(new JsonObject { { "key", 9 }, { "id", 3 }, { "type", "item" }, { "count", 1 } });
-			Host.Servers.game.push("onAddItem", new JsonObject { { "index", 9 }, { "item", new JsonObject { { "kindId", 3 }, { "type", "item" } } } });
 			click("ToggleGrid/Toggle3");
+			touch("新手礼包");
+			click("Btn_ZhuangBei");
 			touch("物品三");
 			click("Btn_Auction");
 			type("auctionPopup/cPriceInput", "0");
@@ -183,8 +182,7 @@ namespace Tests
 			long npc = idOf("NPC十");
 			using (OtherPlayer buyer = new OtherPlayer("竞买侠"))
 			{
-				lock (Host.Servers.game.sync)
-					kept("竞买侠")["gold"] = 10L;
+				buyer.request("area.playerHandler.getGiftBox", "code", "GIFT0002");
 				System.Func<string, int, object> bid = (route, gold) => buyer.request("area.playerHandler." + route, "id", 1, "auctionId", 1, "gold", gold, "kindId", 3, "npcId", npc)["result"];
 				Assert.Equal(0L, System.Convert.ToInt64(bid("auctionItem", 2)));
 				Assert.Equal(1L, System.Convert.ToInt64(bid("auctionItem", 3)));
