@@ -107,7 +107,8 @@ namespace Tests
 			type("sellInput", "2");
 			click("Btn_Sell");
 			until(() => DataCache.playerData.mySelfData.silver == 110);
-			Assert.DoesNotContain(cells(), c => c.StartsWith("物品一"));
+			// The silver is pushed before the sale's answer, which takes the items out.
+			until(() => !cells().Exists(c => c.StartsWith("物品一")));
 
 			click("locked");
 			Assert.Equal("此空位解锁需要1000两银子", text("Panel_Package/descLabel"));
