@@ -160,6 +160,7 @@ namespace Tests
 			enter("英雄坟");
 			act("monsterObj/character4<" + idOf("大师兄"), "挑战");
 			until(() => info.InfoMsgLabel.text.Contains("[ff9900]你[-]哈哈大笑，说道：承让了。"));
+			Assert.Equal("50/100", text("EnemyEnergy/hpLabel"));
 			touch("离开");
 			until(() => !panel.activeSelf);
 			using (OtherPlayer other = new OtherPlayer("挑战者"))

@@ -235,6 +235,10 @@ namespace Tests
 
 				enter("村长家");
 				lock (Host.Servers.game.sync)
+					kept("倒地侠")["hp"] = 25L;
+				Host.Servers.game.push("onChange", new JsonObject { { "entityId", me }, { "key", "hp" }, { "value", 25 } });
+				until(() => text("PanelPlayer/qiLabel") == "25/100");
+				lock (Host.Servers.game.sync)
 					scene.knockOut(idOf("村长"), me, true);
 				until(() => shown("deathObj"));
 				Assert.Equal("还有[ffff00]25秒[-]自动复活…", text("deathTime"));
@@ -243,6 +247,7 @@ namespace Tests
 				Assert.Equal(EntityStatus.Alive, DataCache.playerData.mySelfData.entityStatus);
 				click("deathBtn");
 				until(() => !state.activeSelf);
+				until(() => text("PanelPlayer/qiLabel") == "100/100");
 			}
 			finally
 			{

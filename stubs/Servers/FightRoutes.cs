@@ -169,7 +169,7 @@ namespace Stubs.Servers
 			if (buff)
 				addBuff(me, perform);
 			else
-				strike(f, me, target, Convert.ToInt64(result["damage"]));
+				strike(f, me, target, Convert.ToInt64(result["damage"]), null);
 			return answer(1, null);
 		}
 
@@ -257,32 +257,34 @@ namespace Stubs.Servers
 				return;
 			}
 			long damage = damageOf(s, t);
-			if (strike(f, s, t, damage))
-			{
-				JsonObject result = new JsonObject();
-				result["result"] = 1;
-				result["damage"] = damage;
-				scene.pushRoom(t.roomId, "onAttack", attack(s, t, result), 0);
-			}
+			JsonObject result = new JsonObject();
+			result["result"] = 1;
+			result["damage"] = damage;
+			strike(f, s, t, damage, attack(s, t, result));
 			if (!f.over)
 				scene.later(roundSeconds, () => round(f));
 		}
 
 		/// <summary>
-		/// The target loses damage of his life (onChange), unless that brings him down (a spar's
-		/// or a challenge's half of his life): then the fight ends, s the winner. False when it ended.
+		/// The target loses damage of his life (onChange, then the blow's onAttack when given), unless
+		/// a kill or knock-out brings him down: then the fight ends, s the winner; a spar or a
+		/// challenge ends after the blow that brings him to half his life or less (at least 1).
 		/// </summary>
-		bool strike(Fight f, Entity s, Entity t, long damage)
+		void strike(Fight f, Entity s, Entity t, long damage, JsonObject blow)
 		{
 			long left = scene.hpOf(t) - damage;
-			if (left <= (f.type == "kill" || f.type == "hit" ? 0 : maxHpOf(t) / 2))
+			bool yields = f.type != "kill" && f.type != "hit";
+			if (left <= 0 && !yields)
 			{
 				end(f, s, t);
-				return false;
+				return;
 			}
-			scene.setHp(t, left);
-			scene.pushRoom(t.roomId, "onChange", SceneRoutes.change(t.id, "hp", left), 0);
-			return true;
+			scene.setHp(t, Math.Max(1, left));
+			scene.pushRoom(t.roomId, "onChange", SceneRoutes.change(t.id, "hp", scene.hpOf(t)), 0);
+			if (blow != null)
+				scene.pushRoom(t.roomId, "onAttack", blow, 0);
+			if (yields && left <= maxHpOf(t) / 2)
+				end(f, s, t);
 		}
 
 		/// <summary>

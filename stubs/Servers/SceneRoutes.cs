@@ -605,8 +605,8 @@ namespace Stubs.Servers
 
 		/// <summary>
 		/// After death: a mob's body goes away (onRemoveEntities, reason died); a player revives
-		/// with full hp (onRevive to the room), leaves it, and is sent to his area's born room
-		/// (onRoomChanged {target, success}).
+		/// with full hp (onRevive to the room, onChange to him), leaves it, and is sent to his area's
+		/// born room (onRoomChanged {target, success}).
 		/// </summary>
 		void afterDeath(Entity e)
 		{
@@ -622,6 +622,7 @@ namespace Stubs.Servers
 			revive["entityId"] = e.id;
 			revive["hp"] = hpOf(e);
 			pushRoom(e.roomId, "onRevive", revive, 0);
+			pushPlayer(e.id, "onChange", change(e.id, "hp", hpOf(e)));
 			leave(e, "revive");
 			e.takenOut = true;
 			JsonObject area = login.areaOf(number(e.row, "areaId", 0));
