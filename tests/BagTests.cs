@@ -140,7 +140,7 @@ namespace Tests
 			click("Btn_ZhuangBei");
 			until(() => shown(button));
 			Assert.Contains("从背上放了下来。", info.InfoMsgLabel.text);
-			Assert.DoesNotContain("野兔 1", cells());
+			until(() => !cells().Contains("野兔 1"));
 		}
 
 		[Fact]
