@@ -25,9 +25,10 @@ namespace Holoville.HOTween
 
 		internal static void play(ABSTweenComponent c)
 		{
+			if (running.Contains(c))
+				return;
 			c.started = Time.time;
-			if (!running.Contains(c))
-				running.Add(c);
+			running.Add(c);
 		}
 
 		/// <summary>A tween put in a sequence is the sequence's to play.</summary>

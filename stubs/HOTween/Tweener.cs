@@ -81,7 +81,7 @@ namespace Holoville.HOTween
 				destroyed = true;
 				return;
 			}
-			if (isComplete || elapsed < fullDuration - 0.0001f)
+			if (elapsed < fullDuration - 0.0001f)
 				return;
 			foreach (var prop in ((TweenParms)parms).props)
 				setValue(mTarget, prop.Key, prop.Value);
