@@ -37,6 +37,7 @@ namespace Tests
 			until(() => shown("serverPanel/currentServerLabel"));
 			Assert.NotNull(Host.Servers.account.find("dave002"));
 			Assert.Equal("dave002", PlayerPrefs.GetString("User Name"));
+			Assert.DoesNotContain("secret2", PlayerPrefs.GetString("Password"));
 		}
 
 		void resetWith(string name, string address)
@@ -53,7 +54,15 @@ namespace Tests
 			type("resetObj/passwordInput", "newpass1");
 			click("resetObj/btn_ensure");
 			until(() => text("resetObj/label_warn") == "[ff0000]" + ErrorData.getSpringError(13) + "[-]");
+			// A new code asked for while one is typed changes nothing yet.
+			click("resetObj/btn_send");
+			until(() => text("resetObj/label_warn").StartsWith("发送验证码成功"));
+			sent = Host.Servers.account.codeSentTo(address);
 			type("resetObj/codeInput", sent);
+			type("resetObj/passwordInput", "abc");
+			click("resetObj/btn_ensure");
+			Assert.Equal("[ff0000]密码少于6个字符。[-]", text("resetObj/label_warn"));
+			type("resetObj/passwordInput", "newpass1");
 			click("resetObj/btn_ensure");
 			until(() => !shown("resetObj/usernameInput"));
 		}
@@ -81,6 +90,30 @@ namespace Tests
 			click("resetObj/btn_send");
 			until(() => text("resetObj/label_warn").StartsWith("[ff0000]"));
 			Assert.Equal("[ff0000]" + ErrorData.getSpringError(19) + "[-]", text("resetObj/label_warn"));
+		}
+
+		[Fact]
+		public void aServiceThatCannotBeReachedAnswersWithAnError()
+		{
+			string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS");
+			Environment.SetEnvironmentVariable("GAME_HOSTS", hosts.Replace("127.0.0.1:" + Host.Servers.accountPort, "127.0.0.1:9"));
+			try
+			{
+				AccountHttp http = GlobalManager.globalObject.GetComponent<AccountHttp>();
+				int login = 0, regist = 0, change = 0;
+				bool? free = null;
+				http.loginSping("gina001", "secret1", (uid, token) => login = 1, (code, data) => login = code);
+				http.regist("gina001", "secret1", string.Empty, (uid, token) => regist = 1, (code, data) => regist = code);
+				http.checkAccount("gina001", ok => free = ok);
+				http.mailChangePwd("gina001", "gina@example.com", "123456", "secret2", code => change = code);
+				until(() => login != 0 && regist != 0 && free != null && change != 0);
+				Assert.Equal(new[] { -4, -4, -4 }, new[] { login, regist, change });
+				Assert.False(free);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAME_HOSTS", hosts);
+			}
 		}
 
 		[Fact]

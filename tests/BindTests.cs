@@ -19,8 +19,17 @@ namespace Tests
 			type("obj_create/userName", "bound001");
 			type("obj_create/password", "secret1");
 			until(() => text("obj_create/alterLabel") == "点击绑定按钮，绑定该新账号");
+			Host.Servers.account.addAccount("taken003", "secret1");
+			type("obj_create/userName", "taken003");
+			until(() => text("obj_create/alterLabel") == "请输入一个新账号");
+			click("obj_create/ensureBtn");
+			Engine.runUntil(() => false, 1f);
+			Assert.Equal("请输入一个新账号", text("obj_create/alterLabel"));
+			type("obj_create/userName", "bound001");
+			until(() => text("obj_create/alterLabel") == "点击绑定按钮，绑定该新账号");
 			click("obj_create/ensureBtn");
 			until(() => PlayerPrefs.GetString("User Name") == "bound001" && shown("masterPanel/ensureBtn"));
+			Assert.DoesNotContain("secret1", PlayerPrefs.GetString("Password"));
 
 			click("accountSafe/btn_bind");
 			Engine.frame(0.03f);

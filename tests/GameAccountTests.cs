@@ -30,12 +30,7 @@ namespace Tests
 			type("bindPanel/mailInput", address);
 			click("bindPanel/btn_send");
 			until(() => Host.Ui.find<UILabel>("bindPanel/label_warn") == null || text("bindPanel/label_warn").StartsWith("发送验证码成功"));
-			if (!shown("bindPanel/btn_send"))
-			{
-				// The phone's panel closes once the code is sent; it is opened again to type it.
-				click("propertyPanel/giftBtn");
-				until(() => shown("bindPanel/btn_send"));
-			}
+			Assert.True(shown("bindPanel/btn_send"));
 			type("bindPanel/codeInput", Host.Servers.account.codeSentTo(address));
 			click("bindPanel/btn_ensure");
 			until(() => text("PanelMessage/label") == done);

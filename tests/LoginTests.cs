@@ -20,6 +20,7 @@ namespace Tests
 			until(() => shown("serverPanel/currentServerLabel") && text("serverPanel/currentServerLabel") != string.Empty);
 			Assert.Equal("本地一服", text("serverPanel/currentServerLabel"));
 			Assert.False(shown("loginPanel/loginBtn"));
+			Assert.DoesNotContain("secret1", PlayerPrefs.GetString("Password"));
 
 			restart();
 			Assert.Equal("alice01", Host.Ui.find<UIInput>("loginPanel/userName").value);
@@ -79,6 +80,12 @@ namespace Tests
 			until(() => text("nicknamePanel/alterLabel") == "[ff0000]很遗憾该昵称不能使用。[-]");
 			type("nicknamePanel/nicknameInput", "新侠客");
 			until(() => text("nicknamePanel/alterLabel") == "恭喜您！该昵称可以使用。");
+			type("nicknamePanel/nicknameInput", "新侠客来了");
+			click("nicknamePanel/enterBtn");
+			Engine.runUntil(() => false, 1f);
+			Assert.Equal("loginScenes", Engine.loadedScene);
+			type("nicknamePanel/nicknameInput", "新侠客");
+			until(() => text("nicknamePanel/alterLabel") == "恭喜您！该昵称可以使用。");
 			click("nicknamePanel/enterBtn");
 			until(() => Engine.loadedScene == "mainScene");
 			Assert.Equal("新侠客", DataCache.playerData.mySelfData.name);
@@ -108,9 +115,28 @@ namespace Tests
 			click("masterPanel/ensureBtn");
 			until(() => shown("rolePanel/ensureBtn"));
 			Engine.frame(0.03f);
+			// Pictures 0 to 6 are shown; a drag to the left brings in picture 7 at the right.
+			RoleList avatars = GameObject.Find("rolePanel").GetComponent<RolePanel>().roleList;
+			Input.mousePosition = new Vector3(100, 0, 0);
+			avatars.gameObject.SendMessage("OnPress", true);
+			Input.mousePosition = Vector3.zero;
+			avatars.gameObject.SendMessage("OnDrag", Vector2.zero);
+			Assert.EndsWith("7", avatars.role_0.spriteName);
 			click("rolePanel/ensureBtn");
 			until(() => Engine.loadedScene == "mainScene");
 			Assert.Equal(1300, DataCache.playerData.mySelfData.menpaiId);
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		}
+
+		[Fact]
+		public void aSingleSectIsListed()
+		{
+			backFromTheVillage("一门派");
+			DataCache.masterList.masterList.RemoveRange(1, DataCache.masterList.masterList.Count - 1);
+			click("accountSafe/btn_next");
+			until(() => shown("masterPanel/ensureBtn"));
+			Engine.frame(0.03f);
+			Assert.Equal(DataCache.masterList.masterList[0].name, text("masterPanel/masterLabel"));
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 

@@ -9,7 +9,8 @@ namespace com.spring
 	/// <summary>
 	/// Every request here runs as a coroutine on this MonoBehaviour. If its GameObject is
 	/// deactivated or destroyed before the reply arrives, the coroutine stops and no callback is
-	/// called.
+	/// called. A request that gets no answer (no network, a timeout) ends in its callback with
+	/// SpringCode.UnknownError, and an empty object where the callback takes the response.
 	/// </summary>
 	public class AccountHttp : MonoBehaviour
 	{
@@ -105,8 +106,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("邮箱修改密码返回:", www.text);
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			doChange (code);
 		}
 		/// <summary>
@@ -185,8 +186,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("修改密码返回", www.text);
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			// A null callback is allowed here; the request still runs and the result is dropped.
 			if (doChange != null) {
 				doChange (code);
@@ -216,8 +217,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("邮箱修改密码返回", www.text);
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			if (doChange != null) {
 				doChange (code);
 			}
@@ -246,8 +247,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("手机修改密码返回", www.text);
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			if (doChange != null) {
 				doChange (code);
 			}
@@ -276,8 +277,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("绑定手机号返回", www.text);
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			if (doBind != null) {
 				doBind (code);
 			}
@@ -297,8 +298,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("绑定邮箱返回", www.text);
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			doBind (code);
 		}
 
@@ -314,8 +315,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("检测用户名返回", www.text);
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			if (doCheck != null) {
 				// A true result means ReturnCode 0. Every other code, whatever its meaning, yields
 				// false.
@@ -348,8 +349,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("注册返回");
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			// ReturnCode 0 is the only success value. The account data sits in the nested "Token"
 			// object.
 			if (code == 0) {
@@ -415,8 +416,8 @@ namespace com.spring
 			} else {                
 				LogManager.debug ("登录返回");
 			}
-			JsonObject ajaxData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
-			int code = Convert.ToInt32 (ajaxData ["ReturnCode"]);
+			JsonObject ajaxData = www.error != null ? new JsonObject () : (JsonObject)SimpleJson.SimpleJson.DeserializeObject (www.text);
+			int code = www.error != null ? (int)jsgs.socket.SpringCode.UnknownError : Convert.ToInt32 (ajaxData ["ReturnCode"]);
 			if (code == 0) {
 				// On success, the response's Token object supplies the ids and the e-mail binding
 				// state read below.

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 using garnotix.units;
 using com.spring.jsgs.socket;
@@ -166,7 +168,7 @@ namespace com.spring {
                 if (name.Length < 20)
                 {
                     PlayerPrefs.SetString("User Name", name);
-                    PlayerPrefs.SetString("Password", psw);
+                    savePassword(psw);
                 }
                 LogManager.debug("网站服务器登陆成功，用token去连游戏服务器！");
                 StartCoroutine(initSocketClient(uid, token));                
@@ -185,7 +187,7 @@ namespace com.spring {
                 if (name.Length < 20)
                 {
                     PlayerPrefs.SetString("User Name", name);
-                    PlayerPrefs.SetString("Password", psw);
+                    savePassword(psw);
                 }                
                 LogManager.debug("注册成功，开始连接游戏服务器！");
                 StartCoroutine(initSocketClient(uid, token));
@@ -228,6 +230,45 @@ namespace com.spring {
                     SocketClient.request("connector.entryHandler.entry",doLogin
                     ,"token", token,"qudao",getChannel());
                 });
+            }
+        }
+
+        /// <summary>
+        /// The remembered password is kept encrypted (AES, with a key made from the device's id)
+        /// and read back by loadPassword; it is never kept as typed.
+        /// </summary>
+        public static void savePassword(string psw) {
+            using (Aes aes = Aes.Create()) {
+                aes.Key = passwordKey();
+                byte[] data = Encoding.UTF8.GetBytes(psw);
+                data = aes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
+                PlayerPrefs.SetString("Password", Convert.ToBase64String(aes.IV) + ":" + Convert.ToBase64String(data));
+            }
+        }
+
+        /// <summary>
+        /// The password savePassword kept; empty when none was kept or it cannot be read on this device.
+        /// </summary>
+        public static string loadPassword() {
+            string[] kept = PlayerPrefs.GetString("Password", string.Empty).Split(':');
+            if (kept.Length != 2) {
+                return string.Empty;
+            }
+            try {
+                using (Aes aes = Aes.Create()) {
+                    aes.Key = passwordKey();
+                    aes.IV = Convert.FromBase64String(kept[0]);
+                    byte[] data = Convert.FromBase64String(kept[1]);
+                    return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(data, 0, data.Length));
+                }
+            } catch (Exception) {
+                return string.Empty;
+            }
+        }
+
+        static byte[] passwordKey() {
+            using (SHA256 sha = SHA256.Create()) {
+                return sha.ComputeHash(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
             }
         }
 

@@ -41,7 +41,7 @@ namespace com.spring.jsgs.loginScene {
 				}else{
 					label_warn.text=string.Empty;
 					string userName = PlayerPrefs.GetString("User Name", string.Empty);
-					string pwd = PlayerPrefs.GetString("Password", string.Empty);
+					string pwd = HttpClass.loadPassword();
 					LogManager.debug(new object[]{userName,email});
 					ah.bindMail(userName, email, pwd, "0000",bingBack);
 				}

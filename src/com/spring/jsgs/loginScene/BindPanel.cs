@@ -161,7 +161,7 @@ namespace com.spring.jsgs.loginScene {
 			sandglass.SetActive (false);
 			if (code == 0)
 			{
-				if(codeInput.value==string.Empty){
+				if(currentOp==0||codeInput.value==string.Empty){
 					label_warn.text ="发送验证码成功，去邮箱获取验证码完成验证吧。";
 				}else{
 					messagePanel.open("恭喜您绑定邮箱成功，邮箱地址可以作为通行证登录。");
@@ -177,13 +177,13 @@ namespace com.spring.jsgs.loginScene {
 			sandglass.SetActive (false);
 			if (code == 0)
 			{
-				if(codeInput.value==string.Empty){
+				if(currentOp==0||codeInput.value==string.Empty){
 					label_warn.text="发送验证码成功，去手机短信获取验证码完成验证吧。";
 				}else{
 					messagePanel.open("恭喜您绑定手机号成功。");
 					label_warn.text="恭喜您绑定手机号成功。";
+					gameObject.SetActive(false);
 				}
-				gameObject.SetActive(false);
 			} else if(code==4) {
 				label_warn.text="该手机号已绑定其他账号,请更换手机号绑定。";
 			} else if(code==2){

@@ -82,6 +82,7 @@ namespace com.spring.jsgs.loginScene {
 			if (serverList[currentIndex].host!=string.Empty && serverList[currentIndex].clientPort!=0) {
 				MessageManager.dispatch ("StartEnterGame",serverList[currentIndex].host, serverList[currentIndex].clientPort);
 			} else {
+				sandglass.SetActive(false);
 				LogManager.debug (new object[]{"host或者clientPort为空"});
 			}
 		}

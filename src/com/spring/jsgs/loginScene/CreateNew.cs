@@ -61,6 +61,7 @@ namespace com.spring.jsgs.loginScene {
 		{
 			if (ok) {
 				if(isOld){
+					userOk=false;
 					alterLabel.text="您输入的账号不存在。";
 				}else{
 					userOk=true;
@@ -75,6 +76,7 @@ namespace com.spring.jsgs.loginScene {
 						alterLabel.text ="点击绑定按钮，绑定您的账号";
 					}
 				} else {
+					userOk=false;
 					alterLabel.text="请输入一个新账号";
 				}
 			}
@@ -90,7 +92,7 @@ namespace com.spring.jsgs.loginScene {
 			if (code == 1)
 			{
 				PlayerPrefs.SetString ("User Name", userName.value);
-				PlayerPrefs.SetString ("Password", password.value);
+				HttpClass.savePassword (password.value);
 				if(!isMain){
 								MessageManager.dispatch("Go_Next");
 								}else{
@@ -134,6 +136,7 @@ namespace com.spring.jsgs.loginScene {
 			if (IsInvoking ("acquire")) {
 				CancelInvoke ("acquire");
 			}
+			userOk = false;
 			Invoke ("acquire", 0.6f);
 		}
 		private void pwdFun(){
@@ -146,7 +149,7 @@ namespace com.spring.jsgs.loginScene {
 					alterLabel.text="[ff0000]密码必须由字母，数字组成。[-]";
 				}else{
 					pwdOk = true;
-					PlayerClient.checkAccount (nameStr,doCheck);
+					acquire ();
 				}
 			} else if(pwdStr.Length>12) {
 				pwdOk = false;
@@ -161,6 +164,7 @@ namespace com.spring.jsgs.loginScene {
 			if (IsInvoking ("pwdFun")) {
 				CancelInvoke ("pwdFun");
 			}
+			pwdOk = false;
 			Invoke ("pwdFun", 0.5f);
 		}
 	}

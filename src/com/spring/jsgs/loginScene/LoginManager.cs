@@ -399,8 +399,14 @@ namespace com.spring.jsgs.loginScene
                 return;
             }
 
-            fs.Write(base64, 0, base64.Length);
-            fs.Close();
+            try
+            {
+                fs.Write(base64, 0, base64.Length);
+            }
+            finally
+            {
+                fs.Close();
+            }
             LogManager.info(fileName + "下载完成！");
         }
 

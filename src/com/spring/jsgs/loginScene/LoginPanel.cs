@@ -42,7 +42,7 @@ namespace com.spring.jsgs.loginScene
         public void updateUser()
         {
             acc = PlayerPrefs.GetString("User Name", string.Empty);
-            pwd = PlayerPrefs.GetString("Password", string.Empty);
+            pwd = HttpClass.loadPassword();
             Start();
         }
         void Awake()
@@ -50,7 +50,7 @@ namespace com.spring.jsgs.loginScene
 
             RisChecked = System.Convert.ToBoolean(PlayerPrefs.GetString("rememberAcc", "true"));
             acc = PlayerPrefs.GetString("User Name", string.Empty);
-            pwd = PlayerPrefs.GetString("Password", string.Empty);
+            pwd = HttpClass.loadPassword();
 
         }
         // Use this for initialization
@@ -78,6 +78,10 @@ namespace com.spring.jsgs.loginScene
                 EventDelegate.Set(password.onSubmit, loginOnSubmit);
             }
             MessageManager.addListener("jsgs.uc.loginok", login);
+        }
+        void OnDestroy()
+        {
+            MessageManager.removeListener("jsgs.uc.loginok", login);
         }
         private void login(Message msg)
         {

@@ -23,11 +23,15 @@ namespace com.spring.jsgs.loginScene
 		
 		void Awake(){
 			if(Application.platform == RuntimePlatform.WindowsPlayer){
-				// The Windows player is forced to 480x720 windowed before the screen size is read.
+				// The Windows player is forced to 480x720 windowed. The change applies at the end
+				// of the frame, so the new size is taken as set rather than read from Screen.
 				Screen.SetResolution(480,720,false);
+				width=480;
+				height=720;
+			}else{
+				width=Screen.width;
+				height=Screen.height;
 			}
-			width=Screen.width;
-			height=Screen.height;
 			
 			sw=width/682.0f;
 			sh=height/1024.0f;

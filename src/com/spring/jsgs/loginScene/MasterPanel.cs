@@ -39,9 +39,8 @@ namespace com.spring.jsgs.loginScene
 		private void init(){			
 			int itemSum = dataList.Count;
 			
-			// Spreads the items across 420 units. This needs at least two entries, because a
-			// single entry divides by zero.
-			int itemWidth=420/(itemSum-1);
+			// Spreads the items across 420 units; a single entry stands at 0.
+			int itemWidth=itemSum>1?420/(itemSum-1):0;
 			for(int i=0;i<itemSum;i++){
 				GameObject go=Instantiate(masterPrefab) as GameObject;
 				go.transform.parent=masterParent.transform;

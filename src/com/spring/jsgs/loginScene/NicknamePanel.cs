@@ -103,7 +103,7 @@ namespace com.spring.jsgs.loginScene
 					if(nicknameInput.value.Length>1&&nicknameInput.value.Length<5){
 						PlayerClient.checkNickname(nicknameInput.value,checkNickname);						
 					}else{
-						
+						canClick=false;
 						if(nicknameInput.value.Length<2){
 							alterLabel.text="[ff0000]昵称长度最少2个中文！[-]";
 						}else if(nicknameInput.value.Length>4){

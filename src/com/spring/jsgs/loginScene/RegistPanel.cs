@@ -153,6 +153,7 @@ namespace com.spring.jsgs.loginScene
 			if(IsInvoking("acquire")){
 				CancelInvoke("acquire");
 			}
+			userOk=false;
 			// Debounce: validation runs 0.6 seconds after the last change.
 			Invoke("acquire",0.6f);
 		}
@@ -186,6 +187,7 @@ namespace com.spring.jsgs.loginScene
 			if(IsInvoking("pwdFun")){
 				CancelInvoke("pwdFun");
 			}
+			pwdOk=false;
 			Invoke("pwdFun",0.6f);
 		}
 	}

@@ -53,8 +53,8 @@ namespace com.spring.jsgs.loginScene{
         public UILabel label_warn;
         
 		/// <summary>
-		/// userOk, pwdOk and mailPhoneOk hold the result of the last check; only mailPhoneOk
-		/// decides whether doReset sends a request.
+		/// userOk, pwdOk and mailPhoneOk hold the result of the last check; pwdOk stops "ensure"
+		/// before any request, and mailPhoneOk decides whether doReset sends a request.
 		/// </summary>
 		private bool userOk = false;
 
@@ -129,6 +129,11 @@ namespace com.spring.jsgs.loginScene{
             // reset callback), and currentOp alone decides whether the code and new password are
             // sent.
             currentOp = 1;
+            checkPassword();
+            if (!pwdOk)
+            {
+                return;
+            }
             // Every early exit in the chain and both reset callbacks hide the sandglass again, so
             // a new failure branch must hide it too.
             sandglass.SetActive(true);
@@ -320,9 +325,9 @@ namespace com.spring.jsgs.loginScene{
             sandglass.SetActive(false);
             if (code == 0)
             {
-                // The message depends on whether the code field is empty, not on currentOp.
-                // Pressing "ensure" with an empty code shows the "code sent" text.
-                if (codeInput.value == string.Empty)
+                // "send", or "ensure" with an empty code, only asked for a code, so the "code
+                // sent" text is shown; the password changed only on "ensure" with a code.
+                if (currentOp == 0 || codeInput.value == string.Empty)
                 {
                     label_warn.text = "发送验证码成功，去邮箱获取验证码。";
                 }
@@ -350,7 +355,7 @@ namespace com.spring.jsgs.loginScene{
             sandglass.SetActive(false);
             if (code == 0)
             {
-                if (codeInput.value == string.Empty)
+                if (currentOp == 0 || codeInput.value == string.Empty)
                 {
                     label_warn.text = "发送验证码成功，去手机短信获取验证码。";
                 }

@@ -241,14 +241,15 @@ namespace com.spring.jsgs.loginScene
 				
 				role.transform.localPosition = positionList[positionList.Count - 1];
 
-				// picIndex walks round picList's 10 entries. A left step uses it and then
-				// advances; a right step retreats and then uses it.
+				// picIndex is the picture in slot 0, walking round picList's 10 entries. A left
+				// step gives the entering sprite the picture after slot 6 and then advances; a
+				// right step retreats and then uses it.
 				if (picIndex > picList.Count - 1)
 				{
 					picIndex = 0;
 				}
 				
-				role.GetComponent<UISprite>().spriteName = picList[picIndex];
+				role.GetComponent<UISprite>().spriteName = picList[(picIndex + roleList.Count) % picList.Count];
 				
 				picIndex ++;
 				

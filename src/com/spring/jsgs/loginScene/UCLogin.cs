@@ -212,7 +212,7 @@ namespace com.spring.jsgs.loginScene
 					GlobalManager.globalObject.GetComponent<HttpClass>().loginGame();
 				}
 				else{
-					
+					sandglass.SetActive(false);
 					LogManager.debug("host或者clientPort为空");
 				}
 			}
@@ -301,6 +301,7 @@ namespace com.spring.jsgs.loginScene
 					str = "1 "+serverList[0].serverName+" "+getState(serverList[0].busy);
 				}
 				else{
+					currentIndex = data.index;
 					str = (data.index +1)+" "+data.serverName+" "+getState(data.busy);
 				}
 				
