@@ -57,9 +57,12 @@ namespace Tests
 		{
 			intoTheCity("任务侠");
 			long silver = DataCache.playerData.mySelfData.silver;
+			lock (Host.Servers.game.sync)
+				keptTask("任务侠", 2)["desc"] = DataCache.playerData.mySelfData.taskList.Find(t => t.id == 2).desc = "找人交谈两次";
 			click("ToggleGrid/Toggle4");
 			until(() => row(2) != null && row(3) != null);
 			Assert.Equal("找人交谈两次 进度：0/2", row(2).infoLabel.text.Replace("  ", " "));
+			Assert.Equal("背起一人 进度：0/1", row(3).infoLabel.text.Replace("  ", " "));
 			press(row(2), "接受");
 			until(() => row(2).taskStateLabel.text == "进行中");
 			click("popupsBoxObj/closeBtn");
@@ -72,6 +75,7 @@ namespace Tests
 			press(row(2), "完成");
 			until(() => text("PanelMessage/label") == "[00ff00]任务完成奖励：经验：50、白银：30两[-]");
 			until(() => DataCache.playerData.mySelfData.silver == silver + 30);
+			until(() => row(2).infoLabel.text == "找人交谈两次 进度：0/2");
 			Assert.False(row(2).taskBtn.gameObject.activeSelf);
 			until(() => row(2).taskStateLabel.text.StartsWith("0:5"));
 
@@ -80,7 +84,8 @@ namespace Tests
 			press(row(3), "接受");
 			until(() => { lock (Host.Servers.game.sync) return Convert.ToInt64(keptTask("任务侠", 3)["taskState"]) == 3; });
 			press(row(3), "放弃");
-			until(() => !row(3).taskBtn.gameObject.activeSelf && row(3).taskStateLabel.text.StartsWith("2:"));
+			until(() => !row(3).taskBtn.gameObject.activeSelf && row(3).taskStateLabel.text != string.Empty);
+			Assert.Contains(row(3).taskStateLabel.text, new[] { "2:34", "2:33" });
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 

@@ -43,9 +43,9 @@ namespace com.spring.mainScene.Popups.Mission{
 			if(task.desc!=null && task.desc!=string.Empty){
 				string desc = task.desc;
 				// Text before the first ":" is kept and progress appended; a description with no
-				// ":" gives index -1 and Substring throws.
+				// ":" is kept whole.
 				int index = desc.IndexOf(":");
-				infoLabel.text = desc.Substring(0,index)+" "+pro;
+				infoLabel.text = (index < 0 ? desc : desc.Substring(0,index))+" "+pro;
 			}
 			
 			taskBtn.gameObject.SetActive(true);
@@ -380,7 +380,7 @@ namespace com.spring.mainScene.Popups.Mission{
 					string des = ta.desc;
 					int index = des.IndexOf(":");
 					// Progress resets to 0 of ta.num for the next round.
-					infoLabel.text =  des.Substring(0,index)+" 进度：0/"+ta.num;
+					infoLabel.text =  (index < 0 ? des : des.Substring(0,index))+" 进度：0/"+ta.num;
 
 					MessageManager.dispatch("TaskCompelet", data, id);
 				}
@@ -409,9 +409,9 @@ namespace com.spring.mainScene.Popups.Mission{
 			
 			if(code == 200){
 
-				LogManager.debug(data["task"]);
-
 				if(data.ContainsKey("task")){
+
+					LogManager.debug(data["task"]);
 
 					Task giveUpTask = new Task();
 					

@@ -101,6 +101,7 @@ namespace com.spring.mainScene.Popups.Mission
         {
             int a = 0;
             bool isCool = false;
+            currentTime = DateTime.Now.ToUnix();//获取客户端时间
             long beginTime = task.completeTime / 1000;//开始时间
             long cold = task.cooldown;//间隔时间
             long wait = task.timeLimit;//最长时间
@@ -239,10 +240,9 @@ namespace com.spring.mainScene.Popups.Mission
                     Task ta = getCurrentTask(task.id);
                     long tpa = getProgress(ta);
                     string str = ta.desc;
-                    // This expects ':' in desc. Without one, IndexOf returns -1 and Substring
-                    // throws.
+                    // The text before ':' in desc is shown; a desc without one is shown whole.
                     int a = str.IndexOf(":");
-                    dailyList[i].infoLabel.text = str.Substring(0, a) + " 进度：" + tpa + "/" +dailyList[i].ta.num;
+                    dailyList[i].infoLabel.text = (a < 0 ? str : str.Substring(0, a)) + " 进度：" + tpa + "/" +dailyList[i].ta.num;
                 }
             }
         }
