@@ -101,9 +101,12 @@ namespace com.spring.mainScene.Popups
 
         private void OnDestroy()
         {
-            // skillList is the shared DataCache.skillList.fightSkillList, so this empties the
-            // global skill table.
-            skillList.Clear();
+            MessageManager.removeListener("GetSkillInfo", showInfo);
+            DataCache.skillUpdate.removeListener(updateSkill);
+
+            // skillList is the shared DataCache.skillList.fightSkillList, so only this panel's
+            // reference to the global skill table is dropped.
+            skillList = null;
 
             fightList.Clear();
         }
@@ -218,8 +221,8 @@ namespace com.spring.mainScene.Popups
         {
             if (code == 1)
             {
-                // Sets the level to 0 in the static skill table, the item and the button text
-                // after the server accepts the abandon.
+                // Sets the level to 0 in the player's skills, the item and the button text after
+                // the server accepts the abandon.
                 resetSkill();
                 learnBtn.transform.GetComponentInChildren<UILabel>().text = "学习";
 
@@ -235,11 +238,11 @@ namespace com.spring.mainScene.Popups
 
         private void resetSkill()
         {
-            for (int i = 0; i < DataCache.skillList.fightSkillList.Count; i++)
+            for (int i = 0; i < DataCache.playerData.mySelfData.fightSkills.Count; i++)
             {
-                if (DataCache.skillList.fightSkillList[i].id == currentId)
+                if (DataCache.playerData.mySelfData.fightSkills[i].id == currentId)
                 {
-                    DataCache.skillList.fightSkillList[i].level = 0;
+                    DataCache.playerData.mySelfData.fightSkills[i].level = 0;
                 }
             }
         }
