@@ -58,9 +58,9 @@ namespace com.spring.mainScene.Popups
                 str = "[339933]" + str + "[-]";
             }
 
-            // Compares the player's name with the raw sender, so a message with an empty sender
-            // falls into the other-side layout here.
-            if (name == onchat.from)
+            // Compares the player's name with the sender as taken above, so a message with an empty
+            // sender is laid out as the player's own.
+            if (name == toName)
             {
                 bg.spriteName = "chatFrame_2";
                 go.transform.localPosition = Vector3.zero;

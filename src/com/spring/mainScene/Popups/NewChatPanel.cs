@@ -435,7 +435,7 @@ namespace com.spring.mainScene.Popups
 			bool check = false;
 			// Input made of digits is taken as an emote id; any other text is looked up by emote
 			// name. Ids at or above the list count become 0, and 0 means no emote.
-			Regex reg = new Regex (@"^\d+(\.)?\d*$");
+			Regex reg = new Regex (@"^\d+$");
 			check = reg.IsMatch (str);
 			if (!check) {
 				for (int k = 0; k < emotedList.Count; k++) {
@@ -455,14 +455,11 @@ namespace com.spring.mainScene.Popups
 		//切换消息显示
 		private void changeScope (string str)
 		{
-			// When messages are queued they are appended, which resets the unread label. In that
-			// case the visibility loop below is skipped, so items already on screen keep their old
-			// active state.
+			// When messages are queued they are appended first, which resets the unread label; then
+			// every item is shown or hidden for the new scope.
 			if (DataCache.chatList.chatList.Count > 0) {
 				updateChat ();
 				this.unreadLabel.text = string.Empty;
-				gridFresh ();
-				return;
 			}
 			if (itemList == null)
 				itemList = new List<ChatItem> ();
