@@ -200,6 +200,11 @@ namespace Tests
 			Assert.True(UICamera.click(GameObject.Find("rankPanel/2")));
 			Assert.Equal("杀人榜", text("rankPanel/2/Label"));
 			Assert.Equal(2, ((RankItem)UnityEngine.Object.FindObjectOfType(typeof(RankItem))).typeId);
+			lock (Host.Servers.game.sync)
+				kept("榜首侠")["level"] = 0;
+			click("popupsBoxObj/closeBtn");
+			click("ToggleGrid/Toggle5");
+			until(() => shown("grid/item__000") && text("grid/item__000/levelLabel") == "等级：LV0");
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 	}

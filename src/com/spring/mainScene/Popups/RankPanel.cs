@@ -21,6 +21,7 @@ namespace com.spring.mainScene.Popups
 		private List<GameObject> objList;
 
 		private bool isFirst = true;
+		private int currentType;
 		
 		void Start ()
 		{
@@ -32,6 +33,11 @@ namespace com.spring.mainScene.Popups
 			DataCache.typeList.addListener (updateItem);
 			initMenu ();
 			init ();
+		}
+
+		void OnDestroy ()
+		{
+			DataCache.typeList.removeListener (updateItem);
 		}
 
 		void initMenu ()
@@ -82,6 +88,8 @@ namespace com.spring.mainScene.Popups
 		}
 
 		private	void updateItem(){
+			// parse makes a new list, so the panel takes it before rebuilding the rows.
+			dataList = DataCache.typeList.typeList;
 			init ();
 		}
 
@@ -102,9 +110,9 @@ namespace com.spring.mainScene.Popups
 					// Names restart at 0 for each category, so grid ordering interleaves rows of
 					// different categories by rank.
 					item.name = string.Format ("{0}_{1:D3}", "item_", j);
-					// Only the first category is visible at start, to match the toggle created as
-					// active.
-					if (i>0) {
+					// Only the selected category is visible; the first one until another is chosen,
+					// to match the toggle created as active.
+					if (currentType == 0 ? i>0 : ri.typeId != currentType) {
 						item.SetActive(false);
 					} else {
 						item.SetActive(true);
@@ -129,6 +137,7 @@ namespace com.spring.mainScene.Popups
 		}
 
 		private void changeRank(int id){
+			currentType = id;
 			for(int i =0;i<itemList.Count;i++){
 				itemList[i].gameObject.SetActive(id==itemList[i].typeId);
 			}

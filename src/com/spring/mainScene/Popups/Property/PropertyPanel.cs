@@ -434,12 +434,12 @@ namespace com.spring.mainScene.Popups.Property
 		}
 
 		/// <summary>
-		/// Only the data-cache listener is removed here; the "Update_property" listener is left
-		/// registered.
+		/// Both refresh listeners are removed here.
 		/// </summary>
 		void OnDestroy()
 		{
 			DataCache.playerData.removeListener(setData);
+			MessageManager.removeListener("Update_property", setData);
 		}
 
 		/// <summary>
