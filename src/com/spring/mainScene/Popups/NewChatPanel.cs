@@ -120,6 +120,15 @@ namespace com.spring.mainScene.Popups
 
 		}
 
+		void OnDestroy ()
+		{
+			DataCache.publicMessage.removeListener (updateNotice);
+			DataCache.chatList.removeListener (updateChat);
+			MessageManager.removeListener ("ChatItemClick", getItemName);
+			MessageManager.removeListener ("ChatListClick", getListName);
+			DataCache.friendList.removeListener (getFriendData);
+		}
+
 		/// <summary>
 		/// Messages and notices that arrived while the panel was hidden are drained into the view
 		/// each time it is shown.
