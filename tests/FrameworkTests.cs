@@ -69,5 +69,64 @@ namespace Tests
 			Engine.frame(0.1f);
 			Assert.Equal(4, calls.Count);
 		}
+
+		/// <summary>The test clips in the order they start, from start on over seconds of frames.</summary>
+		static List<string> played(Action start, float seconds)
+		{
+			StringWriter log = new StringWriter();
+			TextWriter was = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				start();
+				for (float t = 0; t < seconds; t += 0.5f)
+					Engine.frame(0.5f);
+			}
+			finally
+			{
+				Console.SetOut(was);
+			}
+			List<string> clips = new List<string>();
+			foreach (string line in log.ToString().Split('\n'))
+				if (line.StartsWith("[sound] Sounds/t."))
+					clips.Add(line.Trim().Substring(8));
+			return clips;
+		}
+
+		[Fact]
+		public void aListOfMusicPlaysOnAndARandomOneRepeatsEachTrackItsLoops()
+		{
+			GameObject global = GlobalManager.globalObject;
+			SoundManager.openMusic = true;
+			SoundManager.addSound("t.list", new[] { "Sounds/t.a", "Sounds/t.b" });
+			Assert.Equal(new[] { "Sounds/t.a", "Sounds/t.b", "Sounds/t.a" }, played(() => SoundManager.playMusic("t.list", SoundPlayType.List), 125));
+			string[] names = new string[10];
+			for (int i = 0; i < names.Length; i++)
+				names[i] = "Sounds/t.r" + i;
+			SoundManager.addSound("t.random", names);
+			List<string> clips = played(() => SoundManager.playMusic("t.random", SoundPlayType.Random, 2), 190);
+			Assert.Equal(new[] { "Sounds/t.r0", "Sounds/t.r0" }, clips.GetRange(0, 2));
+			Assert.Equal(clips[2], clips[3]);
+		}
+
+		[Fact]
+		public void aLevelLoadReleasesFinishedSoundsAndLetsPlayingOnesPlayOn()
+		{
+			GameObject global = GlobalManager.globalObject;
+			Engine.registerScene("t.blank", () => { });
+			SoundManager.openSound = true;
+			SoundManager.addSound("t.first", "Sounds/t.first");
+			SoundManager.addSound("t.second", "Sounds/t.second");
+			SoundManager.playSound("t.first");
+			Engine.frame(30);
+			SoundManager.playSound("t.second");
+			Engine.frame(31);
+			Application.LoadLevel("t.blank");
+			Engine.frame(0.03f);
+			Engine.frame(0.03f);
+			AudioSource[] left = global.transform.FindChild("SoundList").GetComponents<AudioSource>();
+			Assert.All(left, s => Assert.True(s.isPlaying));
+			Assert.Contains(left, s => s.clip.name == "Sounds/t.second");
+		}
 	}
 }

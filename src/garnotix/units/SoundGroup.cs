@@ -108,7 +108,8 @@ namespace garnotix.units
 				index = UnityEngine.Random.Range(0, names.Count);
 				currentLoops = totalLoops;
 			}
-			doPlay();
+			// The index is chosen above; doPlay here would pick another.
+			base.doPlay();
 		}
 		private void next()
 		{
@@ -124,7 +125,8 @@ namespace garnotix.units
 				}
 				currentLoops = totalLoops;
 			}
-			doPlay();
+			// The index is chosen above; doPlay here would set it back to the first name.
+			base.doPlay();
 		}
 
 		public override void playComplete()

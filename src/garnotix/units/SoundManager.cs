@@ -176,15 +176,15 @@ namespace garnotix.units
 		{
 			if (!autoClearSounds)
 				return;
-			// Walks backwards so RemoveAt does not skip entries. Every entry is removed, and only
-			// playing ones are destroyed.
+			// Walks backwards so RemoveAt does not skip entries. Idle sources are destroyed and
+			// removed; playing ones keep playing and stay in the pool.
 			for (int i=sounds.Count-1; i>=0; i--)
 			{
-				if (sounds[i].isPlaying)
+				if (!sounds[i].isPlaying)
 				{
 					UnityEngine.Object.Destroy(sounds[i]);
+					sounds.RemoveAt(i);
 				}
-				sounds.RemoveAt(i);
 			}
 		}
 
