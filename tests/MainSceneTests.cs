@@ -85,6 +85,10 @@ namespace Tests
 			push["content"] = "远处传来一声钟响。";
 			Host.Servers.game.push("onRoomPush", push);
 			until(() => info.InfoMsgLabel.text.EndsWith("[ffd700]远处传来一声钟响。[-]"));
+			foreach (string key in new[] { "np", "bl", "wx" })
+				Host.Servers.game.push("onUpgradeTalent", new JsonObject { { "entityId", DataCache.playerData.mySelfData.entityId }, { "key", key }, { "value", 30 } });
+			until(() => text("PanelMessage/label") == "你的臂力增强了.");
+			until(() => text("PanelMessage/label") == "你的悟性增强了.");
 			click("switchButton");
 			Assert.False(info.InfoMsgPanel.activeSelf);
 			click("switchButton");
@@ -126,6 +130,10 @@ namespace Tests
 				other.request("area.sceneHandler.enterRoom", "roomId", 505004);
 				until(() => shown(button));
 				Assert.Contains("路人甲不紧不慢的走了过来。", info.InfoMsgLabel.text);
+				Host.Servers.game.push("onAddEntities", new JsonObject { { "reason", new JsonObject { { "action", "enter" } } } });
+				Host.Servers.game.push("onRoomPush", new JsonObject { { "content", "远处传来一声鸡鸣。" } });
+				until(() => info.InfoMsgLabel.text.EndsWith("[ffd700]远处传来一声鸡鸣。[-]"));
+				Assert.Single(DataCache.roomData.roomDetailData.playerList, p => p.entityId == other.entityId);
 
 				act(button, "疗伤");
 				until(() => text("PanelMessage/label") == "你运功为对方疗伤，消耗了二十点内力。");

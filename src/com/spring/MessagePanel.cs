@@ -5,8 +5,8 @@ using Holoville.HOTween;
 //数据提示框
 namespace com.spring{
 	/// <summary>
-	/// Queued notice pop-up: each message scales in, and the pop-up scales out 2 seconds after the
-	/// queue empties.
+	/// Queued notice pop-up: each message scales in and is shown 2 seconds, then the pop-up scales
+	/// out, and in again with the next queued message.
 	/// </summary>
 	public class MessagePanel : MonoBehaviour {
 		
@@ -43,14 +43,15 @@ namespace com.spring{
 					CancelInvoke("close");
 				}
 				
-				//若消息还没有消失，则先不显示消息，而是将数组中的下一条显示
+				// While the pop-up is up, this message stays 2 seconds; close then scales it out
+				// and shows the next one.
 				if(isShow){
-					showOne();
+					Invoke("close",2);
 				}else{
 					show();
 				}
 			}else{
-				// Close is scheduled only once the queue is empty.
+				// The queue is empty: the message shown closes after 2 seconds.
 				Invoke("close",2);
 				
 			}

@@ -16,12 +16,13 @@ namespace com.spring.jsgs.domain
 		public void parseAddList (JsonObject data)
 		{
 			LogManager.debug ("roomAddEvent:" + data);
+			// Each add starts from empty lists, so one with no entities adds nothing.
+			roomDetailData = new RoomDetailData ();
+			JsonObject jObjEntities = new JsonObject ();
 			if (data.ContainsKey ("entities")) {
-				roomDetailData = new RoomDetailData ();
-				JsonObject jObjEntities = new JsonObject ();
 				jObjEntities = (JsonObject)data ["entities"];
-				roomDetailData.parse (jObjEntities);
 			}
+			roomDetailData.parse (jObjEntities);
 			RoomDetailData tmpRoomDetailData = DataCache.roomData.roomDetailData;
 			if (tmpRoomDetailData != null) {
 				String orderStr = string.Empty;
