@@ -105,6 +105,9 @@ namespace Tests
 			touch("武功二");
 			touch("绝招二");
 			until(() => text("PanelMessage/label") == "你没有足够的内力。");
+			JsonObject refused = new JsonObject { { "result", 5 }, { "msg", new JsonObject { { "perform", "" } } } };
+			Host.Servers.game.push("onPerform", new JsonObject { { "attackerId", DataCache.playerData.mySelfData.entityId }, { "result", refused } });
+			until(() => text("PanelMessage/label") == "[ffff00]你没有足够的内力！[-]");
 		}
 
 		[Fact]

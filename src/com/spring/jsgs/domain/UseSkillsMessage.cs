@@ -30,15 +30,14 @@ namespace com.spring.jsgs.domain
 		public void parse(JsonObject data){
 			LogManager.debug("---收到技能使用消息data:"+data);
 			if(data.ContainsKey("areaId")){
-				// Ids are read with ToInt32 even though the fields are long, so a value beyond the
-				// int range throws OverflowException.
+				// areaId is an int field; the entity ids below are read as long, like their fields.
 				areaId = System.Convert.ToInt32(data["areaId"]);
 			}
 			if(data.ContainsKey("attackerId")){
-				attackerId = System.Convert.ToInt32(data["attackerId"]);
+				attackerId = System.Convert.ToInt64(data["attackerId"]);
 			}
 			if(data.ContainsKey("targetId")){
-				targetId = System.Convert.ToInt32(data["targetId"]);
+				targetId = System.Convert.ToInt64(data["targetId"]);
 			}
 			if(data.ContainsKey("skillId")){
 				skillId = System.Convert.ToInt32(data["skillId"]);
@@ -57,12 +56,13 @@ namespace com.spring.jsgs.domain
 					uesResult.parse((JsonObject)data["result"]);
 					string msg = uesResult.useResultMsg.perform;
 					LogManager.debug("绝招消息："+msg);
-					// The text is shown only when the perform text is non-empty, so the error
-					// branch below always takes msg and never reaches ErrorData.
-					if(msg!=string.Empty&&msg!=null){
+					bool performed = uesResult.result == 24 || uesResult.result == 1 || uesResult.result == 2 || uesResult.result == 43 || uesResult.result == 10;
+					// Combat text needs a non-empty perform text; an error code is shown even
+					// without one, from ErrorData.
+					if((msg!=string.Empty&&msg!=null) || !performed){
 						// Only these result codes produce combat text and the cast animation; any
 						// other code is shown as a popup message.
-						if(uesResult.result == 24 || uesResult.result == 1 || uesResult.result == 2 || uesResult.result == 43 || uesResult.result == 10){
+						if(performed){
 							FightEntity fEntity = DataCache.roomData.roomDetailData.getFightEntityData(attackerId,true);
 							FightEntity tEntity = DataCache.roomData.roomDetailData.getFightEntityData(targetId,true);
 							// The local player may be missing from the room's fight list, so the
@@ -132,7 +132,7 @@ namespace com.spring.jsgs.domain
 							}
 						}else{
 							string errorMsg;
-							if(msg != string.Empty) errorMsg = msg;
+							if(msg != string.Empty && msg != null) errorMsg = msg;
 							else errorMsg = ErrorData.getErrorString(uesResult.result);
 							if(errorMsg != string.Empty){
 								MessageManager.dispatch("MainScene.PopupsMsg",new object[]{errorMsg});
