@@ -200,6 +200,10 @@ namespace Tests
 			until(() => weapon.GetComponent<UISprite>().spriteName == "0");
 			Assert.Equal("3", GameObject.Find("EqupItem_0").GetComponent<UISprite>().spriteName);
 			until(() => DataCache.playerData.mySelfData.equipProp.attack == 0);
+			// A worn piece's figures with no kind and no bag index: its catalog kind says where.
+			long sword = DataCache.playerData.mySelfData.equipList.Find(e => e.kindId == 3).id;
+			Host.Servers.game.push("onSetEquip", new JsonObject { { "result", new JsonObject { { "item", new JsonObject { { "id", sword }, { "kindId", 3 } } } } } });
+			until(() => DataCache.playerData.mySelfData.equipments.weapon == sword);
 		}
 
 		[Fact]

@@ -44,6 +44,8 @@ namespace com.spring.jsgs.domain
 			if (data.ContainsKey("state")) {
 				state = System.Convert.ToInt32(data["state"]);
 			}
+			// A result without kind takes the slot from the catalog below, not an earlier kind.
+			kind = string.Empty;
 			if (data.ContainsKey("kind")) {
 				kind = System.Convert.ToString(data["kind"]);
 			}	
