@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using com.spring.jsgs.domain;
 using com.spring.jsgs.socket;
 using com.spring.mainScene.Popups;
@@ -81,6 +82,9 @@ namespace Tests
 			until(() => { lock (Host.Servers.game.sync) return Convert.ToInt64(keptTask("任务侠", 3)["taskState"]) == 3; });
 			press(row(3), "放弃");
 			until(() => !row(3).taskBtn.gameObject.activeSelf && row(3).taskStateLabel.text.StartsWith("2:"));
+			JsonObject task = new JsonObject { { "id", 9 }, { "name", "日常九" }, { "completeCondition", new JsonObject { { "mobKilled", 1 } } } };
+			Host.Servers.game.push("onNewDailyTask", new JsonObject { { "tasks", new List<object> { task } } });
+			until(() => DataCache.playerData.mySelfData.taskList.Exists(t => t.id == 9));
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 

@@ -193,9 +193,9 @@ namespace com.spring.jsgs.domain
 		
 		if (data.ContainsKey("completeCondition")) {
 			JsonObject _completeCondition = (JsonObject)(data["completeCondition"]);
-			// The progress count is looked up under imgId. This relies on desc being parsed above;
-			// if desc was absent, imgId may be null.
-			if (_completeCondition.ContainsKey(imgId)){
+			// The progress count is looked up under imgId, which comes from desc above; with no
+			// desc there is no key and num stays as it was.
+			if (imgId != null && _completeCondition.ContainsKey(imgId)){
 		
 		   	
 				num = Convert.ToInt32(_completeCondition[imgId]);
