@@ -10,9 +10,11 @@ public class UmengManager : MonoBehaviour
         Umeng.Analytics.onResume(Umeng.Analytics.AppKey,Umeng.Analytics.ChannelId);
     }
 
-    void OnApplicationPause()
+    void OnApplicationPause(bool pauseStatus)
     {
-        // isPause starts true, so the first call reports a pause and each later call alternates.
+        // The engine says whether the app is pausing or resuming: a pause is reported when it
+        // pauses, a resume when it runs again.
+        isPause = pauseStatus;
         if (isPause)
         {
             Umeng.Analytics.onPause();
@@ -21,7 +23,6 @@ public class UmengManager : MonoBehaviour
         {
             Umeng.Analytics.onResume(Umeng.Analytics.AppKey, Umeng.Analytics.ChannelId);
         }
-        isPause = !isPause;
     }
 
     void OnApplicationQuit()
