@@ -392,16 +392,16 @@ namespace com.spring.jsgs.domain
                 }
             }
 
-            // curDodgeSkill and curForceSkill are only logged here, never assigned, so both fields
-            // stay 0 in this class.
             if (data.ContainsKey("curDodgeSkill"))
             {
                 garnotix.units.LogManager.debug("curDodgeSkill的数据类型：" + data["curDodgeSkill"].GetType());
+                curDodgeSkill = Convert.ToInt32(data["curDodgeSkill"]);
             }
 
             if (data.ContainsKey("curForceSkill"))
             {
                 garnotix.units.LogManager.debug("curForceSkill的数据类型：" + data["curForceSkill"].GetType());
+                curForceSkill = Convert.ToInt32(data["curForceSkill"]);
             }
         }
     }

@@ -161,6 +161,10 @@ namespace com.spring.jsgs.domain
             {
                 count = Convert.ToInt32(data["count"]);
             }
+            if (data.ContainsKey("name"))
+            {
+                name = Convert.ToString(data["name"]);
+            }
 
             if (data.ContainsKey("img"))
             {
