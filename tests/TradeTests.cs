@@ -205,5 +205,26 @@ namespace Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void anItemPutUpAtTheDefaultPricesIsListedAndItsLotShownWhenTheItemTableLacksIt()
+		{
+			intoTheCity("原价侠");
+			enter("房间七");
+			click("ToggleGrid/Toggle3");
+			touch("新手礼包");
+			click("Btn_ZhuangBei");
+			touch("物品三");
+			click("Btn_Auction");
+			Assert.Equal("1", Host.Ui.find<UIInput>("auctionPopup/yPriceInput").value);
+			click("auctionPopup/btn");
+			message("寄卖成功！");
+			click("Panel_Package/Btn_Close");
+			act("npcObj/npc" + idOf("NPC十"), "寄存");
+			DataCache.itemList.itemDataList.RemoveAll(d => d.id == 3);
+			touch("物品三");
+			Assert.Equal("", text("label_desc"));
+			Assert.Equal("3", Host.Ui.find<UISprite>("sprite_item").spriteName);
+		}
 	}
 }

@@ -129,8 +129,9 @@ namespace com.spring.mainScene.Popups
         void compareBtnClick()
         {
             string str = input_jpj.value;
-            // Throws FormatException or OverflowException on text that is not a 32-bit integer.
-            int compareValue = System.Convert.ToInt32(str);
+            // Text that is not a 32-bit integer counts as 0.
+            int compareValue = 0;
+            int.TryParse(str, out compareValue);
             // Bids that do not exceed the current price are dropped without a request or a
             // message.
             if (compareValue > currentItem.jpj)
@@ -294,13 +295,14 @@ namespace com.spring.mainScene.Popups
             {
                 var item2 = getItemData(item.kindId);
                 sprite_item.atlas = itemsAtlas;
-                label_desc.text = item2.desc;
+                // A kind absent from the item table gets an empty description.
+                label_desc.text = item2 != null ? item2.desc : string.Empty;
                 int heal = 0;
                 try
                 {
                     // A non-numeric heal value is rethrown and stops the rest of the description
                     // from being built.
-                    heal = System.Convert.ToInt32(item2.heal);
+                    heal = System.Convert.ToInt32(item2 != null ? item2.heal : null);
                 }
                 catch (System.Exception)
                 {

@@ -108,9 +108,9 @@ namespace com.spring.mainScene.Popups
             {                
                 this.gold = gold;
                 cPriceInput.value = gold + "";
-                // The default buyout is 1.5 times the value. For example, gold 100 gives "150",
-                // and odd values give a decimal such as "151.5", which Convert.ToInt32 rejects.
-                yPriceInput.value = (gold * 1.5f) + "";
+                // The default buyout is 1.5 times the value, rounded down to whole gold. For
+                // example, gold 100 gives "150" and gold 101 gives "151".
+                yPriceInput.value = (gold * 3 / 2) + "";
                 label.text = "成交后寄卖行将收取5%的黄金作为中介费，未成交免费。";
                 HOTween.To(gameObject.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.one));
             }
