@@ -178,7 +178,12 @@ namespace Tests
 			act("npcObj/npc" + idOf("冯铁匠"), "对话");
 			until(() => DataCache.playerData.mySelfData.level == 3);
 			click("ComeBack");
+			until(() => info.titleLabel.text == "区域一");
 			openBag();
+			// The guide points at the sword's cell in the bag.
+			until(() => cells().Contains("短剑 1"));
+			Transform sign = ((com.spring.mainScene.SignControl)UnityEngine.Object.FindObjectOfType(typeof(com.spring.mainScene.SignControl))).transform;
+			Assert.Equal(main.packFm.GetComponentsInChildren<PackageItem>().First(c => c.nameLabel.text == "短剑").transform, sign.parent);
 			pick("短剑");
 			click("Btn_ZhuangBei");
 			GameObject weapon = GameObject.Find("staticBox/weapon");

@@ -86,12 +86,16 @@ namespace com.spring.mainScene.Popups
                 {
                     type = data.type;
                 }
-                // itemId is set only when data is present. It is the key the auction popup sends
-                // to the server.
+                // itemId is the bag key of data; a slot without data has none (0). It is the key
+                // the auction popup sends to the server.
                 itemId = data.key;
             }
             else
             {
+                // Nothing of an item the slot held before stays.
+                init();
+                handleId = 0;
+                itemId = 0;
                 type = kind;
             }
             // The "lock" kind overrides any item sprite. Mob sprites take an "h" prefix.

@@ -171,7 +171,7 @@ namespace com.spring.mainScene.Popups {
 												string type = itemsList [i].type;
 
 												if (type == "equipment") {
-														EquipmentData equip = equipData (id);
+														EquipmentData equip = equipData (getId (id));
 
 														if (equip != null && DataCache.playerData.mySelfData.level < 4 && equip.name == "短剑" && gameObject.activeSelf) {
 																MessageManager.dispatch ("Novice.openPanel", new System.Object[]{ packageList [i].gameObject.transform.FindChild ("Item").gameObject, "PackagePanel_bg" });
@@ -490,7 +490,8 @@ namespace com.spring.mainScene.Popups {
 														string info="您确定要以"+(currentItem.gold*50)+"两银子卖出"+currentItem.name;
 														popup.info (info, sellGold, popup.close);
 												} else {
-												count = Convert.ToInt32 (sellInput.value);
+												// Text that is not a number counts as 0.
+												int.TryParse (sellInput.value, out count);
 												int num = getNum (currentItem.itemId); 
 
 												// The typed count must be between 1 and the stack
