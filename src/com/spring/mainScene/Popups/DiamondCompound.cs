@@ -149,9 +149,12 @@ namespace com.spring.mainScene.Popups
                 spriteList[i].transform.localPosition = positionList[i];
             }
             compoundBtn.isEnabled = true;
-            // idd is set by compoundBack, so the result shows only if the server answered before
-            // the animation ended.
-            spriteList[5].spriteName = idd + string.Empty;
+            // idd is set by compoundBack on success, so the result shows only if the server
+            // answered before the animation ended.
+            if (idd > 0)
+            {
+                spriteList[5].spriteName = idd + string.Empty;
+            }
             initSprite();
         }
         private void doCompound()
@@ -160,6 +163,7 @@ namespace com.spring.mainScene.Popups
             if (currentId > 0 && currenNum >= 5)
             {
                 spriteList[5].spriteName = string.Empty;
+                idd = 0;
                 PopupClient.convertGem(currentId, 5, compoundBack);
                 for (int i = 0; i < spriteList.Count - 1; i++)
                 {

@@ -38,6 +38,8 @@ namespace com.spring.mainScene.Popups
         public void init()
         {
             forgeBtn.isEnabled = false;
+            // Only an upgraded item sets equip below; a base item has none.
+            equip = null;
 
             equipmentData = getEquipName(EquipUpgrade.currentItem.id);
 

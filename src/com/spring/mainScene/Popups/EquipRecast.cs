@@ -260,6 +260,7 @@ namespace com.spring.mainScene.Popups
 				propValue = str.Substring (pos + 1, endPos - pos - 1);
 				
 				propType = getEquipProp (key);
+				basePropValue = 0;
 				if(propValue != null && propValue != "null")
 				{
 					basePropValue = System.Convert.ToInt32 (propValue);
@@ -340,9 +341,8 @@ namespace com.spring.mainScene.Popups
 		//请求重铸
 		private void recastRequest()
 		{
-			// The comparison is strict, so gold exactly equal to the cost is refused on the
-			// client.
-			if(DataCache.playerData.mySelfData.gold > currentCost)
+			// Gold equal to the cost is enough.
+			if(DataCache.playerData.mySelfData.gold >= currentCost)
 			{
 				if(EquipUpgrade.currentItem.bagIndex > 0)
 				{
