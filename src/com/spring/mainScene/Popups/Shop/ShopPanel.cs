@@ -66,6 +66,8 @@ namespace com.spring.mainScene.Popups.Shop
 
             allBtn.GetComponent<UIToggle>().value = true;
             clearGrid(grid);
+            // The cleared tiles are gone; the new shop's reply builds the list again.
+            shopItemList = null;
             this.itemDataList = DataCache.itemList.itemDataList;
             this.equipList = DataCache.equipmentList.equipmentList;
             initPopup();
@@ -283,10 +285,9 @@ namespace com.spring.mainScene.Popups.Shop
                         {
                             if (currentType != "player")
                             {
-                                // Convert.ToInt32 throws on empty or non-numeric input. Values of
-                                // 20 or less, including 0 and negatives, reach the server
-                                // unchanged.
-                                currentCount = System.Convert.ToInt32(numInput.value);
+                                // Empty or non-numeric input counts as 0. Values of 20 or less,
+                                // including 0 and negatives, reach the server unchanged.
+                                int.TryParse(numInput.value, out currentCount);
                                 if (this.currentCount > 20)
                                 {
                                     messagePanel.open("存货不多了，一次最多只能买20个。");
