@@ -238,20 +238,20 @@ namespace Stubs.Servers
 		/// <summary>
 		/// roomId, a room of the player's area, becomes his room (he leaves the one before; the
 		/// others there get onAddEntities). Code 200, roomId, count (players there) and entities
-		/// {mob, npc, player (the others)}; else a code above 200 and msg.
+		/// {mob, npc, player (the others)}; else code -1 and msg.
 		/// </summary>
 		JsonObject enterRoom(Session session, JsonObject msg)
 		{
 			JsonObject player = login.playerOf(session);
 			if (player == null)
-				return answer(500, "角色不存在");
+				return answer(-1, "角色不存在");
 			long roomId = number(msg, "roomId", -1);
 			long areaId;
 			if (!roomAreas.TryGetValue(roomId, out areaId) || areaId != number(player, "areaId", 0))
-				return answer(404, "你所在的区域没有这个地方");
+				return answer(-1, "你所在的区域没有这个地方");
 			Entity me = playerEntity(player);
 			if (me.carrier != 0 || me.life != Life.alive)
-				return answer(500, "你现在动弹不得");
+				return answer(-1, "你现在动弹不得");
 			foreach (Entity e in entitiesIn(roomId))
 				if (e.type == "player" && e != me && sessionOfPlayer(e.id) == null)
 					leave(e, "disconnect");

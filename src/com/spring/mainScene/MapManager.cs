@@ -270,10 +270,12 @@ namespace com.spring.mainScene
 
         private void enterMapScene(int code, JsonObject data)
         {
-            // On code -1 the loading screen stays open and isOnClick stays true. Only a message
-            // popup is shown.
+            // On code -1 the loading screen is closed, the click lock released and the message
+            // shown in a popup.
             if (code == -1)
             {
+                setSceneLoading(false);
+                isOnClick = false;
                 string tMsgStr = string.Empty;
                 if (data.ContainsKey("msg"))
                 {
@@ -301,8 +303,8 @@ namespace com.spring.mainScene
         {
             setSceneLoading(false);
 
-            // Any code up to 200, negatives included, is treated as success here.
-            if (code <= 200)
+            // Only code 200 is success; any other code shows the server's message.
+            if (code == 200)
             {
               int tType = 0;
 
@@ -344,7 +346,7 @@ namespace com.spring.mainScene
 
             // Re-entry into the entrance room after the back event. It shows the entrance's own
             // description again.
-            if (code <= 200)
+            if (code == 200)
             {
                 LogManager.debug("-----成功进入入口房间");
                 if (currentRoomData != null)
