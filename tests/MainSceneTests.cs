@@ -150,6 +150,8 @@ namespace Tests
 			act("npcObj/npc" + idOf("NPC一"), "动作一");
 			until(() => text("PanelMessage/label") == "NPC一给了你十两银子。");
 			until(() => (silver = DataCache.playerData.mySelfData.silver) == 110);
+			act("npcObj/npc" + idOf("NPC一"), "动作三");
+			until(() => text("PanelMessage/label") == "NPC一给了你一两黄金。");
 			act("npcObj/npc" + idOf("NPC二"), "买卖");
 			Assert.True(shown("Panel_Shop"));
 			click("Panel_Shop/Btn_Close");

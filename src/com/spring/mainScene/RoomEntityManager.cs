@@ -526,10 +526,10 @@ namespace com.spring.mainScene{
 						break;
 				case EntityMutualType.Null:
 					str=Convert.ToString(eTypeList[i]);
-					action=specialInteractionl;
-					// Only the last string entry is kept. With two custom actions on one NPC, both
-					// buttons send whichever name was seen last.
-					npcAction=str;
+					// Each custom action's button sets its own name before the request, so two
+					// custom actions on one NPC send their own names.
+					string tAction=str;
+					action=()=>{npcAction=tAction;specialInteractionl();};
 					break;
 				}
 
