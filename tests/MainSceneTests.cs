@@ -136,6 +136,10 @@ namespace Tests
 			click("ComeBack");
 			until(() => labelled("村长家") != null);
 			Assert.Equal("区域一", info.titleLabel.text);
+			enter("村长家");
+			Application.LoadLevel("loginScenes");
+			until(() => shown("serverPanel/enterBtn") || shown("loginPanel/loginBtn"));
+			Assert.Empty(DataBase.eventDispath.getListener(typeof(RoomData).FullName + DataCache.roomData.GetHashCode()).getList());
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 

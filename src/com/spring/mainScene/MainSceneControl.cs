@@ -228,6 +228,8 @@ namespace com.spring.mainScene
 						MessageManager.removeListener ("MainScene.PopupsMsg", popupsMsgPanel);
 						MessageManager.removeListener ("MainScene.PopupsShop", popupsShopPanel);
 						MessageManager.removeListener ("disconnect", disEvent);
+						DataCache.attackData.removeListener (fightingEvent);
+						DataCache.roomData.removeListener (changeRoomData);
 				}
 		
 				void Update ()
