@@ -108,9 +108,11 @@ namespace Tests
 			click("masterPanel/ensureBtn");
 			until(() => shown("rolePanel/ensureBtn"));
 			Engine.frame(0.03f);
+			DataCache.masterList.masterList.Find(m => m.id == 1300).gene.Clear();
 			click("rolePanel/ensureBtn");
 			until(() => Engine.loadedScene == "mainScene");
 			Assert.Equal(1300, DataCache.playerData.mySelfData.menpaiId);
+			until(() => text("PanelPlayer/qiLabel").Contains("/"));
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 

@@ -123,10 +123,9 @@ namespace com.spring.mainScene
                 if (masterList[i].id == playerData.menpaiId)
                 {
                     masterLabel.text = "【" + masterList[i].name + "】";
-                    if (masterList[i].gene != null)  //显示个性化实现
+                    if (masterList[i].gene != null && masterList[i].gene.Count > 0)  //显示个性化实现
                     {
-                        // Only the first gene entry is shown. An empty but non-null list would
-                        // throw here.
+                        // Only the first gene entry is shown; an empty list shows no title.
                         honorName.text = masterList[i].gene[0];
                     }
                     else
