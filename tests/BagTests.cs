@@ -259,11 +259,13 @@ namespace Tests
 			Engine.frame(0.03f);
 			click("PanelBtns/Check_ZhuangBei");
 			Engine.frame(0.03f);
+			GameObject.Find("columns/column2").GetComponent<EquipmentColumnType>().equipObjectScale = 0.5f;
 			Func<string, string> at = item => {
 				Transform t = GameObject.Find("items/" + item).transform;
 				GameObject column = t.GetComponent<com.spring.mainScene.DragAndDropEquipItem>().euipColumnObject;
 				Assert.Equal(column.transform.localPosition, t.localPosition);
 				Assert.Equal(t.gameObject, column.GetComponent<EquipmentColumnType>().equipObject);
+				Assert.Equal(column.GetComponent<EquipmentColumnType>().equipObjectScale, t.localScale.x);
 				return column.name;
 			};
 			// As the host does: a line, then its wait, in which the item slides to its column.
@@ -279,6 +281,9 @@ namespace Tests
 			run("drag items/equip1 columns/column3");
 			Assert.Equal("column3", at("equip1"));
 			Assert.Null(GameObject.Find("columns/column2").GetComponent<EquipmentColumnType>().equipObject);
+			run("drag items/equip1 columns/column1");
+			Assert.Equal("column3", at("equip1"));
+			Assert.Equal("column1", at("equip2"));
 			run("dclick items/equip2");
 			Assert.Equal("column4", at("equip2"));
 			run("dclick items/equip1");

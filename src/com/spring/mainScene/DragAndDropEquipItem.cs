@@ -26,7 +26,11 @@ namespace com.spring.mainScene
 			GameObject column = dControlEquipment.columnOverlapping(rangeWidth, rangeHeight, gameObject.transform.localPosition, itemTypeId);
 			// Unless a new column is found below, the item tweens back to its current column.
 			targetVector = euipColumnObject.transform.localPosition;
-			if (column != null && column != euipColumnObject)
+			// An occupant that does not fit this item's old column keeps its place, and this item
+			// goes back.
+			EquipmentColumnType oldColumnType = euipColumnObject.GetComponent<EquipmentColumnType>();
+			GameObject occupant = column != null ? column.GetComponent<EquipmentColumnType>().equipObject : null;
+			if (column != null && column != euipColumnObject && (occupant == null || oldColumnType.typeID == -1 || occupant.GetComponent<DragAndDropEquipItem>().itemTypeId == oldColumnType.typeID))
 			{
 				Vector3 columnPos = column.transform.localPosition;
 				EquipmentColumnType columnType = column.GetComponent<EquipmentColumnType>();
@@ -34,8 +38,8 @@ namespace com.spring.mainScene
 				{
 					// The occupant of the target column is moved into this item's old column, so
 					// the two swap places.
-					doHoToween(columnType.equipObject, targetVector);
 					columnType.equipObject.GetComponent<DragAndDropEquipItem>().euipColumnObject = euipColumnObject;
+					doHoToween(columnType.equipObject, targetVector);
 					euipColumnObject.GetComponent<EquipmentColumnType>().equipObject = columnType.equipObject;
 				}
 				else
@@ -66,8 +70,8 @@ namespace com.spring.mainScene
 				EquipmentColumnType columnType = column.GetComponent<EquipmentColumnType>();
 				if (columnType.equipObject != null)
 				{
-					doHoToween(columnType.equipObject, targetVector);
 					columnType.equipObject.GetComponent<DragAndDropEquipItem>().euipColumnObject = euipColumnObject;
+					doHoToween(columnType.equipObject, targetVector);
 					euipColumnObject.GetComponent<EquipmentColumnType>().equipObject = columnType.equipObject;
 				}
 				else
