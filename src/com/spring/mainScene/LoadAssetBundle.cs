@@ -39,17 +39,20 @@ namespace com.spring.mainScene
 										bundleDc.Add (keyStr, bundle);
 								}
 
-								yield return bundleDc [keyStr];
-								if (bundleDc [keyStr].error != null) {
-										LogManager.fail ("加载出错：" + bundleDc [keyStr].error);
+								// A later load of the same key replaces the entry, so this load
+								// keeps its own request.
+								WWW www = bundleDc [keyStr];
+								yield return www;
+								if (www.error != null) {
+										LogManager.fail ("加载出错：" + www.error);
 										yield break;
 								}
 
 								// The main asset is read before Unload(false), so the loaded
 								// object stays alive while the bundle's compressed data is
 								// released.
-								Object obj = bundleDc [keyStr].assetBundle.mainAsset;
-								bundleDc [keyStr].assetBundle.Unload (false);
+								Object obj = www.assetBundle.mainAsset;
+								www.assetBundle.Unload (false);
 								callBack (obj);
 								obj = null;
 						}
@@ -63,9 +66,10 @@ namespace com.spring.mainScene
 										WWW bundle = new WWW (url);
 										bundleDc.Add (keyStr, bundle);
 								}
-								yield return bundleDc [keyStr];
-								if (bundleDc [keyStr].error != null) {
-										LogManager.fail ("加载出错：" + bundleDc [keyStr].error);
+								WWW www = bundleDc [keyStr];
+								yield return www;
+								if (www.error != null) {
+										LogManager.fail ("加载出错：" + www.error);
 										yield break;
 								}
 
@@ -75,8 +79,8 @@ namespace com.spring.mainScene
 								// the list.
 								if (strList != null) {
 										for (int i=0; i<strList.Count; i++) {
-												if (bundleDc [keyStr].assetBundle.Contains (strList [i])) {
-														Object obj = bundleDc [keyStr].assetBundle.Load (strList [i]);
+												if (www.assetBundle.Contains (strList [i])) {
+														Object obj = www.assetBundle.Load (strList [i]);
 														ObjList.Add (obj);
 														obj = null;
 												} else {
@@ -85,7 +89,7 @@ namespace com.spring.mainScene
 										}
 
 								} else {
-										Object[] gObjArr = bundleDc [keyStr].assetBundle.LoadAll ();
+										Object[] gObjArr = www.assetBundle.LoadAll ();
 										int alenght = gObjArr.Length;
 										for (int i=0; i<alenght; i++) {
 												ObjList.Add (gObjArr [i]);
@@ -95,16 +99,16 @@ namespace com.spring.mainScene
 								callBack (ObjList);
 								ObjList = null;
 								// This unloads only after the callback has run.
-								bundleDc [keyStr].assetBundle.Unload (false);
+								www.assetBundle.Unload (false);
 						}
 
 						public static void clearAssetBundle (string keyStr)
 						{
 								if (bundleDc.ContainsKey (keyStr)) {
 										Resources.UnloadUnusedAssets ();
-										// Unload(true) also destroys any objects loaded from this
-										// bundle that are still in use.
-										bundleDc [keyStr].assetBundle.Unload (true);
+										// The load already unloaded the bundle (false), so only its
+										// request is dropped here.
+										bundleDc.Remove (keyStr);
 										GC.Collect ();
 								} else {
 										LogManager.debug ("移除assetBundle出错，不包含keyStr：" + keyStr);
