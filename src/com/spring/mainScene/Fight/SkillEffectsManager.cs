@@ -82,6 +82,12 @@ namespace com.spring.mainScene.Fight
 			}
 			
 			currentEffectsList.Clear();
+			// A key played again while still playing has a second object that the list does not
+			// hold; its return was stopped above, so it is destroyed here.
+			for(int i = gameObject.transform.childCount - 1; i >= 0; i--)
+			{
+				Destroy(gameObject.transform.GetChild(i).gameObject);
+			}
 		}
 		
 		void Start()
@@ -115,7 +121,8 @@ namespace com.spring.mainScene.Fight
 			else
 			{
 				garnotix.units.LogManager.debug("上次未清除动效 IdleEffectsList：" + key);
-				// An object still idle under this key is replaced and no longer tracked.
+				// An object still idle under this key is destroyed, and this one takes its place.
+				Destroy(IdleEffectsList[key]);
 				IdleEffectsList[key] = tObj;
 			}
 			tObj.transform.parent = null;
