@@ -17,15 +17,15 @@ namespace com.spring.mainScene.Fight
 		private string 		eName = string.Empty;
 		private string		imgName;
 		private float		eNp;
-		private float 		eHp;
+		private float 		eHp = float.NaN;
 
 		public void setData( FightEntity 	eData)
 		{
 			float maxNp 	= eData.maxNp;
 			float maxHp 	= eData.maxHp;
 
-			// The bar and label only refresh when hp changes, so a first call with hp equal to the
-			// initial 0 leaves them as they were.
+			// The bar and label only refresh when hp changes; eHp starts as NaN, so the first call
+			// always sets them.
 			if( eHp != eData.hp )
 			{
 				eHp 				= eData.hp;
