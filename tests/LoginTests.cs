@@ -122,9 +122,11 @@ namespace Tests
 			Input.mousePosition = Vector3.zero;
 			avatars.gameObject.SendMessage("OnDrag", Vector2.zero);
 			Assert.EndsWith("7", avatars.role_0.spriteName);
+			DataCache.masterList.masterList.Find(m => m.id == 1300).gene.Clear();
 			click("rolePanel/ensureBtn");
 			until(() => Engine.loadedScene == "mainScene");
 			Assert.Equal(1300, DataCache.playerData.mySelfData.menpaiId);
+			until(() => text("PanelPlayer/qiLabel").Contains("/"));
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 

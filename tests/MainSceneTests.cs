@@ -144,6 +144,10 @@ namespace Tests
 			click("ComeBack");
 			until(() => labelled("村长家") != null);
 			Assert.Equal("区域一", info.titleLabel.text);
+			enter("村长家");
+			Application.LoadLevel("loginScenes");
+			until(() => shown("serverPanel/enterBtn") || shown("loginPanel/loginBtn"));
+			Assert.Empty(DataBase.eventDispath.getListener(typeof(RoomData).FullName + DataCache.roomData.GetHashCode()).getList());
 			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
 		}
 
@@ -158,6 +162,8 @@ namespace Tests
 			act("npcObj/npc" + idOf("NPC一"), "动作一");
 			until(() => text("PanelMessage/label") == "NPC一给了你十两银子。");
 			until(() => (silver = DataCache.playerData.mySelfData.silver) == 110);
+			act("npcObj/npc" + idOf("NPC一"), "动作三");
+			until(() => text("PanelMessage/label") == "NPC一给了你一两黄金。");
 			act("npcObj/npc" + idOf("NPC二"), "买卖");
 			Assert.True(shown("Panel_Shop"));
 			click("Panel_Shop/Btn_Close");
