@@ -171,6 +171,7 @@ namespace Tests
 			click("Btn_ZhuangBei");
 			touch("物品三");
 			click("Btn_Auction");
+			Assert.Equal("1", Host.Ui.find<UIInput>("auctionPopup/yPriceInput").value);
 			type("auctionPopup/cPriceInput", "0");
 			type("auctionPopup/yPriceInput", "5");
 			click("auctionPopup/btn");
@@ -188,7 +189,10 @@ namespace Tests
 				Assert.Equal(1L, System.Convert.ToInt64(bid("auctionItem", 3)));
 				click("Panel_Package/Btn_Close");
 				act("npcObj/npc" + npc, "寄存");
+				DataCache.itemList.itemDataList.RemoveAll(d => d.id == 3);
 				touch("物品三");
+				Assert.Equal("", text("label_desc"));
+				Assert.Equal("3", Host.Ui.find<UISprite>("sprite_item").spriteName);
 				Assert.Equal("3两", text("auctionItem(Clone)/labelJPJ"));
 				Assert.Equal("4", Host.Ui.find<UIInput>("input_jpj").value);
 				click("Btn_jp");
@@ -204,27 +208,6 @@ namespace Tests
 					Assert.Contains(((List<object>)((JsonObject)kept("竞买侠")["bag"])["items"]).Cast<JsonObject>(), i => System.Convert.ToInt64(i["id"]) == 3);
 				}
 			}
-		}
-
-		[Fact]
-		public void anItemPutUpAtTheDefaultPricesIsListedAndItsLotShownWhenTheItemTableLacksIt()
-		{
-			intoTheCity("原价侠");
-			enter("房间七");
-			click("ToggleGrid/Toggle3");
-			touch("新手礼包");
-			click("Btn_ZhuangBei");
-			touch("物品三");
-			click("Btn_Auction");
-			Assert.Equal("1", Host.Ui.find<UIInput>("auctionPopup/yPriceInput").value);
-			click("auctionPopup/btn");
-			message("寄卖成功！");
-			click("Panel_Package/Btn_Close");
-			act("npcObj/npc" + idOf("NPC十"), "寄存");
-			DataCache.itemList.itemDataList.RemoveAll(d => d.id == 3);
-			touch("物品三");
-			Assert.Equal("", text("label_desc"));
-			Assert.Equal("3", Host.Ui.find<UISprite>("sprite_item").spriteName);
 		}
 	}
 }
