@@ -10,25 +10,25 @@ namespace Pomelo.Protobuf
         /// </summary>
         public static uint decodeUInt32(int offset, byte[] bytes, out int length)
         {
-            uint num = 0;
+            uint value = 0;
             length = 0;
             for (int i = offset; i < bytes.Length; i++)
             {
                 length++;
-                uint num3 = Convert.ToUInt32(bytes[i]);
-                num += Convert.ToUInt32(((double) (num3 & 0x7f)) * Math.Pow(2.0, (double) (7 * (i - offset))));
-                if (num3 < 0x80)
+                uint b = Convert.ToUInt32(bytes[i]);
+                value += Convert.ToUInt32((b & 0x7f) * Math.Pow(2.0, 7 * (i - offset)));
+                if (b < 0x80)
                 {
                     break;
                 }
             }
-            return num;
+            return value;
         }
 
         public static uint decodeUInt32(byte[] bytes)
         {
-            int num;
-            return decodeUInt32(0, bytes, out num);
+            int length;
+            return decodeUInt32(0, bytes, out length);
         }
 
         /// <summary>
@@ -36,9 +36,9 @@ namespace Pomelo.Protobuf
         /// </summary>
         public static int decodeSInt32(byte[] bytes)
         {
-            uint num = decodeUInt32(bytes);
-            int num2 = ((num % 2u) == 1u) ? -1 : 1;
-            return Convert.ToInt32(((num % 2u) + num) / 2u * num2);
+            uint n = decodeUInt32(bytes);
+            int sign = ((n % 2u) == 1u) ? -1 : 1;
+            return Convert.ToInt32(((n % 2u) + n) / 2u * sign);
         }
     }
 }
