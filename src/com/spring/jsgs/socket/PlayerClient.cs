@@ -218,39 +218,39 @@ namespace com.spring.jsgs.socket
 			int type =Convert.ToInt32(msg.args[0]);
 			switch (type)
 			{
-			case 1:
+			case HttpClass.EVENT_LOGIN_FAIL:
 				if (onLoginFail != null)
 				{
-					int code2 = Convert.ToInt32(msg.args[1]);
-					SimpleJson.JsonObject get2 = (SimpleJson.JsonObject)msg.args[2];
-					onLoginFail(code2, get2);
+					int code = Convert.ToInt32(msg.args[1]);
+					SimpleJson.JsonObject data = (SimpleJson.JsonObject)msg.args[2];
+					onLoginFail(code, data);
 				}
 				break;
-			case 2:
+			case HttpClass.EVENT_REGIST_FAIL:
 				if (onRegistFail != null)
 				{
-					int code2 = Convert.ToInt32(msg.args[1]);
-					SimpleJson.JsonObject get2 = (SimpleJson.JsonObject)msg.args[2];
-					onRegistFail(code2, get2);
+					int code = Convert.ToInt32(msg.args[1]);
+					SimpleJson.JsonObject data = (SimpleJson.JsonObject)msg.args[2];
+					onRegistFail(code, data);
 				}
 				break;
-			case 3:
+			case HttpClass.EVENT_GAME_SUCCESS:
 				if (onStartGameSuccess != null)
 				{
-					int code3 = Convert.ToInt32(msg.args[1]);
-					SimpleJson.JsonObject get3 = (SimpleJson.JsonObject)msg.args[2];
-					onStartGameSuccess(code3, get3);
+					int code = Convert.ToInt32(msg.args[1]);
+					SimpleJson.JsonObject data = (SimpleJson.JsonObject)msg.args[2];
+					onStartGameSuccess(code, data);
 				}
 				break;
-			case 4:
+			case HttpClass.EVENT_GAME_FAIL:
 				if (onStartGameFail != null)
 				{
-					int code4 = Convert.ToInt32(msg.args[1]);
-					SimpleJson.JsonObject get4 = (SimpleJson.JsonObject)msg.args[2];
-					onStartGameFail(code4, get4);
+					int code = Convert.ToInt32(msg.args[1]);
+					SimpleJson.JsonObject data = (SimpleJson.JsonObject)msg.args[2];
+					onStartGameFail(code, data);
 				}
 				break;
-			case 5:
+			case HttpClass.EVENT_CHECK_ACCOUNT_RESULT:
 				// The boolean is converted before the null check, so a malformed args[1] throws
 				// even when no checker is set.
 				bool res = Convert.ToBoolean(msg.args[1]);
