@@ -75,9 +75,7 @@ namespace garnotix.units
 				// again.
 				if (!bgMusics.ContainsKey(mname))
 				{
-					UnityEngine.Object obj = Resources.Load(mname);
-					AudioClip clip = obj as AudioClip;
-					bgMusics[mname] = clip;
+					bgMusics[mname] = Resources.Load(mname) as AudioClip;
 				}
 				return bgMusics[mname];
 			}
