@@ -20,7 +20,7 @@ namespace com.spring.jsgs.domain
 			LogManager.debug(data);
 			if (data.ContainsKey("msg")) {
 				// The "msg" value is reserialized and parsed again to obtain a JsonObject.
-				JsonObject obj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(((object)data["msg"]).ToString());
+				JsonObject obj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(data["msg"].ToString());
 				OnChat t = new OnChat();
 				t.parseMsg(obj);
 				string content = t.content;

@@ -57,7 +57,7 @@ namespace com.spring.jsgs.domain
 			}
 			if (data.ContainsKey("toPlayer")) {
 				toPlayer = new ToPlayer();
-				JsonObject jsonObject =(JsonObject)SimpleJson.SimpleJson.DeserializeObject(((object)data["toPlayer"]).ToString());
+				JsonObject jsonObject =(JsonObject)SimpleJson.SimpleJson.DeserializeObject(data["toPlayer"].ToString());
 				toPlayer.parse(jsonObject);
 			}
 			if (data.ContainsKey("menpaiId"))

@@ -158,7 +158,7 @@ namespace com.spring.jsgs.domain
 					Task t = taskList[i];
 					// The task entry is round-tripped through its string form so that it can be
 					// parsed as a JsonObject.
-					SimpleJson.JsonObject content = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(((object)data[key]).ToString());
+					SimpleJson.JsonObject content = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(data[key].ToString());
 					DataCache.playerData.mySelfData.taskList[i].taskData.parse(content);
 					MessageManager.dispatch("TaskUpdate",t);
 				}

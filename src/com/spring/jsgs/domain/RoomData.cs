@@ -396,7 +396,7 @@ namespace com.spring.jsgs.domain
             {
                 // An empty string means no actions; any other value must be a JsonObject for the
                 // cast.
-                string testStr = ((object) data["acceptAction"]).ToString();
+                string testStr = data["acceptAction"].ToString();
                 if (testStr != string.Empty)
                 {
                     List<object> temp = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
@@ -511,7 +511,7 @@ namespace com.spring.jsgs.domain
             eTypeList = new List<object>();
             if (data.ContainsKey("acceptAction"))
             {
-                string testStr = ((object) data["acceptAction"]).ToString();
+                string testStr = data["acceptAction"].ToString();
                 if (testStr != string.Empty)
                 {
                     List<object> temp = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);

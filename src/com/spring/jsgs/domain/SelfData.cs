@@ -806,7 +806,7 @@ namespace com.spring.jsgs.domain
 				// members stay and no dispath is sent.
 				memberList.Clear();
 				JsonObject memberJosn = (JsonObject)data["members"];
-				foreach(string memberAccountId in ((JsonObject)memberJosn).Keys)
+				foreach(string memberAccountId in memberJosn.Keys)
 				{
 					MemberData md = new MemberData();
 					md.parse((JsonObject)memberJosn[memberAccountId]);
@@ -908,7 +908,7 @@ namespace com.spring.jsgs.domain
 		public void parse(JsonObject data)
 		{
 			typeList = new List<TypeData>();
-			foreach(string language_type in ((JsonObject)data).Keys)
+			foreach(string language_type in data.Keys)
 			{
 				TypeData ted = new TypeData();
 				ted.parse((JsonObject)data[language_type]);
@@ -947,7 +947,7 @@ namespace com.spring.jsgs.domain
 				// "list" is re-serialized to text and parsed again, so the value may arrive either
 				// as a JSON object or as a JSON string holding one.
 				JsonObject rankJosn = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(data["list"].ToString());
-				foreach(string rkey in ((JsonObject)rankJosn).Keys)
+				foreach(string rkey in rankJosn.Keys)
 				{
 					RankData rd = new RankData();
 					rd.parse((JsonObject)rankJosn[rkey]);
@@ -1028,7 +1028,7 @@ namespace com.spring.jsgs.domain
 		public void parse(JsonObject data)
 		{
 			friendList = new List<FriendData>();
-			foreach(string friend_id in ((JsonObject)data).Keys)
+			foreach(string friend_id in data.Keys)
 			{
 				FriendData fData = new FriendData();
 				fData.parse((JsonObject)data[friend_id]);

@@ -298,7 +298,7 @@ namespace com.spring.jsgs.domain
                 JsonObject baseSkillData = new JsonObject();
                 // basicSkillMap is turned to text and parsed again, so this works whether the
                 // value arrives as a nested object or as a JSON string.
-                baseSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(((object) data["basicSkillMap"]).ToString());
+                baseSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(data["basicSkillMap"].ToString());
                 basicSkill.parse(baseSkillData);
             }
         }
@@ -436,7 +436,7 @@ namespace com.spring.jsgs.domain
                 JsonObject dodgeSkillData = new JsonObject();
                 // Each category value goes through text and is parsed again, which accepts either
                 // a nested object or a JSON string.
-                dodgeSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(((object) data["dodge"]).ToString());
+                dodgeSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(data["dodge"].ToString());
                 dodge.parse(dodgeSkillData);
             }
 
@@ -444,7 +444,7 @@ namespace com.spring.jsgs.domain
             {
                 literate = new Skill();
                 JsonObject literateSkillData = new JsonObject();
-                literateSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(((object) data["literate"]).ToString());
+                literateSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(data["literate"].ToString());
                 literate.parse(literateSkillData);
             }
 
@@ -452,7 +452,7 @@ namespace com.spring.jsgs.domain
             {
                 parry = new Skill();
                 JsonObject parrySkillData = new JsonObject();
-                parrySkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(((object) data["parry"]).ToString());
+                parrySkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(data["parry"].ToString());
                 parry.parse(parrySkillData);
             }
 
@@ -460,7 +460,7 @@ namespace com.spring.jsgs.domain
             {
                 force = new Skill();
                 JsonObject forceSkillData = new JsonObject();
-                forceSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(((object) data["force"]).ToString());
+                forceSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(data["force"].ToString());
                 force.parse(forceSkillData);
             }
 
@@ -468,7 +468,7 @@ namespace com.spring.jsgs.domain
             {
                 weapon = new Skill();
                 JsonObject weaponSkillData = new JsonObject();
-                weaponSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(((object) data["weapon"]).ToString());
+                weaponSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(data["weapon"].ToString());
                 weapon.parse(weaponSkillData);
             }
 
@@ -476,7 +476,7 @@ namespace com.spring.jsgs.domain
             {
                 unarmed = new Skill();
                 JsonObject unarmedSkillData = new JsonObject();
-                unarmedSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(((object) data["unarmed"]).ToString());
+                unarmedSkillData = (JsonObject) SimpleJson.SimpleJson.DeserializeObject(data["unarmed"].ToString());
                 unarmed.parse(unarmedSkillData);
             }
 
