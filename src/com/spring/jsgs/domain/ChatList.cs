@@ -20,21 +20,21 @@ namespace com.spring.jsgs.domain
 			LogManager.debug(data);
 			if (data.ContainsKey("msg")) {
 				// The "msg" value is reserialized and parsed again to obtain a JsonObject.
-				JsonObject obj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(data["msg"].ToString());
-				OnChat t = new OnChat();
-				t.parseMsg(obj);
-				string content = t.content;
-				int emotedId = t.emotedId;
+				JsonObject msgData = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(data["msg"].ToString());
+				OnChat chat = new OnChat();
+				chat.parseMsg(msgData);
+				string content = chat.content;
+				int emotedId = chat.emotedId;
 				string form_info = string.Empty;
 				
 				if(emotedId>0){
-					form_info ="[339999]"+DataCache.emotedList.emotedDeal(t)+"[-]";
+					form_info ="[339999]"+DataCache.emotedList.emotedDeal(chat)+"[-]";
 					DataCache.publicMessage.chatShow(form_info);
 				}
 				if(content!=string.Empty){
 					// Scope "279106" is shown in a separate color; OnChat treats the same scope as
 					// a whispered message.
-					if(t.scope == "279106"){
+					if(chat.scope == "279106"){
 						form_info ="[990066]"+content+"[-]";
 					}else{
 						form_info ="[339933]"+content+"[-]";
@@ -46,13 +46,13 @@ namespace com.spring.jsgs.domain
 				// A message that has both an emote and text is stored as two entries, the emote
 				// only and the text only, so each one is displayed once.
 				if(content!=string.Empty&&emotedId>0){
-					OnChat tt = new OnChat();
-					tt.parseMsg(obj);
-					tt.content = string.Empty;
-					chatList.Add(tt);
-					t.emotedId=0;
+					OnChat emotedChat = new OnChat();
+					emotedChat.parseMsg(msgData);
+					emotedChat.content = string.Empty;
+					chatList.Add(emotedChat);
+					chat.emotedId=0;
 				}
-				chatList.Add(t);
+				chatList.Add(chat);
 				
 				dispath();
 			}

@@ -145,10 +145,10 @@ namespace com.spring.jsgs.domain
 			desc = Convert.ToString(data["desc"]);
 			
 			string s = desc;
-			// imgId is everything after the first ':' in desc. With no ':', IndexOf gives -1, c
+			// imgId is everything after the first ':' in desc. With no ':', IndexOf gives -1, start
 			// becomes 0, and the whole desc is used.
-			int c = s.IndexOf(":", 0) + 1;
-	        imgId = s.Substring(c, (s.Length - c));
+			int start = s.IndexOf(":", 0) + 1;
+	        imgId = s.Substring(start, (s.Length - start));
 		}
 		
 		if (data.ContainsKey("minLevel")) {

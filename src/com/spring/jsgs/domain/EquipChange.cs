@@ -38,7 +38,7 @@ namespace com.spring.jsgs.domain
 		/// The index that applies is the last one present: newIndex over index over oldIndex.
 		/// </summary>
 		public void parseData(SimpleJson.JsonObject data){
-			bool pfun = false;
+			bool toBag = false;
 			Items items = new Items();
 			int ind = 0;
 			if (data.ContainsKey("state")) {
@@ -61,7 +61,7 @@ namespace com.spring.jsgs.domain
 			}
 			if (data.ContainsKey("newIndex")) {
 				newIndex = System.Convert.ToInt32(data["newIndex"]);
-				pfun = true;
+				toBag = true;
 				items.key=newIndex;
 				ind = newIndex;
 			}
@@ -73,17 +73,17 @@ namespace com.spring.jsgs.domain
 				items.type = "equipment";
 				items.count=1;
 				items.key=ind;
-				bool bag = false;
+				bool isKnown = false;
 				equipList = DataCache.playerData.mySelfData.equipList;
 				// An equip already known by id is replaced in place; the loop continues, so every
 				// duplicate entry is replaced as well.
 				for(int i =0;i < equipList.Count;i++){
 					if(equip.id == equipList[i].id){
 						DataCache.playerData.mySelfData.equipList[i] = equip;
-						bag = true;
+						isKnown = true;
 					}
 				}
-				if(!bag){
+				if(!isKnown){
 					DataCache.playerData.mySelfData.equipList.Add(equip);
 					// Only a newly seen equip becomes the current item for the upgrade panel.
 					EquipUpgrade.currentItem = new  EquipItem{
@@ -95,7 +95,7 @@ namespace com.spring.jsgs.domain
 				// A newIndex puts the equip into the bag. A positive slot updates the id in that
 				// slot. Otherwise the equip is worn in the slot named by kind, or in the slot from
 				// its catalog kind when kind is empty.
-				if(pfun){
+				if(toBag){
 					DataCache.playerData.mySelfData.bag.addItem(items,1);
 				}else if(ind > 0){
 					for(int i =0;i<DataCache.playerData.mySelfData.bag.items.Count;i++){

@@ -83,11 +83,11 @@ namespace com.spring.jsgs.domain
 				acceptAction = new List<string>();
 				if(data["acceptAction"].ToString() != string.Empty)
 				{
-					List<object> array = JsonTransform.josnToArray((JsonObject)data["acceptAction"]);
+					List<object> actions = JsonTransform.josnToArray((JsonObject)data["acceptAction"]);
 					
-					for(int i = 0 ; i < array.Count ; i++)
+					for(int i = 0 ; i < actions.Count ; i++)
 					{
-						acceptAction.Add(array[i].ToString());	
+						acceptAction.Add(actions[i].ToString());	
 					}
 				}
 
@@ -98,13 +98,13 @@ namespace com.spring.jsgs.domain
 				sellItemList = new List<SellItem>();
 				if(data["sellItem"].ToString() != string.Empty)
 				{
-					List<object> array = JsonTransform.josnToArray((JsonObject)data["sellItem"]);
+					List<object> sellItems = JsonTransform.josnToArray((JsonObject)data["sellItem"]);
 					
-					for(int i = 0 ; i < array.Count ; i++)
+					for(int i = 0 ; i < sellItems.Count ; i++)
 					{
 						
 						SellItem sm = new SellItem();
-						sm.parse((JsonObject)array[i]);
+						sm.parse((JsonObject)sellItems[i]);
 						sellItemList.Add(sm);
 					}
 				}

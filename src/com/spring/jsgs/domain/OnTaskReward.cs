@@ -95,27 +95,27 @@ namespace com.spring.jsgs.domain
 			MessageManager.dispatch("OnTaskReward",str);
 		}
 		private string getEquipName(long id){
-			string d = string.Empty;
+			string equipName = string.Empty;
 			List<EquipmentData> equipmentList = DataCache.equipmentList.equipmentList;
 			if(equipmentList.Count>0){
 				for(int j = 0;j < equipmentList.Count;j++){
 					if(id == equipmentList[j].id ){
 						// Produces text such as "一" + unit + name, meaning "one <unit> <name>".
-						d = "一"+equipmentList[j].unit+equipmentList[j].name;
-						return d;
+						equipName = "一"+equipmentList[j].unit+equipmentList[j].name;
+						return equipName;
 					}
 				}
 			}
-			return d;
+			return equipName;
 		}
 		private string getItemName(long id){
-			string d = string.Empty;
+			string itemName = string.Empty;
 			List<ItemData> itemDataList = DataCache.itemList.itemDataList;
 			if(itemDataList.Count>0){
 				for(int j = 0;j < itemDataList.Count;j++){
 					if(id == itemDataList[j].id ){
-						d = "一"+itemDataList[j].unit+itemDataList[j].name;
-						return d;
+						itemName = "一"+itemDataList[j].unit+itemDataList[j].name;
+						return itemName;
 					}
 				}
 			}
@@ -130,14 +130,14 @@ namespace com.spring.jsgs.domain
 				List<object> arr = JsonTransform.josnToArray((SimpleJson.JsonObject)data["tasks"]);
 				for (int i = 0; i < arr.Count; i++)
 				{
-					Task t = new Task();
-					t.parse((SimpleJson.JsonObject)arr[i]);
+					Task task = new Task();
+					task.parse((SimpleJson.JsonObject)arr[i]);
 					if(DataCache.playerData.mySelfData.taskList == null)
 					{
 						DataCache.playerData.mySelfData.taskList = new List<Task>();
 					}
-					DataCache.playerData.mySelfData.taskList.Add(t);
-					taskList.Add(t);
+					DataCache.playerData.mySelfData.taskList.Add(task);
+					taskList.Add(task);
 				}
 				if (taskList.Count > 0)
 				{
@@ -155,12 +155,12 @@ namespace com.spring.jsgs.domain
 				long id = System.Convert.ToInt64(taskList[i].id);
 				string key = id.ToString();
 				if (data.ContainsKey(key)) {
-					Task t = taskList[i];
+					Task task = taskList[i];
 					// The task entry is round-tripped through its string form so that it can be
 					// parsed as a JsonObject.
 					SimpleJson.JsonObject content = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(data[key].ToString());
 					DataCache.playerData.mySelfData.taskList[i].taskData.parse(content);
-					MessageManager.dispatch("TaskUpdate",t);
+					MessageManager.dispatch("TaskUpdate",task);
 				}
 			}
 		}
@@ -173,11 +173,10 @@ namespace com.spring.jsgs.domain
 				// The loop does not stop at a match, so duplicate task ids each get marked and
 				// each send notices.
 				for (int i = 0; i < taskList.Count; i++) {
-					long a = taskList[i].id;
-					if (a == taskId) {
+					if (taskList[i].id == taskId) {
 						DataCache.playerData.mySelfData.taskList[i].taskState = 1;
-						string c = taskList[i].name + "任务已经完成。";
-						MessageManager.dispatch("OnTaskReward",c);
+						string doneMsg = taskList[i].name + "任务已经完成。";
+						MessageManager.dispatch("OnTaskReward",doneMsg);
 						MessageManager.dispatch("TaskCompeletNotice",taskId);
 					}
 				}

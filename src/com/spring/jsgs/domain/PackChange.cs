@@ -54,12 +54,12 @@ namespace com.spring.jsgs.domain
 				}
 			}	
 			if(data.ContainsKey("removed")){
-				List<object> array = JsonTransform.josnToArray((SimpleJson.JsonObject)data["removed"]);
+				List<object> removedArray = JsonTransform.josnToArray((SimpleJson.JsonObject)data["removed"]);
 				removeList = new List<RemovedItem>();
 				
-				for(int i=0;i<array.Count;i++){
+				for(int i=0;i<removedArray.Count;i++){
 					RemovedItem removed = new RemovedItem();
-					removed.parse((SimpleJson.JsonObject)array[i]);
+					removed.parse((SimpleJson.JsonObject)removedArray[i]);
 					removeList.Add(removed);
 				}
 				for(int i=0;i<removeList.Count;i++){

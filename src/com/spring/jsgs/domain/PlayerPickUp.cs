@@ -42,12 +42,12 @@ namespace com.spring.jsgs.domain
 
 		            if (currentRoomData != null)
 		            {
-		                FightEntity f = currentRoomData.getFightEntityData(playerId, true);
+		                FightEntity picker = currentRoomData.getFightEntityData(playerId, true);
 		                if (pickItemData.isCarry)
 		                {
-		                    if (f != null)
+		                    if (picker != null)
 		                    {
-		                        str = "[ffff00]" + f.kindName + "将" + pickItemData.name + "背到了背上。[-]";
+		                        str = "[ffff00]" + picker.kindName + "将" + pickItemData.name + "背到了背上。[-]";
 		                    }
 		                    // When the local player is the one being carried, only a status text
 		                    // is shown; any other carried entity is removed from the room.
@@ -55,8 +55,8 @@ namespace com.spring.jsgs.domain
 		                    {
 		                        if (pickItemData.entityId == DataCache.playerData.mySelfData.entityId)
 		                        {
-		                            string sstr = "迷迷糊糊中，你隐约觉得被人扛起来。";
-		                            MessageManager.dispatch("MainScene.ChangeSpecialStatePanel", sstr);
+		                            string carriedMsg = "迷迷糊糊中，你隐约觉得被人扛起来。";
+		                            MessageManager.dispatch("MainScene.ChangeSpecialStatePanel", carriedMsg);
 		                        }
 		                        else
 		                        {
@@ -70,9 +70,9 @@ namespace com.spring.jsgs.domain
 		                    {
 		                        str = "[00ff00]你拾取了[-][ffff00]「" + pickItemData.name + "」。[-]";
 		                    }
-		                    else if (f != null)
+		                    else if (picker != null)
 		                    {
-		                        str = "[00ff00]" + f.kindName + "拾取了[-][ffff00]「" + pickItemData.name + "」。[-]";
+		                        str = "[00ff00]" + picker.kindName + "拾取了[-][ffff00]「" + pickItemData.name + "」。[-]";
 		                    }
 		                }
 		            }

@@ -359,8 +359,7 @@ namespace com.spring.jsgs.domain
             int len = DataCache.characterList.characterList.Count;
             for (int i = 0; i < len; i++)
             {
-                int number = DataCache.characterList.characterList[i].id;
-                if (kindId == number)
+                if (kindId == DataCache.characterList.characterList[i].id)
                 {
                     characterData = DataCache.characterList.characterList[i];
                     if (characterData.kind == "snake")
@@ -399,10 +398,10 @@ namespace com.spring.jsgs.domain
                 string testStr = data["acceptAction"].ToString();
                 if (testStr != string.Empty)
                 {
-                    List<object> temp = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
-                    for (int i = 0; i < temp.Count; i++)
+                    List<object> actionList = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
+                    for (int i = 0; i < actionList.Count; i++)
                     {
-                        string type = Convert.ToString(temp[i]);
+                        string type = Convert.ToString(actionList[i]);
                         EntityMutualType mutulType = EntityMutualType.Null;
                         if (type == "entrust")
                         {
@@ -514,10 +513,10 @@ namespace com.spring.jsgs.domain
                 string testStr = data["acceptAction"].ToString();
                 if (testStr != string.Empty)
                 {
-                    List<object> temp = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
-                    for (int i = 0; i < temp.Count; i++)
+                    List<object> actionList = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
+                    for (int i = 0; i < actionList.Count; i++)
                     {
-                        string type = Convert.ToString(temp[i]);
+                        string type = Convert.ToString(actionList[i]);
                         EntityMutualType mutulType = EntityMutualType.Null;
                         if (type == "entrust")
                         {

@@ -33,9 +33,9 @@ namespace com.spring.jsgs.domain
 						orderStr = Convert.ToString (jObj ["action"]);
 					}
 					if (jObj.ContainsKey ("attackerId")) {    
-						FightEntity f = tmpRoomDetailData.getFightEntityData (Convert.ToInt32 (jObj ["attackerId"]), true); 
-						if (f != null) {
-							targetName = f.kindName;
+						FightEntity attacker = tmpRoomDetailData.getFightEntityData (Convert.ToInt32 (jObj ["attackerId"]), true); 
+						if (attacker != null) {
+							targetName = attacker.kindName;
 						}
 					}
 				}
@@ -100,9 +100,9 @@ namespace com.spring.jsgs.domain
 						orderStr = Convert.ToString (jObj ["action"]);
 					}
 					if (jObj.ContainsKey ("attackerId")) {    
-						FightEntity f = roomDetailData.getFightEntityData (Convert.ToInt32 (jObj ["attackerId"]), true); 
-						if (f != null) {
-							targetName = f.kindName;
+						FightEntity attacker = roomDetailData.getFightEntityData (Convert.ToInt32 (jObj ["attackerId"]), true); 
+						if (attacker != null) {
+							targetName = attacker.kindName;
 						}
 					}
 				}

@@ -672,12 +672,12 @@ namespace com.spring.jsgs.domain
 			
 				try
 				{
-					int num = Convert.ToInt32(valuePair.Key);
+					int index = Convert.ToInt32(valuePair.Key);
 					// The numeric key is the target position, so keys must arrive in ascending
 					// order from 0 with no gaps; a key past the current count throws inside the
 					// catch and that value is dropped, and a non-numeric key is logged and
 					// skipped.
-					dataList.Insert(num, valuePair.Value);
+					dataList.Insert(index, valuePair.Value);
 				}catch (Exception e){
 					LogManager.error(e, string.Empty);
 				}

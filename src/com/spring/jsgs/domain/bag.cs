@@ -89,12 +89,12 @@ namespace com.spring.jsgs.domain
         /// </summary>
         public void reduceItem(long bagIndex, int count)
         {
-            Items items2 = null;
+            Items reducedItem = null;
             for (int i = 0; i < items.Count; i++)
             {
                 if (bagIndex == items[i].key)
                 {
-                    items2 = items[i];
+                    reducedItem = items[i];
                     if (items[i].count > count)
                     {
                         items[i].count = items[i].count - count;
@@ -109,7 +109,7 @@ namespace com.spring.jsgs.domain
 
             }
 
-            garnotix.units.MessageManager.dispatch("EquipUpdate", items2);
+            garnotix.units.MessageManager.dispatch("EquipUpdate", reducedItem);
 
         }
 
