@@ -359,8 +359,7 @@ namespace com.spring.jsgs.domain
             int len = DataCache.characterList.characterList.Count;
             for (int i = 0; i < len; i++)
             {
-                int number = DataCache.characterList.characterList[i].id;
-                if (kindId == number)
+                if (kindId == DataCache.characterList.characterList[i].id)
                 {
                     characterData = DataCache.characterList.characterList[i];
                     if (characterData.kind == "snake")
@@ -396,13 +395,13 @@ namespace com.spring.jsgs.domain
             {
                 // An empty string means no actions; any other value must be a JsonObject for the
                 // cast.
-                string testStr = ((object) data["acceptAction"]).ToString();
+                string testStr = data["acceptAction"].ToString();
                 if (testStr != string.Empty)
                 {
-                    List<object> temp = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
-                    for (int i = 0; i < temp.Count; i++)
+                    List<object> actionList = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
+                    for (int i = 0; i < actionList.Count; i++)
                     {
-                        string type = Convert.ToString(temp[i]);
+                        string type = Convert.ToString(actionList[i]);
                         EntityMutualType mutulType = EntityMutualType.Null;
                         if (type == "entrust")
                         {
@@ -511,13 +510,13 @@ namespace com.spring.jsgs.domain
             eTypeList = new List<object>();
             if (data.ContainsKey("acceptAction"))
             {
-                string testStr = ((object) data["acceptAction"]).ToString();
+                string testStr = data["acceptAction"].ToString();
                 if (testStr != string.Empty)
                 {
-                    List<object> temp = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
-                    for (int i = 0; i < temp.Count; i++)
+                    List<object> actionList = JsonTransform.josnToArray((JsonObject) data["acceptAction"]);
+                    for (int i = 0; i < actionList.Count; i++)
                     {
-                        string type = Convert.ToString(temp[i]);
+                        string type = Convert.ToString(actionList[i]);
                         EntityMutualType mutulType = EntityMutualType.Null;
                         if (type == "entrust")
                         {
