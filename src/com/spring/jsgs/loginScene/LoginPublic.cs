@@ -170,7 +170,7 @@ namespace com.spring.jsgs.loginScene
 		}
 		private void HandAction (TweenEvent data)
 		{
-			onComPlete = (Action)((object[])data.parms) [0];			
+			onComPlete = (Action)data.parms [0];			
 			if (onComPlete != null) {
 				onComPlete ();
 			}

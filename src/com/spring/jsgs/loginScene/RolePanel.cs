@@ -86,7 +86,7 @@ namespace com.spring.jsgs.loginScene
 
 			if (data.ContainsKey("msg"))
 			{
-				messagePanel.open(((object)data["msg"]).ToString());
+				messagePanel.open(data["msg"].ToString());
 			}
 
 		}
