@@ -613,15 +613,15 @@ namespace com.spring.jsgs.loginScene
         {
             if (code == 200)
             {
-                bool flag = false;
+                bool hadTaskList = false;
                 List<Task> taskList = new List<Task>();
                 if (DataCache.playerData.mySelfData.taskList != null)
                 {
                     taskList = DataCache.playerData.mySelfData.taskList;
-                    flag = true;
+                    hadTaskList = true;
                 }
                 DataCache.sceneData.parse(data);
-                if (taskList.Count > 0 && flag)
+                if (taskList.Count > 0 && hadTaskList)
                 {
                     DataCache.playerData.mySelfData.taskList = taskList;
 
@@ -724,8 +724,8 @@ namespace com.spring.jsgs.loginScene
             nicknamePanel.SetActive(true);
             if (msg.args.Length > 0)
             {
-                bool flag = System.Convert.ToBoolean(msg.args[0]);
-                if (flag)
+                bool needActive = System.Convert.ToBoolean(msg.args[0]);
+                if (needActive)
                 {
                     nicknamePanel.GetComponent<NicknamePanel>().needActive();
                 }
