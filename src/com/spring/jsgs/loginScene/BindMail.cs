@@ -34,8 +34,8 @@ namespace com.spring.jsgs.loginScene {
 			string pattern ="^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$";
 			Regex r = new Regex(pattern);
 			if(email!=null){
-				bool temp=r.IsMatch(email);
-				if(!temp){
+				bool matched=r.IsMatch(email);
+				if(!matched){
 					isOk=false;
 					label_warn.text="[ff0000]邮箱格式不正确！[-]";
 				}else{

@@ -94,8 +94,8 @@ namespace com.spring.jsgs.loginScene {
 			string user = usernameInput.value;
 			Regex r = new Regex("^[A-Za-z0-9]+$");
 			if (user != null && user.Length>=6 &&user.Length <= 16) {
-				bool temp = r.IsMatch (user);
-				if(!temp){
+				bool matched = r.IsMatch (user);
+				if(!matched){
 					userPwdOk=false;
 					label_warn.text ="[ff0000]账号必须由字母，数字组成。[-]";
 					sandglass.SetActive(false);
@@ -115,9 +115,9 @@ namespace com.spring.jsgs.loginScene {
 		private void checkPassword(){
 			Regex r = new Regex("^[A-Za-z0-9]+$");
 			string pwdStr = passwordInput.value;
-			bool temp = r.IsMatch (pwdStr);
+			bool matched = r.IsMatch (pwdStr);
 			if (pwdStr.Length>=6&&pwdStr.Length <= 16) {
-				if(!temp){
+				if(!matched){
 					userPwdOk=false;
 					sandglass.SetActive(false);
 					label_warn.text="[ff0000]密码必须由字母，数字组成。[-]";

@@ -114,8 +114,8 @@ namespace com.spring.jsgs.loginScene {
 			Regex r = new Regex("^[A-Za-z0-9]+$");
 
 			if (nameStr != null&& nameStr.Length>=6 && nameStr.Length <= 20) {
-				bool temp = r.IsMatch (nameStr);
-				if (!temp){
+				bool matched = r.IsMatch (nameStr);
+				if (!matched){
 					userOk = false;
 					alterLabel.text ="[ff0000]通行证必须由字母，数字组成。[-]";
 				}else{
@@ -142,9 +142,9 @@ namespace com.spring.jsgs.loginScene {
 		private void pwdFun(){
 			Regex r = new Regex("^[A-Za-z0-9]+$");
 			pwdStr = password.value;
-			bool temp = r.IsMatch (pwdStr);
+			bool matched = r.IsMatch (pwdStr);
 			if (pwdStr.Length>=6&&pwdStr.Length <= 12) {
-				if(!temp){
+				if(!matched){
 					pwdOk=false;
 					alterLabel.text="[ff0000]密码必须由字母，数字组成。[-]";
 				}else{

@@ -130,8 +130,8 @@ namespace com.spring.jsgs.loginScene
 			// Names must be 6 to 16 letters or digits. Only then is availability asked of the
 			// server.
 			if(nameStr!=null&&nameStr.Length>=6&&nameStr.Length<=16){
-				bool flag=reg.IsMatch(nameStr);
-				if(!flag){
+				bool matched=reg.IsMatch(nameStr);
+				if(!matched){
 					userOk=false;
 					alterLabel.text="[ff0000]账号必须由字母，数字组成。[-]";
 				}else{
@@ -162,10 +162,10 @@ namespace com.spring.jsgs.loginScene
 			Regex reg=new Regex(@"^[A-Za-z0-9]+$");
 			
 			pwdStr=password.value;
-			bool flag=reg.IsMatch(pwdStr);
+			bool matched=reg.IsMatch(pwdStr);
 			// The password follows the same 6 to 16 alphanumeric rule and is checked locally only.
 			if(pwdStr.Length>=6&&pwdStr.Length<=16){
-				if(!flag){
+				if(!matched){
 					pwdOk=false;
 					alterLabel.text="[ff0000]密码必须由字母，数字组成。[-]";
 				}else{
