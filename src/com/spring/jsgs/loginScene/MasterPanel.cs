@@ -51,14 +51,14 @@ namespace com.spring.jsgs.loginScene
 				go.name=dataList[i].id+"";
 				UIButton tempBtn=go.GetComponent<UIButton>();
 				
-				MasterPrefab gemItem=go.GetComponent<MasterPrefab>();
+				MasterPrefab masterItem=go.GetComponent<MasterPrefab>();
 				// The first entry starts selected.
 				if(i==0){
-					gemItem.setGray();
+					masterItem.setGray();
 					masterId=dataList[i].id;
 				}
-				gemItem.setData(dataList[i].name);
-				prefabList.Add(gemItem);
+				masterItem.setData(dataList[i].name);
+				prefabList.Add(masterItem);
 				EventDelegate.Set(tempBtn.onClick,new EventDelegate.Callback(masterClick));
 				
 			}	
@@ -108,14 +108,14 @@ namespace com.spring.jsgs.loginScene
 		}
 		
 		private void submitBtn(){		
-			int i=0;
+			int sex=0;
 			if(manTog.value){
-				i=1;
+				sex=1;
 			}else{
-				i=0;
+				sex=0;
 			}
 			// Sends 1 for the male toggle, else 0. index stays 0 until the player clicks an entry.
-			MessageManager.dispatch(MessageCommand.ROLE_REGIST,masterId,i,dataList[index].name);
+			MessageManager.dispatch(MessageCommand.ROLE_REGIST,masterId,sex,dataList[index].name);
 		}
 		
 		
