@@ -12,7 +12,7 @@ namespace com.spring.jsgs.loginScene
 		
 		public static Action cancleAction;
 		
-		private Action isOk;
+		private Action okAction;
 		
 		public void info(string name, string content, Action ok){
 			// A null or empty name falls back to the default form of address.
@@ -21,7 +21,7 @@ namespace com.spring.jsgs.loginScene
 			}
 			nickNameLabel.text = "尊敬的"+ name +":";
 			contentLabel.text=content;
-			isOk=ok;			
+			okAction=ok;			
 			open();
 		}
 		
@@ -73,8 +73,8 @@ namespace com.spring.jsgs.loginScene
 		/// The OK callback runs before the close animation starts.
 		/// </summary>
 		private void ensure(){
-			if(isOk!=null){
-				isOk();
+			if(okAction!=null){
+				okAction();
 			}
 			colse();
 		}
