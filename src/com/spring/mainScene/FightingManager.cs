@@ -82,15 +82,15 @@ namespace com.spring.mainScene
 			
 			public void setData(Vector3 pTvp,Vector3 eTvp,Animator pAnimator,Animator eAnimator,AttackData attackData,PlayerData playerData){
 				int attackerId		= attackData.attacker;
-				int beatErID		= attackData.targetId;
+				int targetId		= attackData.targetId;
 				
-				long attackErID		= playerData.attackId;
-				long playerAttackID	= playerData.entityId;
+				long playerTargetId	= playerData.attackId;
+				long playerId		= playerData.entityId;
 				
 				// If the room lookup finds no entity, the local player data stands in, so
 				// attackEntity and targetEntity are never null after this.
 				attackEntity		= DataCache.roomData.roomDetailData.getFightEntityData(attackerId,true);
-				targetEntity		= DataCache.roomData.roomDetailData.getFightEntityData(beatErID,true);
+				targetEntity		= DataCache.roomData.roomDetailData.getFightEntityData(targetId,true);
 				if (attackEntity == null) {
 					attackEntity = playerData;
 				} 
@@ -102,21 +102,21 @@ namespace com.spring.mainScene
 				// uses the two fixed panel positions; otherwise, if the player is hit by someone
 				// else, the start is that attacker's button position plus its parent's offset. In
 				// any other case the positions stay zero and both animators stay null.
-				if (attackerId == attackErID || beatErID == attackErID) {
-					if(playerAttackID == attackerId){
+				if (attackerId == playerTargetId || targetId == playerTargetId) {
+					if(playerId == attackerId){
 						vIlp = pTvp;
 						vElp = eTvp;
 						
 						attackAnimator = pAnimator;
 						targetAnimator = eAnimator;
-					}else if(playerAttackID == beatErID){
+					}else if(playerId == targetId){
 						vIlp = eTvp;
 						vElp = pTvp;
 						
 						attackAnimator	= eAnimator;
 						targetAnimator	= pAnimator;
 					}
-				}else if(playerAttackID == beatErID){
+				}else if(playerId == targetId){
 					vIlp = eTvp;
 					if(attackEntity!=null){
 						// Button position is made panel-relative by adding the parent's x and y;
@@ -549,8 +549,7 @@ namespace com.spring.mainScene
 			int attackerID			= DataCache.attackData.attacker;
 			int beatenID			= DataCache.attackData.targetId;
 			
-			long attackerTargetID	= DataCache.playerData.mySelfData.attackId;
-			long playerAttackID		= DataCache.playerData.mySelfData.entityId;
+			long playerTargetID		= DataCache.playerData.mySelfData.attackId;
 			showFightMsgStr(DataCache.attackData);
 			AttackResults tResults	= DataCache.attackData.attackResults;
 			AttackPackets ACPack	= new AttackPackets();
@@ -558,7 +557,7 @@ namespace com.spring.mainScene
 			// A Null result gives no projectile; the combat text is still written by
 			// showFightMsgStr.
 			if (tResults != AttackResults.Null) {
-				if (attackerID == attackerTargetID || beatenID == attackerTargetID) {
+				if (attackerID == playerTargetID || beatenID == playerTargetID) {
 					setEnemyData();
 				}
 				attackEffect(ACPack);
