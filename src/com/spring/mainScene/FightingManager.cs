@@ -257,7 +257,7 @@ namespace com.spring.mainScene
 		/// </summary>
 		/// <param name="e">E.</param>
 		private void onUniqueSkillEnd(TweenEvent e){
-			GameObject tGObject	= (e.parms as object[])[0] as GameObject;
+			GameObject tGObject	= e.parms[0] as GameObject;
 			coolOffUniqueSkillBtnList.Remove(tGObject);//冷却完毕后删除
 			// A button still shown on the panel is not pooled here; setUniqueSkillBtn pools it the
 			// next time it clears the panel.
@@ -426,7 +426,7 @@ namespace com.spring.mainScene
 					tempGObject.transform.parent 	= skillBtnObj.transform;
 					tempGObject.transform.localScale	= new Vector3(1,1,1);
 					tempGObject.name				= "gestMovesBtn"+dataList[idx].id;
-					UIButtonMessage pButtonMessage	= tempGObject.transform.GetComponent<UIButtonMessage>() as UIButtonMessage;
+					UIButtonMessage pButtonMessage	= tempGObject.transform.GetComponent<UIButtonMessage>();
 					pButtonMessage.target			= gameObject;
 					Transform nBtn					= tempGObject.transform.FindChild("Label");
 					nBtn.GetComponent<UILabel>().text= dataList[idx].name;
@@ -475,7 +475,7 @@ namespace com.spring.mainScene
 				}
 				usGameObject.transform.parent		= uniqueSkillPanel.transform;
 				usGameObject.transform.localScale	= new Vector3(1,1,1);
-				UIButtonMessage tempButtonMessage	= usGameObject.transform.GetComponent<UIButtonMessage>() as UIButtonMessage;
+				UIButtonMessage tempButtonMessage	= usGameObject.transform.GetComponent<UIButtonMessage>();
 				tempButtonMessage.target			= gameObject;
 				usGameObject.name					= tSkillsBtnName;
 				usGameObject.SetActive(true);
@@ -718,7 +718,7 @@ namespace com.spring.mainScene
 		}
 		
 		private void tComplete(TweenEvent eTween){
-			System.Action cBack	= (eTween.parms as object[])[0] as System.Action;
+			System.Action cBack	= eTween.parms[0] as System.Action;
 			if (cBack!=null) {
 				cBack();
 			}
@@ -747,7 +747,7 @@ namespace com.spring.mainScene
 			tempObject.transform.localPosition = vIlpR;
 			tempObject.transform.localScale	= new Vector3(1,1,1);
 			tempObject.SetActive(true);
-			UISprite temSprite	=  tempObject.transform.FindChild("Sprite").GetComponent<UISprite>() as UISprite;
+			UISprite temSprite	=  tempObject.transform.FindChild("Sprite").GetComponent<UISprite>();
 			if (tempAnimator != null) {
 				tempAnimator.SetTrigger("isMove");
 				temSprite.width		= temSprite.height = 80;//武器
@@ -783,7 +783,7 @@ namespace com.spring.mainScene
 				float angle	= 0;
 				
 				if(vIlp != enemyTvp){
-					angle		= (-1)*(float)Math.Tan((double)((Math.Abs(vIlp.y-vElp.y)/Math.Abs(vIlp.x-vElp.x))));
+					angle		= (-1)*(float)Math.Tan(Math.Abs(vIlp.y-vElp.y)/Math.Abs(vIlp.x-vElp.x));
 					if (angle>0) {//第一象限与第三象限
 						angle -=90;
 					}else if (angle>-10) {
@@ -801,12 +801,10 @@ namespace com.spring.mainScene
 		}
 		
 		private void onTSComplete(TweenEvent eTween){
-			GameObject tempObject	= (eTween.parms as object[])[0]as GameObject;
-			// The result is cast back through byte, so AttackResults is treated as having a byte
-			// underlying type.
-			AttackResults tempAR	= (AttackResults)(byte)(eTween.parms as object[])[1];
-			Animator tempTAnimator	= (eTween.parms as object[])[2] as Animator;
-			int tempDamage			= (int)(eTween.parms as object[])[3];
+			GameObject tempObject	= eTween.parms[0] as GameObject;
+			AttackResults tempAR	= (AttackResults)eTween.parms[1];
+			Animator tempTAnimator	= eTween.parms[2] as Animator;
+			int tempDamage			= (int)eTween.parms[3];
 			string tempString		= string.Empty;
 			if (tempAR == AttackResults.Damage) {
 				tempString			= "[ff0000]-"+Math.Abs(tempDamage)+"[-]";
@@ -908,7 +906,7 @@ namespace com.spring.mainScene
 		}
 
 		private void destroyTObj(TweenEvent eTween){
-			GameObject dlObject	= (eTween.parms as object[])[0] as GameObject;
+			GameObject dlObject	= eTween.parms[0] as GameObject;
 			
 			dlObject.SetActive(false);
 			dlObject.transform.parent			= null;
@@ -918,7 +916,7 @@ namespace com.spring.mainScene
 		}
 		
 		private void damageLabelTweenEnd(TweenEvent eTween){
-			GameObject dlObject	= (eTween.parms as object[])[0] as GameObject;
+			GameObject dlObject	= eTween.parms[0] as GameObject;
 			
 			dlObject.SetActive(false);
 			IdleDamageLabelList.Add(dlObject);
