@@ -558,8 +558,8 @@ namespace com.spring.mainScene
 												// the player, compared by reference rather than by
 												// id.
 												if (str != string.Empty) {
-														string fer1Str = (object)fer1 != (object)DataCache.playerData.mySelfData ? fer1.kindName : "你";
-														string fer2Str = (object)fer2 != (object)DataCache.playerData.mySelfData ? fer2.kindName : "你";
+														string fer1Str = fer1 != DataCache.playerData.mySelfData ? fer1.kindName : "你";
+														string fer2Str = fer2 != DataCache.playerData.mySelfData ? fer2.kindName : "你";
 														str = str.Replace ("$N", "[ff9900]" + fer1Str + "[-]");
 														str = str.Replace ("$n", "[ff9900]" + fer2Str + "[-]");
 														str = "[ff0000]" + str + "[-]";
@@ -627,7 +627,7 @@ namespace com.spring.mainScene
 		
 				private void tweenPositionEnd (TweenEvent e)
 				{
-						GameObject go = ((object[])e.parms) [0] as GameObject;	
+						GameObject go = e.parms [0] as GameObject;	
 						go.SetActive (false);
 				}
 		
@@ -659,7 +659,7 @@ namespace com.spring.mainScene
 								mySequence.Append (HOTween.To (itemPanel, .5f, new TweenParms ().Prop ("alpha", 1).Ease (EaseType.EaseInSine)));
 								mySequence.Insert (2f, HOTween.To (itemPanel, .2f, new TweenParms ().Prop ("alpha", 0).Ease (EaseType.EaseInSine).OnComplete (
 										(TweenEvent eTween) => {
-												GameObject go = ((object[])eTween.parms) [0] as GameObject;	
+												GameObject go = eTween.parms [0] as GameObject;	
 												go.SetActive (false);
 										}, randomEventsPanel)));
 								mySequence.Play ();
