@@ -460,7 +460,7 @@ namespace com.spring.mainScene{
 				// not an EntityMutualType falls through to Null and is sent back as a custom
 				// action name.
 				if(eTypeList[i] is EntityMutualType){
-					type=(EntityMutualType)(byte)eTypeList[i];
+					type=(EntityMutualType)eTypeList[i];
 				}
 				switch(type)
 				{
@@ -544,7 +544,7 @@ namespace com.spring.mainScene{
 			string str=string.Empty;
 			EntityMutualType type=EntityMutualType.Null;
 			if(eTypeStr is EntityMutualType){
-				type=(EntityMutualType)(byte)eTypeStr;
+				type=(EntityMutualType)eTypeStr;
 			}
 			switch(type)
 			{
