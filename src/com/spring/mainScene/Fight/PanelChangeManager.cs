@@ -52,7 +52,7 @@ namespace com.spring.mainScene.Fight
 			if(eData is Monster)
 			{
 				Monster monster 	= eData as Monster;
-				string ppp 			= "characters/";
+				string folder 		= "characters/";
 				// An imgId of 0 falls back to the character id, so a monster with id 12 loads
 				// "characters/12".
 				if(monster.characterData.imgId == 0)
@@ -63,7 +63,7 @@ namespace com.spring.mainScene.Fight
 				{
 					newimgName 		=  Convert.ToString(monster.characterData.imgId);
 				}
-				newimgName 			=	ppp + newimgName;
+				newimgName 			=	folder + newimgName;
 			}
 			else if( eData is PlayerData)
 			{
