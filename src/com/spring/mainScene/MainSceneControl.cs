@@ -489,7 +489,6 @@ namespace com.spring.mainScene
 								int attacker = DataCache.attackData.attacker;
 								int tagId = DataCache.attackData.targetId;
 								long mId = DataCache.playerData.mySelfData.entityId;
-								long mTagId = DataCache.playerData.mySelfData.attackId;  
 								//判定战斗双方是否包含有用户本人
 								if (attacker == mId || tagId == mId) {
 										fightingPanel.SetActive (true);
@@ -523,31 +522,31 @@ namespace com.spring.mainScene
 										}       	
 								}
 				
-								FightEntity fer1 = DataCache.roomData.roomDetailData.getFightEntityData (attacker, true);
+								FightEntity attackerEntity = DataCache.roomData.roomDetailData.getFightEntityData (attacker, true);
 								//处理对非本用户的战斗结束时的btn状态变化；
-								if (fer1 != null && fer1.entityId != mId) {
-										fer1.attackId = tagId;
-										roomEntityManager.setEntityBtnStatus (fer1);
+								if (attackerEntity != null && attackerEntity.entityId != mId) {
+										attackerEntity.attackId = tagId;
+										roomEntityManager.setEntityBtnStatus (attackerEntity);
 								}       
 				
 								if (DataCache.attackData.attackResults == AttackResults.Killed || DataCache.attackData.attackResults == AttackResults.Stunned || DataCache.attackData.attackResults == AttackResults.WasDefeated) {
-										FightEntity fer2 = DataCache.roomData.roomDetailData.getFightEntityData (tagId, true);
+										FightEntity targetEntity = DataCache.roomData.roomDetailData.getFightEntityData (tagId, true);
 										// getFightEntityData does not return the player's own data
 										// here, so the player's record is used for either side
 										// when absent.
-										if (fer1 == null && attacker == mId) {
-												fer1 = DataCache.playerData.mySelfData;
+										if (attackerEntity == null && attacker == mId) {
+												attackerEntity = DataCache.playerData.mySelfData;
 										}
-										if (fer2 == null && tagId == mId) {
-												fer2 = DataCache.playerData.mySelfData;
+										if (targetEntity == null && tagId == mId) {
+												targetEntity = DataCache.playerData.mySelfData;
 										}
-										if (fer1 != null && fer2 != null) {
+										if (attackerEntity != null && targetEntity != null) {
 												string str = string.Empty;
 												if (str == string.Empty || str == null) {
 														if (DataCache.attackData.attackResults == AttackResults.Killed) {
-																str = fer2.kindName + "「啪」地一声倒在地上，嘴角溢出几丝鲜血，痛苦的挣扎了几下就死了。\n$n被$N杀死了。";
+																str = targetEntity.kindName + "「啪」地一声倒在地上，嘴角溢出几丝鲜血，痛苦的挣扎了几下就死了。\n$n被$N杀死了。";
 														} else if (DataCache.attackData.attackResults == AttackResults.Stunned) {
-																str = "[ff7f50]" + fer2.kindName + "脚下一个不稳，跌在地上一动也不动了,就此昏了过去。[-]\n$n被$N击晕了。";
+																str = "[ff7f50]" + targetEntity.kindName + "脚下一个不稳，跌在地上一动也不动了,就此昏了过去。[-]\n$n被$N击晕了。";
 														} else if (DataCache.attackData.attackResults == AttackResults.WasDefeated) {
 																str = "$N哈哈大笑，说道：承让了。";
 														}
@@ -558,10 +557,10 @@ namespace com.spring.mainScene
 												// the player, compared by reference rather than by
 												// id.
 												if (str != string.Empty) {
-														string fer1Str = fer1 != DataCache.playerData.mySelfData ? fer1.kindName : "你";
-														string fer2Str = fer2 != DataCache.playerData.mySelfData ? fer2.kindName : "你";
-														str = str.Replace ("$N", "[ff9900]" + fer1Str + "[-]");
-														str = str.Replace ("$n", "[ff9900]" + fer2Str + "[-]");
+														string attackerName = attackerEntity != DataCache.playerData.mySelfData ? attackerEntity.kindName : "你";
+														string targetName = targetEntity != DataCache.playerData.mySelfData ? targetEntity.kindName : "你";
+														str = str.Replace ("$N", "[ff9900]" + attackerName + "[-]");
+														str = str.Replace ("$n", "[ff9900]" + targetName + "[-]");
 														str = "[ff0000]" + str + "[-]";
 														MessageManager.dispatch ("MainScene.OpenInfoMsgPanel", str, false, false, string.Empty);	
 												}
