@@ -175,10 +175,10 @@ namespace com.spring.mainScene
             roomEntityManager = parTrans.FindChild("PanelEntity").GetComponent<RoomEntityManager>();
 
 
-            Transform parTrans1 = parTrans.parent.FindChild("PanelBottom");
-            dialogBtn = parTrans1.FindChild("PanelInfo").FindChild("PanelEntityInfoMsg").FindChild("Button1").gameObject;
-            packageBtn = parTrans1.FindChild("PanelMainMenu").FindChild("ToggleGrid").FindChild("Toggle3").gameObject;
-            jiaoseBtn = parTrans1.FindChild("PanelMainMenu").FindChild("ToggleGrid").FindChild("Toggle2").gameObject;
+            Transform bottomTrans = parTrans.parent.FindChild("PanelBottom");
+            dialogBtn = bottomTrans.FindChild("PanelInfo").FindChild("PanelEntityInfoMsg").FindChild("Button1").gameObject;
+            packageBtn = bottomTrans.FindChild("PanelMainMenu").FindChild("ToggleGrid").FindChild("Toggle3").gameObject;
+            jiaoseBtn = bottomTrans.FindChild("PanelMainMenu").FindChild("ToggleGrid").FindChild("Toggle2").gameObject;
             comeBackBtn = parTrans.FindChild("PanelButton").FindChild("ComeBack").gameObject;
             kufuBtn = parTrans.parent.FindChild("PanelPopups").FindChild("Panel_Role").FindChild("PanelBtns").FindChild("Check_WuGong").gameObject;
             panelCloseBtn = parTrans.parent.FindChild("PanelPopups").FindChild("Panel_Shop").FindChild("Btn_Close").gameObject;
