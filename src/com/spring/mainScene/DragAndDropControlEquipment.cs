@@ -131,15 +131,15 @@ namespace com.spring.mainScene
 		/// <summary>
 		/// 将每个分组的子对象加入列表
 		/// </summary>
-		void findObjectAdd(List<GameObject> gList1, List<List<GameObject>> glist2)
+		void findObjectAdd(List<GameObject> groupObjectList, List<List<GameObject>> groupChildList)
 		{
-			for (int groupCount = gList1.Count, i = 0; i < groupCount; i++)
+			for (int groupCount = groupObjectList.Count, i = 0; i < groupCount; i++)
 			{
-				int childCount = gList1[i].transform.childCount;
-				glist2.Add(new List<GameObject>());
+				int childCount = groupObjectList[i].transform.childCount;
+				groupChildList.Add(new List<GameObject>());
 				for (int j = 0; j < childCount; j++)
 				{
-					glist2[i].Add(gList1[i].transform.GetChild(j).gameObject);
+					groupChildList[i].Add(groupObjectList[i].transform.GetChild(j).gameObject);
 				}
 			}
 		}
