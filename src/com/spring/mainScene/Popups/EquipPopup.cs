@@ -58,13 +58,13 @@ namespace com.spring.mainScene.Popups
 				getPropString();
 				// getId returns a different value only when item.id is one of the player's own
 				// equipment instances; a plain kind id comes back unchanged.
-				long kindId = item.id;
-				long id = getId(kindId);
+				long itemId = item.id;
+				long kindId = getId(itemId);
 				// The item is an owned instance, so it has a level, a bonus value and gem sockets
 				// of its own.
-				if(kindId != id)
+				if(itemId != kindId)
 				{
-					currentEquip = getEquipData(kindId);
+					currentEquip = getEquipData(itemId);
 					levelLabel.text = "等级：" + currentEquip.level;
 					colorLabel.text = "品质：" + getColorName(currentEquip.color);
 					// Shows the base value from the equipment template, then the instance bonus in

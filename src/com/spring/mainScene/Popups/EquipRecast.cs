@@ -390,11 +390,10 @@ namespace com.spring.mainScene.Popups
 			holeProp3.text = string.Empty;
 			holeProp4.text = string.Empty;
 
-			long kindId = EquipUpgrade.currentItem.id;
-			long id = getId(kindId);
+			long kindId = getId(EquipUpgrade.currentItem.id);
 			// Only owned instances have sockets; for a plain kind id, holeCount and the toggles
 			// keep what init set.
-			if(EquipUpgrade.currentItem.id != id)
+			if(EquipUpgrade.currentItem.id != kindId)
 			{
 				holeCount = 0;
 

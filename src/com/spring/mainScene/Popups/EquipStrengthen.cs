@@ -149,11 +149,10 @@ namespace com.spring.mainScene.Popups
 		{
 			getPropString();
 
-			long kindId = EquipUpgrade.currentItem.id;
-			long id = getId(kindId);
+			long kindId = getId(EquipUpgrade.currentItem.id);
 			// Only an owned instance has a level and bonus; a plain kind shows level 0 and the
 			// base value alone.
-			if(EquipUpgrade.currentItem.id != id)
+			if(EquipUpgrade.currentItem.id != kindId)
 			{
 				equip = getEquipData(EquipUpgrade.currentItem.id);
 
