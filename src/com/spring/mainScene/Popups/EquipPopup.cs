@@ -109,10 +109,10 @@ namespace com.spring.mainScene.Popups
 		void Start()
 		{
 			// All four buttons share btnClick, which tells them apart by GameObject name.
-			EventDelegate.Set (equipBtn.onClick, new EventDelegate.Callback(btnClick));
-			EventDelegate.Set (strenghenBtn.onClick, new EventDelegate.Callback(btnClick));
-			EventDelegate.Set (sellBtn.onClick, new EventDelegate.Callback(btnClick));
-			EventDelegate.Set (collider.onClick, new EventDelegate.Callback(btnClick));
+			EventDelegate.Set (equipBtn.onClick, btnClick);
+			EventDelegate.Set (strenghenBtn.onClick, btnClick);
+			EventDelegate.Set (sellBtn.onClick, btnClick);
+			EventDelegate.Set (collider.onClick, btnClick);
 		}
 
 		/// <summary>
@@ -158,17 +158,17 @@ namespace com.spring.mainScene.Popups
 			sellBtn.gameObject.SetActive (false);
 			// The success rate and the cost arrive in separate callbacks, so the two labels can
 			// fill in either order.
-			PopupClient.strengthRate ("strengthRate", new System.Action<int, JsonObject> (getStrenngthRata));
+			PopupClient.strengthRate ("strengthRate", getStrenngthRata);
 
 			// A positive key asks the server by bag index; otherwise it asks by equipment type
 			// with index 0.
 			if (key > 0)
 			{
-				PopupClient.getData(4, string.Empty, key, new System.Action<int, JsonObject>(getCost));
+				PopupClient.getData(4, string.Empty, key, getCost);
 			}
 			else
 			{
-				PopupClient.getData (4, type, 0, new System.Action<int, JsonObject> (getCost));
+				PopupClient.getData (4, type, 0, getCost);
 			}
 		}
 		
@@ -192,7 +192,7 @@ namespace com.spring.mainScene.Popups
 				case "sellBtn"://出售
 					// Selling is refused below player level 10.
 					if(DataCache.playerData.mySelfData.level >= 10)
-						PopupClient.sellItem(key, 1, new System.Action<int, JsonObject>(sellItemBackTrue));
+						PopupClient.sellItem(key, 1, sellItemBackTrue);
 					else
 						MessageManager.dispatch("MainScene.PopupsMsg","你等级较低，请不要轻易卖出你的武器。");
 					break;

@@ -90,16 +90,16 @@ namespace com.spring.mainScene.Popups
 
 		void Start()
 		{
-			EventDelegate.Set(recastBtn.onClick, new EventDelegate.Callback(recastRequest));
-			EventDelegate.Set(lockToggle1.onChange, new EventDelegate.Callback(lockTog));
-			EventDelegate.Set(lockToggle2.onChange, new EventDelegate.Callback(lockTog));
-			EventDelegate.Set(lockToggle3.onChange, new EventDelegate.Callback(lockTog));
-			EventDelegate.Set(lockToggle4.onChange, new EventDelegate.Callback(lockTog));
+			EventDelegate.Set(recastBtn.onClick, recastRequest);
+			EventDelegate.Set(lockToggle1.onChange, lockTog);
+			EventDelegate.Set(lockToggle2.onChange, lockTog);
+			EventDelegate.Set(lockToggle3.onChange, lockTog);
+			EventDelegate.Set(lockToggle4.onChange, lockTog);
 
-			EventDelegate.Set(holeBtn1.onClick, new EventDelegate.Callback(holeClick));
-			EventDelegate.Set(holeBtn2.onClick, new EventDelegate.Callback(holeClick));
-			EventDelegate.Set(holeBtn3.onClick, new EventDelegate.Callback(holeClick));
-			EventDelegate.Set(holeBtn4.onClick, new EventDelegate.Callback(holeClick));
+			EventDelegate.Set(holeBtn1.onClick, holeClick);
+			EventDelegate.Set(holeBtn2.onClick, holeClick);
+			EventDelegate.Set(holeBtn3.onClick, holeClick);
+			EventDelegate.Set(holeBtn4.onClick, holeClick);
 
 			EventDelegate.Set(colliderBtn.onClick, closeGem);
 
@@ -219,11 +219,11 @@ namespace com.spring.mainScene.Popups
 			// with index 0; the same rule applies below.
 			if(EquipUpgrade.currentItem.bagIndex > 0)
 			{
-				PopupClient.setEquipHole(string.Empty, holeId, id, EquipUpgrade.currentItem.bagIndex, new System.Action<int, JsonObject>(setHoleBack));
+				PopupClient.setEquipHole(string.Empty, holeId, id, EquipUpgrade.currentItem.bagIndex, setHoleBack);
 			}
 			else
 			{
-				PopupClient.setEquipHole(EquipUpgrade.currentItem.type, holeId, id, 0, new System.Action<int, JsonObject>(setHoleBack));
+				PopupClient.setEquipHole(EquipUpgrade.currentItem.type, holeId, id, 0, setHoleBack);
 			}
 		}
 
@@ -330,11 +330,11 @@ namespace com.spring.mainScene.Popups
 		{
 			if(EquipUpgrade.currentItem.bagIndex > 0)
 			{
-				PopupClient.getRecastData(string.Empty, EquipUpgrade.currentItem.bagIndex, count, new System.Action<int, JsonObject>(getCost));
+				PopupClient.getRecastData(string.Empty, EquipUpgrade.currentItem.bagIndex, count, getCost);
 			}
 			else
 			{
-				PopupClient.getRecastData(EquipUpgrade.currentItem.type, 0, count, new System.Action<int, JsonObject>(getCost));
+				PopupClient.getRecastData(EquipUpgrade.currentItem.type, 0, count, getCost);
 			}
 		}
 
@@ -346,11 +346,11 @@ namespace com.spring.mainScene.Popups
 			{
 				if(EquipUpgrade.currentItem.bagIndex > 0)
 				{
-					PopupClient.recastEquip(string.Empty, getLockList(), EquipUpgrade.currentItem.bagIndex, new System.Action<int, JsonObject>(recastBack));
+					PopupClient.recastEquip(string.Empty, getLockList(), EquipUpgrade.currentItem.bagIndex, recastBack);
 				}
 				else
 				{
-					PopupClient.recastEquip(EquipUpgrade.currentItem.type, getLockList(), 0, new System.Action<int, JsonObject>(recastBack));
+					PopupClient.recastEquip(EquipUpgrade.currentItem.type, getLockList(), 0, recastBack);
 				}
 			}
 			else

@@ -75,11 +75,11 @@ namespace com.spring.mainScene.Popups
 			// A positive bag index identifies the item; otherwise the type is sent with index 0.
 			if(EquipUpgrade.currentItem.bagIndex > 0)
 			{
-				PopupClient.strengthenEquip(string.Empty, EquipUpgrade.currentItem.bagIndex, new System.Action<int, JsonObject>(strenngthBack));
+				PopupClient.strengthenEquip(string.Empty, EquipUpgrade.currentItem.bagIndex, strenngthBack);
 			}
 			else
 			{
-				PopupClient.strengthenEquip(EquipUpgrade.currentItem.type, 0, new System.Action<int, JsonObject>(strenngthBack));
+				PopupClient.strengthenEquip(EquipUpgrade.currentItem.type, 0, strenngthBack);
 			}
 		}
 
@@ -88,15 +88,15 @@ namespace com.spring.mainScene.Popups
 		{
 			if(EquipUpgrade.currentItem.bagIndex > 0)
 			{
-				PopupClient.getData (4, string.Empty, EquipUpgrade.currentItem.bagIndex, new System.Action<int, JsonObject> (getCost));
+				PopupClient.getData (4, string.Empty, EquipUpgrade.currentItem.bagIndex, getCost);
 			}
 			else
 			{
-				PopupClient.getData (4, EquipUpgrade.currentItem.type, 0, new System.Action<int, JsonObject> (getCost));
+				PopupClient.getData (4, EquipUpgrade.currentItem.type, 0, getCost);
 			}
 			// The rate is fetched on its own request, so cost and rate labels update
 			// independently.
-			PopupClient.strengthRate ("strengthRate", new System.Action<int, JsonObject> (getStrenngthRata));
+			PopupClient.strengthRate ("strengthRate", getStrenngthRata);
 		}
 
 		//成功率
