@@ -38,7 +38,7 @@ namespace com.spring.mainScene.Popups
 
         private long currentId = 0;
         private long currenNum;
-        private long idd;
+        private long resultId;
         void Start()
         {
             spriteList = new List<UISprite> { sprite1, sprite2, sprite3, sprite4, sprite5, sprite6 };
@@ -149,11 +149,11 @@ namespace com.spring.mainScene.Popups
                 spriteList[i].transform.localPosition = positionList[i];
             }
             compoundBtn.isEnabled = true;
-            // idd is set by compoundBack on success, so the result shows only if the server
+            // resultId is set by compoundBack on success, so the result shows only if the server
             // answered before the animation ended.
-            if (idd > 0)
+            if (resultId > 0)
             {
-                spriteList[5].spriteName = idd + string.Empty;
+                spriteList[5].spriteName = resultId + string.Empty;
             }
             initSprite();
         }
@@ -163,7 +163,7 @@ namespace com.spring.mainScene.Popups
             if (currentId > 0 && currenNum >= 5)
             {
                 spriteList[5].spriteName = string.Empty;
-                idd = 0;
+                resultId = 0;
                 PopupClient.convertGem(currentId, 5, compoundBack);
                 for (int i = 0; i < spriteList.Count - 1; i++)
                 {
@@ -190,10 +190,10 @@ namespace com.spring.mainScene.Popups
                         // On success five gems leave the stock and the result id is the next id,
                         // capped at 5207.
                         currenNum -= 5;
-                        idd = currentId + 1;
-                        if (idd > 5207)
+                        resultId = currentId + 1;
+                        if (resultId > 5207)
                         {
-                            idd = 5207;
+                            resultId = 5207;
                         }
                     }
                     // The message is shown for every status, success included.
