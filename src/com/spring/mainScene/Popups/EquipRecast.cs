@@ -159,10 +159,10 @@ namespace com.spring.mainScene.Popups
 					if(item.kind == "gem")
 					{
 						gemList.Add(itemsList[i]);
-						Items xx = itemsList[i];
+						Items bagItem = itemsList[i];
 						// Each colour has one slot, so a later stack of the same colour replaces
 						// the earlier one in that slot.
-						setGemColor(item.color, xx.id, getCount(itemsList[i].id), xx.key);
+						setGemColor(item.color, bagItem.id, getCount(itemsList[i].id), bagItem.key);
 					}
 				}
 			}
