@@ -36,10 +36,10 @@ namespace com.spring.mainScene.Popups
 
         private void btnClick()
         {
-            int value = 0, value1 = 0;
-            string str = cPriceInput.value;
-            string str1 = yPriceInput.value;
-            if (str == string.Empty && str1 == string.Empty)
+            int bid = 0, buyout = 0;
+            string bidText = cPriceInput.value;
+            string buyoutText = yPriceInput.value;
+            if (bidText == string.Empty && buyoutText == string.Empty)
             {
                 open(false,0);
                 return;
@@ -47,23 +47,23 @@ namespace com.spring.mainScene.Popups
             
             // When only one of the two prices is filled in, nothing happens and no message is
             // shown.
-            if(str !=string.Empty && str1 != string.Empty)
+            if(bidText !=string.Empty && buyoutText != string.Empty)
             {
-                value = Convert.ToInt32(str);
+                bid = Convert.ToInt32(bidText);
                 // The bid must be at least the item value passed to open(). The buyout must not be
                 // below the bid, equal values pass. Convert.ToInt32 throws on text that is not a
                 // number.
-                if (value >= gold)
+                if (bid >= gold)
                 {
-                    value1 = Convert.ToInt32(str1);
-                    if (value > value1)
+                    buyout = Convert.ToInt32(buyoutText);
+                    if (bid > buyout)
                     {
                         label.text = "一口价必须大于竞拍的价格。";
                         return;
                     }
                     // index is the key of the selected bag item. It stays 0 if no "GetPackageId"
                     // event arrived since the popup started.
-                    PopupClient.auctionToNpc(index,value,value1,auctionBack);
+                    PopupClient.auctionToNpc(index,bid,buyout,auctionBack);
                     open(false,0);
                 }
                 else
