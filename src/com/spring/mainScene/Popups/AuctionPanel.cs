@@ -108,8 +108,8 @@ namespace com.spring.mainScene.Popups
                     // does nothing.
                     if (currentItem != null && input_jpj.value != string.Empty)
                     {
-                        string tempStr = "是否花费" + input_jpj.value + "两黄金竞拍" + currentItem.name;
-                        popup.info(tempStr, compareBtnClick, popup.close);
+                        string bidQuestion = "是否花费" + input_jpj.value + "两黄金竞拍" + currentItem.name;
+                        popup.info(bidQuestion, compareBtnClick, popup.close);
                     }
                     break;
                 case "Btn_ykj":
@@ -117,8 +117,8 @@ namespace com.spring.mainScene.Popups
                     // blocks the fixed-price purchase.
                     if (currentItem != null && input_jpj.value != string.Empty)
                     {
-                        string tempStr1 = "是否一口价购买" + currentItem.name;
-                        popup.info(tempStr1, yikouBtnClick, popup.close);
+                        string buyQuestion = "是否一口价购买" + currentItem.name;
+                        popup.info(buyQuestion, yikouBtnClick, popup.close);
                     }
                     break;
                 default:
@@ -293,56 +293,56 @@ namespace com.spring.mainScene.Popups
             }
             else
             {
-                var item2 = getItemData(item.kindId);
+                var itemData = getItemData(item.kindId);
                 sprite_item.atlas = itemsAtlas;
                 // A kind absent from the item table gets an empty description.
-                label_desc.text = item2 != null ? item2.desc : string.Empty;
+                label_desc.text = itemData != null ? itemData.desc : string.Empty;
                 int heal = 0;
                 try
                 {
                     // A non-numeric heal value is rethrown and stops the rest of the description
                     // from being built.
-                    heal = System.Convert.ToInt32(item2 != null ? item2.heal : null);
+                    heal = System.Convert.ToInt32(itemData != null ? itemData.heal : null);
                 }
                 catch (System.Exception)
                 {
                     throw;
                 }
-                if (item2 != null)
+                if (itemData != null)
                 {
                     if (heal > 0)
                     {
                         label_desc.text += "治愈最大气血量百分比：" + heal + "%\t";
                     }
-                    if (item2.hp > 0)
+                    if (itemData.hp > 0)
                     {
-                        label_desc.text += "恢复气血：" + item2.hp + "%\t";
+                        label_desc.text += "恢复气血：" + itemData.hp + "%\t";
                     }
-                    if (item2.maxHp > 0)
+                    if (itemData.maxHp > 0)
                     {
-                        label_desc.text += "气血上限：" + item2.maxHp + "\t";
+                        label_desc.text += "气血上限：" + itemData.maxHp + "\t";
                     }
-                    if (item2.np > 0)
+                    if (itemData.np > 0)
                     {
-                        label_desc.text += "恢复内力：" + item2.np + "%\t";
+                        label_desc.text += "恢复内力：" + itemData.np + "%\t";
                     }
-                    if (item2.maxNp > 0)
+                    if (itemData.maxNp > 0)
                     {
-                        label_desc.text += "内力上限：" + item2.maxNp + "\t";
+                        label_desc.text += "内力上限：" + itemData.maxNp + "\t";
                     }
-                    if (item2.jp > 0)
+                    if (itemData.jp > 0)
                     {
-                        label_desc.text += "恢复体力：" + item2.jp + "\t";
+                        label_desc.text += "恢复体力：" + itemData.jp + "\t";
                     }
-                    if (item2.maxJp > 0)
+                    if (itemData.maxJp > 0)
                     {
-                        label_desc.text += "体力上限：" + item2.maxJp + "\t";
+                        label_desc.text += "体力上限：" + itemData.maxJp + "\t";
                     }
                     // A null quDefuff is not equal to the empty string, so it also reaches
                     // getBuff.
-                    if (item2.quDefuff != string.Empty)
+                    if (itemData.quDefuff != string.Empty)
                     {
-                        label_desc.text += "解除" + getBuff(item2.quDefuff) + "效果\t";
+                        label_desc.text += "解除" + getBuff(itemData.quDefuff) + "效果\t";
                     }
                 }
             }
