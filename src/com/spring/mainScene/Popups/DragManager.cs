@@ -23,7 +23,7 @@ namespace com.spring.mainScene.Popups
         public GameObject grid;
         public EquipItem equipItem;
         public GameObject staticBox;
-        private EquipItem di = new EquipItem();
+        private EquipItem selectedItem = new EquipItem();
         private List<Equip> handleEquipList;    //当前装备数据(未使用)
         private List<EquipItem> equipItemArray;  //装备实例列表
         private PlayerData pd;            //玩家数据   
@@ -38,7 +38,7 @@ namespace com.spring.mainScene.Popups
         private long id;                //装备id
         private int key;                //装备位置
         private int bagIndex;           //背包位置
-        private int rcount = 0;
+        private int slotCount = 0;
         void Start()
         {
             MessageManager.addListener("GetEquipInfo", getEquipId);
@@ -51,8 +51,8 @@ namespace com.spring.mainScene.Popups
             bagCount = pd.bag.itemCount;
             equipList = DataCache.equipmentList.equipmentList;
 
-            // rcount is the number of fixed character slots under staticBox.
-            rcount = staticBox.transform.childCount;
+            // slotCount is the number of fixed character slots under staticBox.
+            slotCount = staticBox.transform.childCount;
 
             rolePic.spriteName = pd.imgId + string.Empty;
 
@@ -80,10 +80,10 @@ namespace com.spring.mainScene.Popups
         private void packageEquip()
         {
             currentOper = true;
-            di = EquipUpgrade.currentItem;
-            key = di.bagIndex;
-            type = di.type;
-            id = di.id;
+            selectedItem = EquipUpgrade.currentItem;
+            key = selectedItem.bagIndex;
+            type = selectedItem.type;
+            id = selectedItem.id;
             PopupClient.equip(key, type, equipBack);
             getEnd();
         }
@@ -92,12 +92,12 @@ namespace com.spring.mainScene.Popups
         {
             equipShow.SetActive(false);
             equipUpgrade.SetActive(true);
-            // True when called by this component itself; only an outside call hands di over to
-            // EquipUpgrade.
-            bool type = go == this.gameObject ? true : false;
-            if (di != null && !type)
+            // True when called by this component itself; only an outside call hands selectedItem
+            // over to EquipUpgrade.
+            bool calledBySelf = go == this.gameObject ? true : false;
+            if (selectedItem != null && !calledBySelf)
             {
-                EquipUpgrade.currentItem = di;
+                EquipUpgrade.currentItem = selectedItem;
             }
         }
         private void goBackEquip(GameObject go)
@@ -111,7 +111,7 @@ namespace com.spring.mainScene.Popups
         {
             // A positive bag index means the item is in the bag, so it is put on; otherwise it is
             // taken off.
-            currentOper = di.bagIndex > 0 ? true : false;//是否穿上装备
+            currentOper = selectedItem.bagIndex > 0 ? true : false;//是否穿上装备
             if (currentOper)
             {
                 PopupClient.equip(key, type, equipBack);
@@ -140,11 +140,11 @@ namespace com.spring.mainScene.Popups
 
         private void getEquipId(Message msg)
         {
-            di = (EquipItem)msg.args[0];
-            key = di.bagIndex;
-            type = di.type;
-            id = di.id;
-            equipPopup.show(di);
+            selectedItem = (EquipItem)msg.args[0];
+            key = selectedItem.bagIndex;
+            type = selectedItem.type;
+            id = selectedItem.id;
+            equipPopup.show(selectedItem);
             if (equipShow.activeSelf)
             {
                 equipPopup.open(true);
@@ -176,8 +176,8 @@ namespace com.spring.mainScene.Popups
 
         private void doUnEquip()
         {
-            Items item = getItems(di.id, bagIndex);
-            string type = di.type;
+            Items item = getItems(selectedItem.id, bagIndex);
+            string type = selectedItem.type;
             //移动
             setType(type, 0);
             DataCache.playerData.mySelfData.bag.addItem(item, 1); 
@@ -240,7 +240,7 @@ namespace com.spring.mainScene.Popups
         {
             // Bag cells are created only while the array holds no more than the slot count, so a
             // second call does not add cells again.
-            if (equipItemArray.Count <= rcount)
+            if (equipItemArray.Count <= slotCount)
             {
                 for (int i = 0; i < bagCount; i++)
                 {
@@ -261,7 +261,7 @@ namespace com.spring.mainScene.Popups
         private void initEquip()
         {
             pd = DataCache.playerData.mySelfData;
-            for (int i = 0; i < rcount; i++)
+            for (int i = 0; i < slotCount; i++)
             {
                 GameObject go = staticBox.transform.GetChild(i).gameObject;
                 EquipItem item = go.GetComponent<EquipItem>();
