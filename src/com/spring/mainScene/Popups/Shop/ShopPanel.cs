@@ -740,9 +740,9 @@ namespace com.spring.mainScene.Popups.Shop
                 string englistProp = prop.Substring(2, firstIndex - 3);
                 int secondIndex = prop.IndexOf("}");
                 string value = prop.Substring(firstIndex + 1, secondIndex - firstIndex - 1);
-                string maxLimitprop = getEquipProp(englistProp);
+                string propName = getEquipProp(englistProp);
                 int intValue = Convert.ToInt32(value);
-                return maxLimitprop + intValue;
+                return propName + intValue;
             }
             return string.Empty;
         }
