@@ -114,10 +114,10 @@ namespace com.spring.mainScene.Popups{
 		public void switchPanel(){
 			// Button rotation is the only open/closed state: 0 means closed, -90 reads back as 270
 			// when open.
-			Vector3 leadr = switchButton.transform.localRotation.eulerAngles;
+			Vector3 angles = switchButton.transform.localRotation.eulerAngles;
 
 			//角度小于270度表示面板关闭，反之则打开
-			controlPanelSwitch(leadr.z<270);
+			controlPanelSwitch(angles.z<270);
 		}
 
 		//控制面板开关
@@ -151,11 +151,11 @@ namespace com.spring.mainScene.Popups{
 				keysStr.Add(pair.Key);
 			}
 			
-			int v1 = entityInfoMsgBtnLabelList.Count;
-			int v2 = keysStr.Count;
+			int labelCount = entityInfoMsgBtnLabelList.Count;
+			int keyCount = keysStr.Count;
 			
-			for(int i=0;i<v1;i++){
-				if(i<v2){
+			for(int i=0;i<labelCount;i++){
+				if(i<keyCount){
 					entityInfoMsgBtnLabelList[i].gameObject.transform.parent.gameObject.SetActive(true);
 					entityInfoMsgBtnLabelList[i].text = keysStr[i];
 				}else{
@@ -195,9 +195,9 @@ namespace com.spring.mainScene.Popups{
 			
 			infoMsgPanelSetData();
 			
-			Vector3 lead = switchButton.transform.localRotation.eulerAngles;
+			Vector3 angles = switchButton.transform.localRotation.eulerAngles;
 			
-			if(lead.z<270){
+			if(angles.z<270){
 				controlPanelSwitch(true);
 			}
 			
@@ -248,9 +248,9 @@ namespace com.spring.mainScene.Popups{
 			
 			setMsgTextStr(mstr);
 			
-			Vector3 lead = switchButton.transform.localRotation.eulerAngles;
+			Vector3 angles = switchButton.transform.localRotation.eulerAngles;
 			
-			if(autoOpen&&lead.z<270){
+			if(autoOpen&&angles.z<270){
 				controlPanelSwitch(true);
 			}
 		}
@@ -275,10 +275,10 @@ namespace com.spring.mainScene.Popups{
 			entityInfoMsgPanel.SetActive(false);
 			currentInfoPanel = InfoMsgPanel;
 			
-			Vector3 lead = switchButton.transform.localRotation.eulerAngles;
+			Vector3 angles = switchButton.transform.localRotation.eulerAngles;
 			
 			// Chat panel only reappears if the info panel is open.
-			if(lead.z>=270){
+			if(angles.z>=270){
 				InfoMsgPanel.SetActive(true);
 			}
 			titleLabel.text = roomName;
@@ -290,9 +290,9 @@ namespace com.spring.mainScene.Popups{
 			entityInfoMsgPanel.SetActive(false);
 			currentInfoPanel = InfoMsgPanel;
 			
-			Vector3 lead = switchButton.transform.localRotation.eulerAngles;
+			Vector3 angles = switchButton.transform.localRotation.eulerAngles;
 			
-			if(lead.z>=270){
+			if(angles.z>=270){
 				InfoMsgPanel.SetActive(true);
 			}
 			titleLabel.text = roomName;
@@ -315,15 +315,15 @@ namespace com.spring.mainScene.Popups{
 			
 			count = msgStrList.Count;
 			
-			int bg = 0;
+			int first = 0;
 			
 			//最多显示最近15条
 			if(count>maxStrCount){
-				// Shows the newest 15; e.g. 25 stored gives bg = 10, entries 10 to 24.
-				bg = count-maxStrCount;
+				// Shows the newest 15; e.g. 25 stored gives first = 10, entries 10 to 24.
+				first = count-maxStrCount;
 			}
 			
-			for(int i=bg;i<count;i++){
+			for(int i=first;i<count;i++){
 				// Every line, even the first, is preceded by a newline, so the text begins with a
 				// blank line.
 				mstr = mstr +"\n" + msgStrList[i];
