@@ -58,7 +58,7 @@ namespace com.spring.mainScene.Popups
 		private const string MENPAI = "540101";//师门消息 
 		private const string PRI = "279106"; //私聊
 		private List<UIButton> menuBtnList;
-		private long num = 0;
+		private long itemNumber = 0;
 		private List<EmotedData> emotedList;
 		private List<string> contactList;
 
@@ -163,10 +163,10 @@ namespace com.spring.mainScene.Popups
 		{
 			// Counts every private message not sent by this player; count is only reset when the
 			// private tab is opened, so repeated refreshes accumulate.
-			string str = DataCache.playerData.mySelfData.name;
+			string myName = DataCache.playerData.mySelfData.name;
 			List<OnChat> ocList = DataCache.chatList.chatList;
 			for (int i = 0; i < ocList.Count; i++) {
-				if (ocList [i].scope == PRI && str != (ocList [i].from)) {
+				if (ocList [i].scope == PRI && myName != ocList [i].from) {
 					count++;
 				}
 			}
@@ -197,8 +197,8 @@ namespace com.spring.mainScene.Popups
 			}
 
 			for (int j = 0; j < list.Count; j++) {
-				int pos0 = cellEnd + j * cellHeight;
-				list [j].gameObject.transform.localPosition = new Vector3 (0, pos0, 0);
+				int y = cellEnd + j * cellHeight;
+				list [j].gameObject.transform.localPosition = new Vector3 (0, y, 0);
 			}
 
 			// The scroll bar is pinned to the end after a short delay so it sees the new layout.
@@ -241,8 +241,8 @@ namespace com.spring.mainScene.Popups
 		{
 			// Destroy is deferred until the end of the frame, so childCount and GetChild stay
 			// valid while the loop runs.
-			int num = grid.transform.childCount; 
-			for (int i = 0; i < num; i++) {
+			int childCount = grid.transform.childCount; 
+			for (int i = 0; i < childCount; i++) {
 				Destroy (grid.transform.GetChild (i).gameObject);
 			}
 		}
@@ -254,7 +254,7 @@ namespace com.spring.mainScene.Popups
 			string name = Convert.ToString (msg.args [0]);
 			string id = Convert.ToString (msg.args [1]);
 			// "你" is how the player's own lines are labelled, so clicking one opens no profile.
-			if ((name == "你" || name == player.name)) {
+			if (name == "你" || name == player.name) {
 				//直接加好友，，不做任何事情
 				name = player.name;
 			} else {
@@ -320,8 +320,8 @@ namespace com.spring.mainScene.Popups
 		{
 			// Button names must contain "_" followed by a single digit 1 to 7; that digit selects
 			// the action, and a name without that form makes the conversion throw.
-			int num = str.IndexOf ("_"); 
-			int functionId = Convert.ToInt32 (str.Substring (num + 1, 1));
+			int underscoreIndex = str.IndexOf ("_"); 
+			int functionId = Convert.ToInt32 (str.Substring (underscoreIndex + 1, 1));
 			switch (functionId) {
 			case 1:
 				sendBtn.isEnabled = true;
@@ -403,7 +403,7 @@ namespace com.spring.mainScene.Popups
 			string imged = pld.imgId;
 			// The request is sent whatever the checks show; a private message to yourself or to
 			// nobody only adds a prompt.
-			if ((currentScope) != MENPAI) {
+			if (currentScope != MENPAI) {
 				if (currentScope == PRI) {
 					//判断不能对自己说话
 					if (player.name.Equals (friendInput.value.Trim ()))
@@ -424,7 +424,7 @@ namespace com.spring.mainScene.Popups
 			collider.SetActive (popupEmotion.activeSelf);
 			// The emote grid is built once, on first open; it reads emotedList[0..19] and so needs
 			// at least 20 entries.
-			if ((emotionGrid.transform).childCount == 0) {
+			if (emotionGrid.transform.childCount == 0) {
 				for (int i = 0; i < 20; i++) {
 					ChatListItem cli = (ChatListItem)Instantiate (chatListItem);
 					cli.transform.parent = emotionGrid.transform;
@@ -448,7 +448,7 @@ namespace com.spring.mainScene.Popups
 			check = reg.IsMatch (str);
 			if (!check) {
 				for (int k = 0; k < emotedList.Count; k++) {
-					if (str == (emotedList [k].name)) {
+					if (str == emotedList [k].name) {
 						return emotedList [k].id;
 					}
 				}
@@ -473,7 +473,7 @@ namespace com.spring.mainScene.Popups
 			if (itemList == null)
 				itemList = new List<ChatItem> ();
 			for (int i = 0; i < itemList.Count; i++) {
-				itemList [i].gameObject.SetActive (currentScope == (itemList [i].scope));
+				itemList [i].gameObject.SetActive (currentScope == itemList [i].scope);
 			}
 			gridFresh ();
 		}
@@ -488,7 +488,7 @@ namespace com.spring.mainScene.Popups
 			LogManager.debug ("聊天返回:" + code, data);
 			// The server does not echo private messages back to the sender, so on success local
 			// copies are added for the emote and for the text separately.
-			if (code == 200 && (currentScope) == PRI) {
+			if (code == 200 && currentScope == PRI) {
 				//自己发送私聊消息时把私聊内容加在自己的内容栏，列表不需要加
 				if (contentInput.value != string.Empty || emotionInput.value != string.Empty) {
 					LogManager.debug ("emotedId:" + emotionToInt (emotionInput.value));
@@ -584,9 +584,9 @@ namespace com.spring.mainScene.Popups
 					LogManager.debug ("content:" + ocList [i].content);
 					ci.setData (ocList [i]);
 					// A running five-digit suffix keeps item names unique and in arrival order.
-					ci.name = string.Format ("{0}_{1:D5}", "i_", num);
-					num++;
-					ci.gameObject.SetActive ((ocList [i].scope) == (currentScope));
+					ci.name = string.Format ("{0}_{1:D5}", "i_", itemNumber);
+					itemNumber++;
+					ci.gameObject.SetActive (ocList [i].scope == currentScope);
 					if (itemList == null)
 						itemList = new List<ChatItem> ();
 					itemList.Add (ci);
