@@ -49,16 +49,16 @@ namespace com.spring.mainScene.Popups
 			// The add-friend button appears only in chat and only when the name is not already a
 			// friend.
 			if (isChat)
-				addFriendBtn.gameObject.SetActive (getFriend (pd.name));
+				addFriendBtn.gameObject.SetActive (canAddFriend (pd.name));
 			else
 				addFriendBtn.gameObject.SetActive (false);
 		}
 
 		//判断玩家是否好友
-		private bool getFriend (string str)
+		private bool canAddFriend (string str)
 		{
-			// Returns true when the player is NOT already in the friend list, the reverse of what
-			// the name suggests.
+			// Returns true when the player is not already in the friend list; false as well while
+			// the list is not loaded.
 			List<FriendData> flist = DataCache.friendList.friendList;
 			if (flist == null)
 				return false;
@@ -162,7 +162,7 @@ namespace com.spring.mainScene.Popups
 
 			// pkCount is read from a nested "data" object rather than from the top level.
 			if (data.ContainsKey ("data")) {
-				JsonObject jo = (JsonObject)data [("data")];
+				JsonObject jo = (JsonObject)data ["data"];
 				if (jo.ContainsKey ("pkCount")) {
 					this.pkCount = Convert.ToInt32 (jo ["pkCount"]);
 				}
