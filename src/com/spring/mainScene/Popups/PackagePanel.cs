@@ -196,7 +196,6 @@ namespace com.spring.mainScene.Popups {
 						characterList = DataCache.characterList.characterList;
 
 						if (packageList != null && packageList.Count > 0 && itemsList.Count >= 0) {
-								int line = 0;
 								for (int i = 0; i < allNum; i++) {
 
 										if (i < enabledNum) {
@@ -253,7 +252,6 @@ namespace com.spring.mainScene.Popups {
 																		if (imgId == 0) {
 																				imgId = item.id;
 																		}
-																		string temp = item.gold;
 
 																		// Prices arrive as strings; a bad value is logged
 																		// and rethrown, so one malformed prototype stops the
@@ -929,24 +927,24 @@ namespace com.spring.mainScene.Popups {
 				/// 描述装备属性
 				/// </summary>
 				private string getPropString(EquipmentData equipData) {
-						string temp = string.Empty;
+						string property = string.Empty;
 
 						if (equipData != null) {
-								temp = equipData.property;
+								property = equipData.property;
 						}
 
 						// Reads property text of the form {"key":value}: the key runs from index 2
 						// to two places before the colon, and the value from after the colon to
 						// the closing brace; shorter text gives an empty string.
-						if (temp.Length > 3) {
-								int index = temp.IndexOf (":");
-								string s = temp.Substring (2, index - 3);
-								int endIndex = temp.IndexOf ("}");
-								string s2 = temp.Substring (index + 1, endIndex - index - 1);
+						if (property.Length > 3) {
+								int index = property.IndexOf (":");
+								string key = property.Substring (2, index - 3);
+								int endIndex = property.IndexOf ("}");
+								string valueText = property.Substring (index + 1, endIndex - index - 1);
 
-								string sTemp = getEquipProp (s);
-								int nValue = Convert.ToInt32 (s2);
-								return sTemp + nValue;
+								string propName = getEquipProp (key);
+								int value = Convert.ToInt32 (valueText);
+								return propName + value;
 						}
 
 						return string.Empty;
