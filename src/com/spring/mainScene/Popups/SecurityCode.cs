@@ -127,16 +127,16 @@ namespace com.spring.mainScene.Popups
 		/// 输入框检测
 		/// </summary>
 		/// <returns><c>true</c>, if check was oned, <c>false</c> otherwise.</returns>
-		/// <param name="nameStr">Name string.</param>
-		private bool check (string nameStr)
+		/// <param name="codeStr">Code string.</param>
+		private bool check (string codeStr)
 		{
 			Regex regex = new Regex ("^[A-Za-z0-9]+$");
 			// Valid codes are 4 to 8 characters, letters or digits only; a null input goes on to
 			// the Length check in the else branch.
-			if (nameStr != null && nameStr.Length >= 4 && nameStr.Length <= 8)
+			if (codeStr != null && codeStr.Length >= 4 && codeStr.Length <= 8)
 			{
-				bool isChina = regex.IsMatch (nameStr);
-				if (!isChina)
+				bool isAlphanumeric = regex.IsMatch (codeStr);
+				if (!isAlphanumeric)
 				{
 					alterLabel.text = "[ff0000]安全码必须由字母，数字组成。[-]";
 					return false;
@@ -147,7 +147,7 @@ namespace com.spring.mainScene.Popups
 					return true;
 				}
 			}
-			else if (nameStr.Length > 8)
+			else if (codeStr.Length > 8)
 			{
 				alterLabel.text = "[ff0000]安全码超过8个字符。[-]";
 				return false;
