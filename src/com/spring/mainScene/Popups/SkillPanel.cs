@@ -305,7 +305,7 @@ namespace com.spring.mainScene.Popups
                 label.text = "学习";
             }
             // The button is enabled only once the player's level reaches requireLevel.
-            learnBtn.isEnabled = playerData.mySelfData.level >= data.requireLevel ? true : false;
+            learnBtn.isEnabled = playerData.mySelfData.level >= data.requireLevel;
         }
         private void updateSkill()
         {
@@ -345,8 +345,7 @@ namespace com.spring.mainScene.Popups
         {
             if (data.ContainsKey("result"))
             {
-                JsonObject result = new JsonObject();
-                result = (JsonObject)data["result"];
+                JsonObject result = (JsonObject)data["result"];
                 if (result.ContainsKey("msg"))
                 {
                     message.open(result["msg"].ToString());
@@ -418,10 +417,10 @@ namespace com.spring.mainScene.Popups
             if (skill.ContainsKey("skillData"))
             {
                 JsonObject skillData = (JsonObject)skill["skillData"];
-                List<FightSkillData> fightList = DataCache.playerData.mySelfData.useFightSkills;
-                for (int i = 0; i < fightList.Count; i++)
+                List<FightSkillData> useFightSkills = DataCache.playerData.mySelfData.useFightSkills;
+                for (int i = 0; i < useFightSkills.Count; i++)
                 {
-                    if (fightList[i].id == skillId)
+                    if (useFightSkills[i].id == skillId)
                     {
                         DataCache.playerData.mySelfData.useFightSkills[i].parse(skillData);
                     }
