@@ -126,8 +126,8 @@ namespace com.spring.mainScene.Popups
             {
                 // The entities value is turned back into text and parsed again to get a
                 // JsonObject.
-                JsonObject type = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(data["entities"].ToString());
-                DataCache.friendList.parse(type);
+                JsonObject entities = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(data["entities"].ToString());
+                DataCache.friendList.parse(entities);
             }
             LogManager.debug("好友：" + data);
         }
