@@ -81,7 +81,7 @@ namespace com.spring.mainScene.Popups
                 string _textStr = "";
                 // A null entity means the event is about the player. It acts only when the player
                 // is not already alive.
-                if(_entity == null && DataCache.playerData.mySelfData.entityStatus != 0)
+                if(_entity == null && DataCache.playerData.mySelfData.entityStatus != EntityStatus.Alive)
                 {
                     if(_method == "onFaintWakeup")
                     {
@@ -180,8 +180,7 @@ namespace com.spring.mainScene.Popups
             // shown.
             if (faintWakeupTimeMax > 0 && stunnedObj.activeSelf == true)
             {
-                string _stunnedLabel = stunnedLabel.text;
-                stunnedLabel.text = _stunnedLabel.Replace(lastTimeStr, System.Convert.ToString(faintWakeupTimeMax));
+                stunnedLabel.text = stunnedLabel.text.Replace(lastTimeStr, System.Convert.ToString(faintWakeupTimeMax));
                 Invoke("faintWakeupTime", 1);
             }
 
