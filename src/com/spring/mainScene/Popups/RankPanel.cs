@@ -80,8 +80,8 @@ namespace com.spring.mainScene.Popups
 		void clearGrid (GameObject go)
 		{
 			// This clears the field grid; the go argument is never used.
-			int num = grid.transform.childCount; 
-			for (int i = 0; i < num; i++) {
+			int childCount = grid.transform.childCount; 
+			for (int i = 0; i < childCount; i++) {
 				Destroy (grid.transform.GetChild (i).gameObject);
 			}
 			itemList = new List<RankItem> ();
