@@ -128,10 +128,8 @@ namespace com.spring.mainScene.Popups.Mission{
 			cooltime--;			
 			if(cooltime > 0 ){
 				
-				string ctStr = string.Empty;
-				
 				// Formats seconds as m:ss, e.g. 125 gives "2:05".
-				ctStr = cooltime/60 +":";
+				string ctStr = cooltime/60 +":";
 				if(cooltime%60 < 10){
 					ctStr =ctStr+"0"+ cooltime%60;
 				}else{
@@ -156,9 +154,7 @@ namespace com.spring.mainScene.Popups.Mission{
 			limittime--;		
 			if(limittime > 0 ){
 
-				string ctStr = string.Empty;
-				
-				ctStr = limittime/60 +":";
+				string ctStr = limittime/60 +":";
 				if(limittime%60 < 10){
 					ctStr =ctStr+"0"+ limittime%60;
 				}else{
@@ -329,9 +325,7 @@ namespace com.spring.mainScene.Popups.Mission{
 			}else{
 				// On failure the server's state, if sent, resyncs the row.
 				if(data.ContainsKey("state")){
-					long state = 0;
-					
-					state = Convert.ToInt64(data["state"]);
+					long state = Convert.ToInt64(data["state"]);
 					refreshState(state);
 				}
 
@@ -390,9 +384,7 @@ namespace com.spring.mainScene.Popups.Mission{
 				
 				//任务出错时更新状态
 				if(data.ContainsKey("state")){
-					long state = 0;
-					
-					state = Convert.ToInt64(data["state"]);
+					long state = Convert.ToInt64(data["state"]);
 					refreshState(state);
 				}
 				
@@ -432,9 +424,7 @@ namespace com.spring.mainScene.Popups.Mission{
 			}else{
 				
 				if(data.ContainsKey("state")){
-					long state = 0;
-					
-					state = Convert.ToInt64(data["state"]);
+					long state = Convert.ToInt64(data["state"]);
 					refreshState(state);
 				}
 
