@@ -99,14 +99,14 @@ namespace com.spring.mainScene.Popups.Mission
         /*** 初始化某个任务 ***/
         private void initOne(TaskItem item, Task task)
         {
-            int a = 0;
+            int seconds = 0;
             bool isCool = false;
             currentTime = DateTime.Now.ToUnix();//获取客户端时间
             long beginTime = task.completeTime / 1000;//开始时间
             long cold = task.cooldown;//间隔时间
             long wait = task.timeLimit;//最长时间
             long currentState = task.taskState;//任务状态
-            a = Convert.ToInt32(task.cooldown);
+            seconds = Convert.ToInt32(task.cooldown);
             // State 2 is remapped to 9 here, so a task that reaches the cooldown branch below gets
             // state 2 back only while its cooldown is still running.
             if (currentState == 2)
@@ -122,8 +122,8 @@ namespace com.spring.mainScene.Popups.Mission
                 && ((currentState != 0) && (currentState != 1) && (currentState != 3)))
             {
                 currentState = 2;
-                a = Convert.ToInt32((cold - (currentTime - beginTime)) + disTime);
-                item.setCoolInterval(a,true);
+                seconds = Convert.ToInt32((cold - (currentTime - beginTime)) + disTime);
+                item.setCoolInterval(seconds,true);
                 isCool = true;
             }
             /*时限任务*/
@@ -131,8 +131,8 @@ namespace com.spring.mainScene.Popups.Mission
             {
                 if ((currentTime - beginTime - disTime) < wait)
                 {
-                    a = Convert.ToInt32((wait - (currentTime - beginTime)) + disTime);
-                    item.setLimitInterval(a,true);
+                    seconds = Convert.ToInt32((wait - (currentTime - beginTime)) + disTime);
+                    item.setLimitInterval(seconds,true);
                     isCool = true;
                 }
                 else
@@ -193,38 +193,38 @@ namespace com.spring.mainScene.Popups.Mission
         /*** 取消任务成功 ****/
         private void taskGiveup(Message msg)
         {
-            Task th = (Task)msg.args[0];
+            Task task = (Task)msg.args[0];
             long id = Convert.ToInt64(msg.args[1]);
             // getTaskItem returns null when the id is not shown in the list.
-            initOne(getTaskItem(id), th);
+            initOne(getTaskItem(id), task);
         }
 
         /*** 获取任务进度 ***/
-        private long getProgress(Task ta)
+        private long getProgress(Task task)
         {
-            long tp = ta.type;
-            long tpa = 0;
-            switch (tp)
+            long type = task.type;
+            long progress = 0;
+            switch (type)
             {
                 case 0:
                 case 5:
-                    tpa = ta.taskData.mobKilled;
+                    progress = task.taskData.mobKilled;
                     break;
                 case 1:
-                    tpa = ta.taskData.playerKilled;
+                    progress = task.taskData.playerKilled;
                     break;
                 case 2:
                 case 6:
                 case 7:
                 case 8:
-                    tpa = ta.taskData.itemFound;
+                    progress = task.taskData.itemFound;
                     break;
                 case 3:
                 case 20:
-                    tpa = ta.taskData.npcTalked;
+                    progress = task.taskData.npcTalked;
                     break;
             }
-            return tpa;
+            return progress;
         }
 
         /*** 更新任务信息 ***/
@@ -237,12 +237,12 @@ namespace com.spring.mainScene.Popups.Mission
                 {
                     // The progress is read from pd.taskList, not from the task in the message. It
                     // relies on that list already being updated.
-                    Task ta = getCurrentTask(task.id);
-                    long tpa = getProgress(ta);
-                    string str = ta.desc;
+                    Task currentTask = getCurrentTask(task.id);
+                    long progress = getProgress(currentTask);
+                    string desc = currentTask.desc;
                     // The text before ':' in desc is shown; a desc without one is shown whole.
-                    int a = str.IndexOf(":");
-                    dailyList[i].infoLabel.text = (a < 0 ? str : str.Substring(0, a)) + " 进度：" + tpa + "/" +dailyList[i].ta.num;
+                    int index = desc.IndexOf(":");
+                    dailyList[i].infoLabel.text = (index < 0 ? desc : desc.Substring(0, index)) + " 进度：" + progress + "/" +dailyList[i].ta.num;
                 }
             }
         }
@@ -290,38 +290,38 @@ namespace com.spring.mainScene.Popups.Mission
                 {
                     progressLabel.text = "进度：" + getProgress(pd.taskList[i]) + "/" + pd.taskList[i].num;
                     infoLabel.text = pd.taskList[i].acceptTalk;
-                    string tn = "奖励：";
+                    string reward = "奖励：";
                     if (pd.taskList[i].exp > 0)
                     {
-                        tn = tn + "经验" + pd.taskList[i].exp;
+                        reward = reward + "经验" + pd.taskList[i].exp;
                     }
                     if (pd.taskList[i].silver > 0)
                     {
-                        tn = tn + "、银两" + pd.taskList[i].silver + "两";
+                        reward = reward + "、银两" + pd.taskList[i].silver + "两";
                     }
                     if (pd.taskList[i].gold > 0)
                     {
-                        tn = tn + "、黄金" + pd.taskList[i].gold + "两";
+                        reward = reward + "、黄金" + pd.taskList[i].gold + "两";
                     }
                     if (pd.taskList[i].skillPoint > 0)
                     {
-                        tn = tn + "、潜能" + pd.taskList[i].skillPoint + "点";
+                        reward = reward + "、潜能" + pd.taskList[i].skillPoint + "点";
                     }
                     if (pd.taskList[i].itemList != null && pd.taskList[i].itemList.Count > 0)
                     {
                         for (int a = 0; a < pd.taskList[i].itemList.Count; a++)
                         {
-                            tn = tn + "、" + getItemName(pd.taskList[i].itemList[a]);
+                            reward = reward + "、" + getItemName(pd.taskList[i].itemList[a]);
                         }
                     }
                     if (pd.taskList[i].equipmentList != null && pd.taskList[i].equipmentList.Count > 0)
                     {
                         for (int a = 0; a < pd.taskList[i].equipmentList.Count; a++)
                         {
-                            tn = tn + "、" + getEquipName(pd.taskList[i].equipmentList[a]);
+                            reward = reward + "、" + getEquipName(pd.taskList[i].equipmentList[a]);
                         }
                     }
-                    awardLabel.text = tn;
+                    awardLabel.text = reward;
                 }
             }
         }
@@ -329,7 +329,7 @@ namespace com.spring.mainScene.Popups.Mission
         /*** 获取装备的名称 ***/
         private string getEquipName(long id)
         {
-            string tn = string.Empty;
+            string equipName = string.Empty;
             List<EquipmentData> elist = DataCache.equipmentList.equipmentList;
             // Returns an empty string when the id is not found, so the reward text gets an extra
             // separator with no name.
@@ -339,18 +339,18 @@ namespace com.spring.mainScene.Popups.Mission
                 {
                     if (id == elist[i].id)
                     {
-                        tn = "一" + elist[i].unit + elist[i].name;
-                        return tn;
+                        equipName = "一" + elist[i].unit + elist[i].name;
+                        return equipName;
                     }
                 }
             }
-            return tn;
+            return equipName;
         }
 
         /*** 获取道具的名称 ***/
         private string getItemName(long id)
         {
-            string tn = string.Empty;
+            string itemName = string.Empty;
             List<ItemData> elist = DataCache.itemList.itemDataList;
             if (elist.Count > 0)
             {                
@@ -358,8 +358,8 @@ namespace com.spring.mainScene.Popups.Mission
                 {
                     if (id == elist[i].id)
                     {
-                        tn = "一"+elist[i].unit+elist[i].name;
-                        return tn;
+                        itemName = "一"+elist[i].unit+elist[i].name;
+                        return itemName;
                     }
                 }
             }
@@ -380,14 +380,14 @@ namespace com.spring.mainScene.Popups.Mission
         /*** 删除放弃的任务***/
         private void taskDel(Message msg)
         {
-            List<long> ls = (List<long>)msg.args[0];
-            for (int i = 0; i < ls.Count; i++)
+            List<long> ids = (List<long>)msg.args[0];
+            for (int i = 0; i < ids.Count; i++)
             { 
                 // RemoveAt shifts the later items down, so an item right after a removed one is
                 // skipped in this pass.
                 for (int j = 0; j < dailyList.Count; j++)
                 { 
-                    if (ls[i] == dailyList[j].id)
+                    if (ids[i] == dailyList[j].id)
                     {
                         dailyList[j].delAllInterval();
                         Destroy(dailyList[j].gameObject);
@@ -401,14 +401,14 @@ namespace com.spring.mainScene.Popups.Mission
         /*** 添加新任务 ***/
         private void taskAdd(Message msg)
         {
-            List<Task> lt = (List<Task>)msg.args[0];
-            for (int i = 0; i < lt.Count; i++)
+            List<Task> tasks = (List<Task>)msg.args[0];
+            for (int i = 0; i < tasks.Count; i++)
             {
                 TaskItem item = Instantiate(taskItem) as TaskItem;
                 item.gameObject.transform.parent = grid.transform;
                 item.transform.localPosition = Vector3.zero;
                 item.transform.localScale = Vector3.one;
-                initOne(item,lt[i]);
+                initOne(item,tasks[i]);
                 dailyList.Add(item);
             }
             grid.GetComponent<UIGrid>().repositionNow = true;
@@ -425,16 +425,16 @@ namespace com.spring.mainScene.Popups.Mission
             // init() rebuilds the whole list once the ids are dropped.
             if (json.ContainsKey("deleteTaskIds")) // 前端执行任务的时候，后台可能将其他的有时限的任务删掉
             { // 将那些已经删除的任务界面上删掉
-                List<object> lita = JsonTransform.josnToArray(((JsonObject)json["deleteTaskIds"]));
-                for (int i = 0; i < lita.Count;i++)
+                List<object> deletedIds = JsonTransform.josnToArray((JsonObject)json["deleteTaskIds"]);
+                for (int i = 0; i < deletedIds.Count;i++)
                 {
-                    if (currentTaskId == Convert.ToInt64(lita[i]))
+                    if (currentTaskId == Convert.ToInt64(deletedIds[i]))
                     {
                         isAdd = true;
                     }
-                    DataCache.playerData.mySelfData.delTask(Convert.ToInt64(lita[i]));
+                    DataCache.playerData.mySelfData.delTask(Convert.ToInt64(deletedIds[i]));
                 }
-                if (lita.Count > 0)
+                if (deletedIds.Count > 0)
                 {
                     init();
                 }
@@ -446,8 +446,8 @@ namespace com.spring.mainScene.Popups.Mission
 
             if (json.ContainsKey("updateTask"))
             {
-                List<object> lis = JsonTransform.josnToArray(((JsonObject)json["updateTask"]));
-                for (int i = 0; i < lis.Count; i++)
+                List<object> updates = JsonTransform.josnToArray((JsonObject)json["updateTask"]);
+                for (int i = 0; i < updates.Count; i++)
                 {
                     for (int j = 0; j < pd.taskList.Count; j++)
                     {
@@ -455,7 +455,7 @@ namespace com.spring.mainScene.Popups.Mission
                         // currentTaskId, not matched by its own id.
                         if (currentTaskId == pd.taskList[j].id)
                         {
-                            pd.taskList[j].parse((JsonObject)lis[i]);
+                            pd.taskList[j].parse((JsonObject)updates[i]);
                         }
                     }
                 }
