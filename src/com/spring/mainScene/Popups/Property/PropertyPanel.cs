@@ -239,8 +239,7 @@ namespace com.spring.mainScene.Popups.Property
                 colorIndex = colorList.Count - 1;
             }
 			// The trailing [-] closes the NGUI colour tag opened by the colour prefix.
-			string ends = colorList[colorIndex]+playerlevelList[nameIndex]+"[-]";
-			return ends;
+			return colorList[colorIndex]+playerlevelList[nameIndex]+"[-]";
 		}
 
         
@@ -315,25 +314,25 @@ namespace com.spring.mainScene.Popups.Property
 			{
 				fangYu.text =fangyuStr;
 			}
-            string tliStr = Convert.ToString(mySelf.bl);
-			if (biLi.text != tliStr)
+            string blStr = Convert.ToString(mySelf.bl);
+			if (biLi.text != blStr)
 			{
-				biLi.text = tliStr;
+				biLi.text = blStr;
 			}
-            string llStr = Convert.ToString(mySelf.sf);
-			if (shenFa.text != llStr)
+            string sfStr = Convert.ToString(mySelf.sf);
+			if (shenFa.text != sfStr)
 			{
-				shenFa.text = llStr;
+				shenFa.text = sfStr;
 			}
-            string cgStr = Convert.ToString(mySelf.gg);
-			if (genGu.text != cgStr)
+            string ggStr = Convert.ToString(mySelf.gg);
+			if (genGu.text != ggStr)
 			{
-				genGu.text = cgStr;
+				genGu.text = ggStr;
 			}
-            string dmStr = Convert.ToString(mySelf.wx);
-			if (wuXing.text != dmStr)
+            string wxStr = Convert.ToString(mySelf.wx);
+			if (wuXing.text != wxStr)
 			{
-				wuXing.text = dmStr;
+				wuXing.text = wxStr;
 			}
             string jcgjStr = Convert.ToString(mySelf.equipProp.attack);
 			if (jiChuGongJi.text != jcgjStr)
