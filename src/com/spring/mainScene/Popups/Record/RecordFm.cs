@@ -58,11 +58,11 @@ namespace com.spring.mainScene.Popups.Record
 			}
 			string l1Label1 = "[000000]您目前为止总共杀死[ff3333] "+ mySelf.talentData.killCount+" [-]个目标，其中有[ff3333] "+mySelf.talentData.pkCount+" [-]个为其他玩家";
 			// A time of 0 or less means no such kill, and "无" is shown instead of a date.
-			string l1Label2 =( mySelf.talentData.lastPkTime>0? ConvertTime (mySelf.talentData.lastPkTime).ToString ("yyyy-MM-dd"):"无");
-			string l1Label2Str="[000000]您上次杀死的玩家是[4169e1]【" +mySelf.talentData.lastPk+"】[-]。  时间："+l1Label2;
+			string lastPkDate =( mySelf.talentData.lastPkTime>0? ConvertTime (mySelf.talentData.lastPkTime).ToString ("yyyy-MM-dd"):"无");
+			string l1Label2="[000000]您上次杀死的玩家是[4169e1]【" +mySelf.talentData.lastPk+"】[-]。  时间："+lastPkDate;
 			string l1Label3 = "[000000]您目前为止总共死过[ff3333] "+mySelf.talentData.killedCount+" [-]次，其中[ff3333] "+mySelf.talentData.pkedCount+" [-]次是被其他玩家杀死";
-			string l1Label4s = (mySelf.talentData.lastPkedTime >0? ConvertTime (mySelf.talentData.lastPkedTime).ToString ("yyyy-MM-dd"):"无");
-			string l1Label4 = "[000000]您上次是被[ff3333]【"+mySelf.talentData.lastPked+"】[-]杀死的。  时间："+l1Label4s;
+			string lastPkedDate = (mySelf.talentData.lastPkedTime >0? ConvertTime (mySelf.talentData.lastPkedTime).ToString ("yyyy-MM-dd"):"无");
+			string l1Label4 = "[000000]您上次是被[ff3333]【"+mySelf.talentData.lastPked+"】[-]杀死的。  时间："+lastPkedDate;
 			
 			
 			string l2Label1 = "[000000]共完成[ff6100] "+mySelf.talentData.totalDailyTaskCount+" [-]次任务。";
@@ -81,9 +81,9 @@ namespace com.spring.mainScene.Popups.Record
 			{
 				L1_Label1.text = l1Label1;
 			}
-			if (l1Label2Str != L1_Label2.text)
+			if (l1Label2 != L1_Label2.text)
 			{
-				L1_Label2.text = l1Label2Str;
+				L1_Label2.text = l1Label2;
 			}
 			if (l1Label3 != L1_Label3.text)
 			{
