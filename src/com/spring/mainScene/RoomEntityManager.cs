@@ -739,7 +739,7 @@ namespace com.spring.mainScene{
 		{
 			// Players under level 10 get a local dialog instead of a server talk request.
 			if(DataCache.playerData.mySelfData.level<10){
-				GameNPC npc = DataCache.roomData.roomDetailData.getNPCModelData(currentTargetId);
+				GameNPC npc = DataCache.roomData.roomDetailData.getNPC(currentTargetId);
 				MessageManager.dispatch("EntityMutualDialog",npc.npcName);
 				return;
 			}

@@ -132,7 +132,7 @@ namespace com.spring.jsgs.domain
         /// Searches the cached room's list through DataCache, not this instance's npcList; returns
         /// null when no entity matches.
         /// </summary>
-        public GameNPC getNPCModelData(int tId)
+        public GameNPC getNPC(int tId)
         {
             GameNPC targetEnity = null;
             List<GameNPC> npcList = DataCache.roomData.roomDetailData.npcList;

@@ -427,7 +427,7 @@ namespace com.spring.jsgs.domain
         /// Returns the last equip with a matching id, or null. Throws if "equip" was never received
         /// and equipList is still null.
         /// </summary>
-        public Equip getEquipList(long id)
+        public Equip getEquip(long id)
         {
             Equip e = null;
             for (int i = 0; i < equipList.Count; i++)

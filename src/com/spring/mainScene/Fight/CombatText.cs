@@ -645,11 +645,11 @@ public static EquipmentData getWeaponsData(EntityBase entity)
         if (playerData.equipments != null)
         {
             long weaponId = playerData.equipments.weapon;
-            // Weapon ids above 5000 are resolved through getEquipList to a kindId before the
+            // Weapon ids above 5000 are resolved through getEquip to a kindId before the
             // equipment lookup. Ids of 5000 or below are looked up directly.
             if (weaponId > 5000)
             {
-                weaponId = playerData.getEquipList(weaponId).kindId;
+                weaponId = playerData.getEquip(weaponId).kindId;
             }
             equipmentData = DataCache.equipmentList.getEqData(weaponId);
         }
